@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty marker component; other code can check for its presence on a damage node.
+/// </summary>
+public class CauseSentinelDamage : MonoBehaviour 
+{
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+
+/// <summary>
+/// Start and Update have empty bodies, so this component adds no behaviour.
+/// </summary>
+public class MessageFrame : MonoBehaviour
+{	
+	void Start () 
+	{
+	}
+
+	void Update () 
+	{
+	}
+}

@@ -1,0 +1,19 @@
+using UnityEngine;
+
+/// <summary>
+/// Holds a hit amount for a sentry lazer bolt; it has no behaviour of its own.
+/// </summary>
+public class SentryLazerBolt : MonoBehaviour 
+{    
+    public int SentinelHitAmount = 3;
+
+    void Start() 
+    {
+	
+	}
+	
+	void Update()
+	{
+	
+	}    
+}
