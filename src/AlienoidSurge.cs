@@ -55,7 +55,7 @@ public class AlienoidSurge : MonoBehaviour, IPoolableGameObject {
         if (_moveTween != null) {
             // The tween must be killed before deactivation, or its OnComplete could start a
             // teardown on an object already back in the pool.
-            _moveTween.Kill(transform);
+            _moveTween.Kill();
         }
 
         // Kill tweens on sprite renderer

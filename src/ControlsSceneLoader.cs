@@ -20,6 +20,12 @@ public class ControlsSceneLoader : MonoBehaviour
 		SnapPrompts();
 	}
 
+	void Update()
+	{
+		if (Input.anyKeyDown || PlatformUserManager.GetActiveInputDevice().AnyButton.WasPressed)
+			SendMessage("ButtonWasPressed");
+	}
+
 	/// <summary>
 	/// Skips input while a system prompt is up, so the prompt is not closed by leaving the scene.
 	/// </summary>

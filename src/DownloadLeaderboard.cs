@@ -18,11 +18,12 @@ internal class DownloadLeaderboard
     LeadeboardResultDelegate m_resultsDelegate;
     int m_leaderboardStart;
     int m_leaderboardEnd;
+    ELeaderboardDataRequest m_requestType;
 
 
     public Errors errorCondition { get; private set; }
 
-    public DownloadLeaderboard(string leaderboardName, long leaderboardStart, long leaderboardEnd, LeadeboardResultDelegate resultDelegate)
+    public DownloadLeaderboard(string leaderboardName, long leaderboardStart, long leaderboardEnd, LeadeboardResultDelegate resultDelegate, ELeaderboardDataRequest requestType = ELeaderboardDataRequest.k_ELeaderboardDataRequestGlobal)
     {
         // A new CallResult per instance, so each request tracks only its own call.
         m_onLeaderboardFound = CallResult<LeaderboardFindResult_t>.Create(OnLeaderboardFoundDownloadLeaderboard);
@@ -31,6 +32,7 @@ internal class DownloadLeaderboard
         m_leaderboardStart = (int)leaderboardStart;
         m_leaderboardEnd = (int)leaderboardEnd;
         m_resultsDelegate = resultDelegate;
+        m_requestType = requestType;
 
         SteamAPICall_t steamAPICall = SteamUserStats.FindLeaderboard(leaderboardName);
 
@@ -52,7 +54,7 @@ internal class DownloadLeaderboard
             return;
         }
         m_onLeaderboardDownloaded = CallResult<LeaderboardScoresDownloaded_t>.Create(OnLeaderboardDownloaded);
-        SteamAPICall_t steamAPICall = SteamUserStats.DownloadLeaderboardEntries(pCallback.m_hSteamLeaderboard, ELeaderboardDataRequest.k_ELeaderboardDataRequestGlobal, m_leaderboardStart, m_leaderboardEnd);
+        SteamAPICall_t steamAPICall = SteamUserStats.DownloadLeaderboardEntries(pCallback.m_hSteamLeaderboard, m_requestType, m_leaderboardStart, m_leaderboardEnd);
 
         m_onLeaderboardDownloaded.Set(steamAPICall);
 

@@ -41,6 +41,13 @@ public class ExplosionBeamAnimator : ExplosionEffect
         transform.DOScaleY(ScaleYTo, ScaleYDuration);
     }
 
+    // The blast grows to scale times its full size.
+    public override void SetScale(float scale)
+    {
+        ScaleXTo *= scale;
+        ScaleYTo *= scale;
+    }
+
     public void AnimateBack()
     {
         transform.DOScaleX(ScaleXFrom, ScaleXDuration);

@@ -36,6 +36,13 @@ public class ExplosionCircleBlastAnimator : ExplosionEffect
         transform.DOScaleY(ScaleYTo, ScaleYDuration);
     }
 
+    // The blast grows to scale times its full size.
+    public override void SetScale(float scale)
+    {
+        ScaleXTo *= scale;
+        ScaleYTo *= scale;
+    }
+
     public void AnimateBack()
     {
         transform.DOScaleX(ScaleXFrom, ScaleXDuration);

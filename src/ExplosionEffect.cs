@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Base for explosion effects; every method does nothing unless a subclass overrides it.
+/// Base for explosion effects; Animate and Colourize do nothing unless a subclass overrides them.
 /// </summary>
 public class ExplosionEffect : MonoBehaviour
 {
@@ -15,5 +15,6 @@ public class ExplosionEffect : MonoBehaviour
 
     public virtual void SetScale(float scale)
     {
+        transform.localScale *= scale;
     }
 }

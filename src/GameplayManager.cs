@@ -1504,7 +1504,7 @@ public class GameplayManager : MonoBehaviour
 		_playerWarp.AnimateWarpOut(warpDistance, warpDuration);
 		
 		Vector3 moveBy = new Vector3();
-		if (_sentinelMotion.CurrentDirection == GameGlobals.HorizontalDirection.Right)
+		if (_sentinelMotion.CurrentDirection == SentinelMotion.Direction.Right)
 		{
 			moveBy = new Vector3(warpDistance, 0f, 0f);
 		}

@@ -11,7 +11,7 @@ public class Horde : MonoBehaviour, IPoolableGameObject, IMixerTaggable {
 
 	/// The launch type enumerator.
 	public enum LaunchType {
-		CarrierRelative, SentinelRelative
+		CarrierRelative, SentinelRelative, Mixer, Auto
 	}
 
 	// Private constant float representing launch bounding offset.
@@ -80,7 +80,7 @@ public class Horde : MonoBehaviour, IPoolableGameObject, IMixerTaggable {
 		// carries no old damage or movement.
 		_armour.Reset ();
         if (_moveTween != null) {
-            _moveTween.Kill(transform);
+            _moveTween.Kill();
         }
         if (_spriteRenderer != null)
         {
@@ -197,7 +197,7 @@ public class Horde : MonoBehaviour, IPoolableGameObject, IMixerTaggable {
             case SentinelMotion.Direction.Left:
             default:
                 x = _gameCamera.transform.position.x - width;
-                targetX = _gameWorld.maxBounds.x + BoundsOffset;
+                targetX = _gameWorld.maxBounds.x - BoundsOffset;
                 _spriteRenderer.flipX = false;
                 _shadow.flipX = false;
                 // Move all the headlights to the other side of the enemy.
@@ -235,11 +235,12 @@ public class Horde : MonoBehaviour, IPoolableGameObject, IMixerTaggable {
 
     // Public method which invokes the run commands.
     public void Run() {
-		switch (_launchType) {
+		switch (_launchType == LaunchType.Auto ? (LaunchType)UnityEngine.Random.Range(0, 2) : _launchType) {
 			case LaunchType.CarrierRelative:
 				LaunchCarrierRelative();
 				break;
             case LaunchType.SentinelRelative:
+            case LaunchType.Mixer:
                 LaunchSentinelRelative();
 				break;
 		}

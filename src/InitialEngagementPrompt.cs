@@ -67,8 +67,8 @@ public class InitialEngagementPrompt : MonoBehaviour
                     else
                     {
 
-                        // The sign-in step does not set _state, so the prompt stays waiting for a
-                        // button and the next press tries again.
+                        // The platform signs a user in and answers through
+                        // OnSignInCompleteDelegate.
                         Start_WaitingForSignIn();
                     }
                 }
@@ -89,7 +89,8 @@ public class InitialEngagementPrompt : MonoBehaviour
 
     private void Start_WaitingForSignIn()
     {
-
+        _state = InitialEngagementState.WaitingForSignIn;
+        PlatformUserManager.SignIn(OnSignInCompleteDelegate);
     }
 
     private void Start_SignedIn()

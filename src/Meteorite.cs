@@ -51,22 +51,14 @@ public class Meteorite : MonoBehaviour, ISpawnable, IMixerTaggable
         _armour = GetComponent<Armour>();
         _gameWorld = FindObjectOfType<GameWorld>();
         _sentinel = FindObjectOfType<SentinelMotion>();
+        // Read here: spawners call Run straight after Instantiate, before Start.
+        _cameraBounds = CameraHelper.SceneCameraBounds;
 
         Rotate[] rotators = GetComponentsInChildren<Rotate>();
         foreach (var rotator in rotators)
         {
             rotator.Speed = Random.Range(RotateSpeedMin, RotateSpeedMax);
         }
-    }
-
-    // ------------------------------------------
-    // Start
-    // ------------------------------------------
-    private void Start()
-    {
-        // Camera bounds are read in Start, so Run and GenerateMeteorite depend on Start having
-        // already run on this instance.
-        _cameraBounds = CameraHelper.SceneCameraBounds;
     }
 
     // ------------------------------------------

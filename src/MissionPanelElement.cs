@@ -144,6 +144,7 @@ public class MissionPanelElement : MonoBehaviour
     /// </summary>
     private void DrawPip(LevelMissionData missionData, SpriteRenderer renderer, GameGlobals.GameMode gameMode, bool ignoreSelected, bool setAllLocked)
     {
+        renderer.color = ColourHelper.WhiteColour;
         if (setAllLocked)
         {
             DrawPipLocked(renderer, gameMode, ignoreSelected);
@@ -181,8 +182,7 @@ public class MissionPanelElement : MonoBehaviour
     }
 
     /// <summary>
-    /// Only the selected case sets a colour, so an unselected pip keeps whatever colour it had
-    /// before.
+    /// Unselected pips keep the white that DrawPip sets first.
     /// </summary>
     private void DrawPipUnlocked(SpriteRenderer renderer, GameGlobals.GameMode gameMode, bool ignoreSelected = false)
     {

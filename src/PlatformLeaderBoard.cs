@@ -228,15 +228,27 @@ public class PlatformLeaderBoard : ILeaderboard {
 
     }
 
-    /// <summary>
-    /// Does nothing, and never calls requestCallback.
-    /// </summary>
+    // As RequestScoreboard, over the entries of the user and the user's friends.
     public void RequestFriendsScoreboard(GameGlobals.GameMode mode, GameGlobals.SkillLevel skillLevel, int levelNumber, long fromPosition, long toPosition, OnScoreboardRequestComplete requestCallback) {
+        RequestFriends(LeaderboardName(mode, skillLevel, levelNumber), fromPosition, toPosition, requestCallback);
     }
 
-    /// <summary>
-    /// Does nothing, and never calls requestCallback.
-    /// </summary>
     public void RequestFriendsScoreboardGlobal(long fromPosition, long toPosition, OnScoreboardRequestComplete requestCallback) {
+        RequestFriends("HighScoreGlobal", fromPosition, toPosition, requestCallback);
+    }
+
+    private void RequestFriends(string leaderboardName, long fromPosition, long toPosition, OnScoreboardRequestComplete requestCallback) {
+        _bCancel = false;
+        if (!SteamManager.Initialized) {
+            Debug.Log("LBERR: Steam not initialized");
+            return;
+        }
+        DownloadLeaderboard.LeadeboardResultDelegate localCallback = delegate( DownloadLeaderboard instance, List<ScoreItem> results )
+        {
+            if ( instance == _latestDownloadLeaderboard && _bCancel == false ) {
+                requestCallback.Invoke( results );
+            }
+        };
+        _latestDownloadLeaderboard = new DownloadLeaderboard( leaderboardName, fromPosition, toPosition, localCallback, ELeaderboardDataRequest.k_ELeaderboardDataRequestFriends );
     }
 }

@@ -11,7 +11,7 @@ public class SpinnerRocket : MonoBehaviour, ISpawnable, IMixerTaggable
 {
     #region Private
 
-    public enum LaunchType { CarrierRelative, SentinelRelative }
+    public enum LaunchType { CarrierRelative, SentinelRelative, Mixer, Auto }
     /// <summary>
     /// Extra distance outside the world bounds so the rocket starts and ends fully off the
     /// playfield.
@@ -131,13 +131,14 @@ public class SpinnerRocket : MonoBehaviour, ISpawnable, IMixerTaggable
 
     public void Run()
     {
-        switch (_launchType)
+        switch (_launchType == LaunchType.Auto ? (LaunchType)UnityEngine.Random.Range(0, 2) : _launchType)
         {
             case LaunchType.CarrierRelative:
                 LaunchCarrierRelative();
                 break;
 
             case LaunchType.SentinelRelative:
+            case LaunchType.Mixer:
                 LaunchSentinelRelative();
                 break;
         }

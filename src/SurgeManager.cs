@@ -319,7 +319,7 @@ public class SurgeManager : MonoBehaviour {
                 var pdType = Powerdroid.GetAvailableType();
                 // When no type is available the slot stays empty, but yPosition still advances, so
                 // the other droids keep their bands.
-                if (pdType != HSGlobals.GameGlobals.PowerdroidTypes.NONE) {
+                if (pdType != HSGlobals.GameGlobals.PowerdroidTypes.None) {
                     // instantiate a new powerdroid from our prefab                
                     Powerdroid gen = Instantiate(PowerdroidPrefab);
                     gen.PowerdroidType = pdType;

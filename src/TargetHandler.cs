@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using HSGlobals.GameGlobals;
+using static HSGlobals.GameGlobals;
 
 [RequireComponent(typeof(Camera))]
 public class TargetHandler : MonoBehaviour

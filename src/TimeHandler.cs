@@ -50,6 +50,7 @@ public class TimeHandler : MonoBehaviour
 		_HUDCamera = GetComponent<Camera>();
 		_ScreenBounds = _HUDCamera.OrthographicBounds();
 		_soundPlayer = AudioUtils.GetSoundFxPlayer();
+		HSGlobals.GameGlobals.gameEvent.TimeProvider = new GameEventTimeAdapter();
 	}
 
 	void Start()
@@ -62,15 +63,15 @@ public class TimeHandler : MonoBehaviour
 
 		DrawSeperator();
 
-		// Forced draw so 00:00 appears before the first frame where the time changes.
-		RefreshDisplayTime(true);
-
-		// The shared player timer is reset here, so the level time counts from when this component
-		// starts.
+		// The shared player timer is reset before the first draw, so the level time counts from
+		// when this component starts and not from the previous level's time.
 		PlayerSettingManager.Instance.Player(HSGlobals.GameGlobals.PlayerNumber).CurrentTimer = 0;
 		_startTime = Time.time;
 		_lastMins = 0;
 		_lastSecs = 0;
+
+		// Forced draw so 00:00 appears before the first frame where the time changes.
+		RefreshDisplayTime(true);
 	}
 
 	#endregion

@@ -1,0 +1,239 @@
+// The host's scene builders: each creates only the objects, tags and components that the scene's
+// scripts look up, with blank placeholder art, and registers the prefabs they instantiate.
+using System;
+using HSGlobals;
+using InControl;
+using UnityEngine;
+using UnityEngine.UI;
+using Option = HSGlobals.GameGlobals.MenuOptionType;
+
+public static partial class Scenes
+{
+    // The gamepad the host presses and unplugs (InControl's default device).
+    public static InputDevice Pad { get; private set; }
+
+    public static void Register()
+    {
+        Pad = InputManager.Devices[0];
+        EngineHost.RegisterScene("Title", Title);
+        EngineHost.RegisterScene("Help", Help);
+        EngineHost.RegisterScene("Credits", Credits);
+        EngineHost.RegisterScene("DemoSell", DemoSell);
+        EngineHost.RegisterScene("CurrentLevel", () => Add<CurrentLevelLoader>(Obj("Loader")));
+        EngineHost.RegisterScene("LevelComplete", () => Camera());
+    }
+
+    public static GameObject Obj(string name, GameObject parent = null, float x = 0f, float y = 0f, string tag = null)
+    {
+        var go = new GameObject(name);
+        if (parent != null)
+        {
+            go.transform.SetParent(parent.transform, false);
+        }
+        go.transform.localPosition = new Vector3(x, y, 0f);
+        if (tag != null)
+        {
+            go.tag = tag;
+        }
+        return go;
+    }
+
+    public static T Add<T>(GameObject go, Action<T> init = null) where T : Component
+    {
+        T component = go.AddComponent<T>();
+        init?.Invoke(component);
+        return component;
+    }
+
+    // A blank placeholder sprite of the given size.
+    public static Sprite Blank(float size = 16f) =>
+        Sprite.Create(new Texture2D((int)size, (int)size), new Rect(0f, 0f, size, size), new Vector2(0.5f, 0.5f), 1f);
+
+    public static SpriteRenderer Art(GameObject go, float size = 16f) => Add<SpriteRenderer>(go, r => r.sprite = Blank(size));
+
+    // Prefabs are registered, which keeps them out of the scene; their clones are active.
+    public static GameObject Prefab(string name, Action<GameObject> build)
+    {
+        var go = new GameObject(name);
+        build(go);
+        Resources.Register("Example/" + name, go);
+        return go;
+    }
+
+    static void Camera()
+    {
+        Add<Camera>(Obj("Main Camera", tag: GameGlobals.GameObjectTags.MainCamera), c =>
+        {
+            c.orthographic = true;
+            c.orthographicSize = 540f;
+        });
+    }
+
+    static GameObject Menu(string name, MenuType type, float y, Type handler, params (string child, Option type, Option prev, Option next, Option left, Option right)[] options)
+    {
+        var menu = Obj(name, null, 0f, y);
+        Add<MenuSelector>(menu, m => { m.MenuType = type; m.YPosition = y; });
+        menu.AddComponent(handler);
+        float optionY = 0f;
+        foreach (var o in options)
+        {
+            var option = Obj(o.child, menu, -200f, optionY);
+            optionY -= 20f;
+            Add<OptionAction>(option, a =>
+            {
+                a.OptionType = a.AltPreviousOption = a.AltNextOption = o.type;
+                a.PreviousOption = o.prev;
+                a.NextOption = o.next;
+                a.LeftOption = o.left;
+                a.RightOption = o.right;
+            });
+            Add<OptionRender>(option);
+        }
+        return menu;
+    }
+
+    // An option linked up and down in a column; left and right go to the handler.
+    static (string, Option, Option, Option, Option, Option) Row(string child, Option type, Option prev, Option next) =>
+        (child, type, prev, next, type, type);
+
+    static void Title()
+    {
+        Camera();
+        var manager = Obj("TitleManager");
+        var title = Add<TitleManager>(manager);
+        Add<ControllerManager>(manager);
+        var prompt = Obj("InitialEngagementPrompt", manager);
+        Add<InitialEngagementPrompt>(prompt, p => p._TitleManager = title);
+        Charset.Instance.GetStringAsSprite("press any button", out Rect _, GameGlobals.SortingLayers.Foreground, GameGlobals.GameLayers.HUD)
+            .transform.SetParent(prompt.transform, false);
+        Add<TitleLoader>(Obj(GameGlobals.GameObjectTags.HyperSentinelTitle, null, 0f, 300f), t => Art(t.gameObject, 64f));
+
+        // The main menu's handler lays out and links its ring itself; Profile and Kickstarter hang
+        // off Play to the right.
+        Menu("MenuMain", MenuType.Main, 0f, typeof(MainOptionsRun),
+            ("OptionPlay", Option.Play, Option.Play, Option.Play, Option.Play, Option.Profile),
+            ("OptionMixer", Option.Mixer, Option.Mixer, Option.Mixer, Option.Mixer, Option.Mixer),
+            ("OptionLeaderboards", Option.Leaderboards, Option.Leaderboards, Option.Leaderboards, Option.Leaderboards, Option.Leaderboards),
+            ("OptionSettings", Option.Options, Option.Options, Option.Options, Option.Options, Option.Options),
+            ("OptionHelp", Option.Tutorial, Option.Tutorial, Option.Tutorial, Option.Tutorial, Option.Tutorial),
+            ("OptionDLC", Option.DLC, Option.DLC, Option.DLC, Option.DLC, Option.DLC),
+            ("OptionQuit", Option.Quit, Option.Quit, Option.Quit, Option.Quit, Option.Quit),
+            ("OptionProfile", Option.Profile, Option.Profile, Option.Profile, Option.Play, Option.Kickstarter),
+            ("OptionKickstarter", Option.Kickstarter, Option.Kickstarter, Option.Kickstarter, Option.Profile, Option.Kickstarter));
+
+        var missions = Menu("MenuMissionSelect", MenuType.MissionSelect, 0f, typeof(MissionSelectOptionsRun),
+            Row("OptionLevel", Option.LevelSelect, Option.Medals, Option.GameMode),
+            Row("OptionGameMode", Option.GameMode, Option.LevelSelect, Option.Skill),
+            Row("OptionSkill", Option.Skill, Option.GameMode, Option.MissionPlay),
+            Row("OptionMissionPlay", Option.MissionPlay, Option.Skill, Option.Medals),
+            Row("OptionMedals", Option.Medals, Option.MissionPlay, Option.LevelSelect));
+        Add<LevelSetting>(missions.transform.Find("OptionLevel").gameObject);
+        Add<GameModeSetting>(missions.transform.Find("OptionGameMode").gameObject);
+        Add<SkillSetting>(missions.transform.Find("OptionSkill").gameObject);
+        var panel = Obj("MissionPanel", missions, 200f, 0f);
+        Add<MissionPanel>(panel, p => p.MissionPanelElementPrefab = MissionRowPrefab());
+        Add<MedalCompletionPanel>(Obj("MedalCompletion", panel, 0f, -180f));
+        Add<TotalCompletionPanel>(Obj("TotalCompletion", panel, 0f, -200f));
+
+        var mixer = Menu("MenuMixer", MenuType.Mixer, 0f, typeof(MixerOptionsRun),
+            Row("OptionMixerLevel", Option.MixerLevel, Option.MixerPlay, Option.MixerPlay),
+            Row("OptionMixerPlay", Option.MixerPlay, Option.MixerLevel, Option.MixerLevel));
+        Add<LevelSetting>(mixer.transform.Find("OptionMixerLevel").gameObject);
+
+        var settings = Menu("MenuSettings", MenuType.Settings, 0f, typeof(SettingsOptionsRun),
+            Row("OptionGraphics", Option.Graphics, Option.Credits, Option.Music),
+            Row("OptionMusic", Option.Music, Option.Graphics, Option.Sound),
+            Row("OptionSound", Option.Sound, Option.Music, Option.Controls),
+            Row("OptionControls", Option.Controls, Option.Sound, Option.Credits),
+            Row("OptionCredits", Option.Credits, Option.Controls, Option.Graphics));
+        Add<GraphicsSetting>(settings.transform.Find("OptionGraphics").gameObject);
+        Add<MusicSetting>(settings.transform.Find("OptionMusic").gameObject);
+        Add<SoundSetting>(settings.transform.Find("OptionSound").gameObject);
+
+        var controls = Obj("MenuControls");
+        Add<MenuSelector>(controls, m => m.MenuType = MenuType.Controls);
+        Add<ImagePrompt>(Obj("FirePrompt", controls, 0f, -40f), p => p.PromptText = "fire");
+
+        var medals = Menu("MenuMedalInfo", MenuType.MedalInfo, 0f, typeof(MedalInfoOptionsRun),
+            Row("OptionMedalLevel", Option.MedalInfoLevelSelect, Option.MedalInfoMedalSelect5, Option.MedalInfoMedalSelect1),
+            Row("OptionMedal1", Option.MedalInfoMedalSelect1, Option.MedalInfoLevelSelect, Option.MedalInfoMedalSelect2),
+            Row("OptionMedal2", Option.MedalInfoMedalSelect2, Option.MedalInfoMedalSelect1, Option.MedalInfoMedalSelect3),
+            Row("OptionMedal3", Option.MedalInfoMedalSelect3, Option.MedalInfoMedalSelect2, Option.MedalInfoMedalSelect4),
+            Row("OptionMedal4", Option.MedalInfoMedalSelect4, Option.MedalInfoMedalSelect3, Option.MedalInfoMedalSelect5),
+            Row("OptionMedal5", Option.MedalInfoMedalSelect5, Option.MedalInfoMedalSelect4, Option.MedalInfoLevelSelect));
+        Add<MedalLevelSetting>(medals.transform.Find("OptionMedalLevel").gameObject);
+        for (int i = 1; i <= 5; i++)
+        {
+            var option = medals.transform.Find("OptionMedal" + i).gameObject;
+            int medal = i;
+            Add<MedalTypeSetting>(option, m => { m.MedalNumber = medal; m.MedalComplete = Blank(); m.MedalIncomplete = Blank(); });
+            Art(Obj("MenuOption", option));
+        }
+        var info = Obj("MedalInfoPanel", medals, 200f, 0f);
+        Art(Obj("Background", info), 128f);
+        Art(Obj("MissionElementMedal", info)).gameObject.AddComponent<MissionElementMedal>();
+        Add<MedalTitle>(Obj("MedalTitle", info, 0f, 40f));
+        Add<MedalDescription>(Obj("MedalDescription", info, 0f, 0f));
+        Add<MedalInfoPanel>(info);
+    }
+
+    // One mission-list row: level name, medal stars and the three mode pips.
+    static GameObject MissionRowPrefab() => Prefab("MissionPanelElement", row =>
+    {
+        Obj("Level", row, -60f, 0f);
+        Obj("Medals", row, 0f, 0f);
+        foreach (string pip in new[] { "ArcadeMode", "SurgeMode", "BossMode" })
+        {
+            Art(Obj(pip, row, 60f, 0f), 8f);
+        }
+        Add<MissionPanelElement>(row, e =>
+        {
+            e.MissionElementMedalPrefab = Prefab("MissionElementMedal", m => { Art(m, 8f); m.AddComponent<MissionElementMedal>(); });
+            e.GameModeCompleteSprite = e.GameModeUnlockedSprite = e.GameModeLockedSprite = e.GameModeSelectedSprite = Blank(8f);
+        });
+    });
+
+    static void Help()
+    {
+        Camera();
+        var loader = Obj("ControlsSceneLoader");
+        foreach (var (name, text, y) in new[] { ("FirePrompt", "fire", 40f), ("BoostPrompt", "boost", 0f), ("PausePrompt", "pause", -40f) })
+        {
+            Add<ImagePrompt>(Obj(name, loader, 0f, y), p => p.PromptText = text);
+        }
+        Add<ControlsSceneLoader>(loader);
+    }
+
+    static void Credits()
+    {
+        Camera();
+        var roller = Obj("Roller");
+        Add<RectTransform>(roller);
+        float y = 0f;
+        foreach (string credit in new[] { "CreditProgramming", "CreditArt", "CreditMusic", "CreditThanks" })
+        {
+            var element = Obj(credit, roller, 0f, y -= 100f, GameGlobals.GameObjectTags.CreditsSizedElement);
+            Add<RectTransform>(element);
+        }
+        var credits = Obj("Credits");
+        Add<ImagePrompt>(Obj("BackPrompt", credits, 0f, -480f), p => p.PromptText = "back");
+        Add<CreditSceneControls>(credits);
+        Add<CreditSceneLoader>(credits);
+        Add<CreditRoller>(credits);
+    }
+
+    static void DemoSell()
+    {
+        Camera();
+        Add<DemoSellScreenControl>(Obj("DemoSell"), d =>
+        {
+            d._rawImage = Add<RawImage>(Obj("Image"));
+            d._demoSellEnglish = new Texture2D(960, 540) { name = "DemoSell-English" };
+            d._demoSellFrench = new Texture2D(960, 540) { name = "DemoSell-French" };
+            d._demoSellGerman = new Texture2D(960, 540) { name = "DemoSell-German" };
+            d._demoSellSpanish = new Texture2D(960, 540) { name = "DemoSell-Spanish" };
+            d._demoSellItalian = new Texture2D(960, 540) { name = "DemoSell-Italian" };
+            d._demoSellPortuguese = new Texture2D(960, 540) { name = "DemoSell-Portuguese" };
+        });
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine.SceneManagement;
+
+public static class AssetBundleUtil
+{
+    public static void LoadScene(string scenePath)
+    {
+        SceneManager.LoadScene(scenePath);
+    }
+}

@@ -1,0 +1,8 @@
+public enum GraphicsMode
+{
+    Standard,
+    Vibrant,
+    CRT,
+    Spectrum,
+    C64
+}

@@ -1,0 +1,4 @@
+// Imported by two cannon scripts that use nothing from it.
+namespace HSExtensions
+{
+}

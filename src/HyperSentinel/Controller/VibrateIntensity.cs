@@ -1,0 +1,9 @@
+namespace HyperSentinel.Controller
+{
+    public enum VibrateIntensity
+    {
+        Moderate,
+        Strong,
+        Extreme
+    }
+}

@@ -1,0 +1,5 @@
+// Starts a still pickup's animation.
+public interface IPowerUpBehaviour
+{
+    void Animate();
+}

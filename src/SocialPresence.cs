@@ -1,0 +1,21 @@
+using UnityEngine;
+using HSGlobals;
+
+// What the player is doing, as shown to friends; here it goes to the log.
+public static class SocialPresence
+{
+    public static void SetRichPresenceInMenu()
+    {
+        SetPresence("In the menus");
+    }
+
+    public static void SetRichPresencePlaying(GameGlobals.GameMode mode, GameGlobals.SkillLevel skill, int level)
+    {
+        SetPresence("Playing " + mode + " " + skill + " level " + level);
+    }
+
+    private static void SetPresence(string presence)
+    {
+        Debug.Log("Presence: " + presence);
+    }
+}

@@ -1,0 +1,86 @@
+// Stand-in for Steamworks.NET's handle types, enums and leaderboard callback structs.
+namespace Steamworks
+{
+    public struct CSteamID
+    {
+        public ulong m_SteamID;
+
+        public CSteamID(ulong id)
+        {
+            m_SteamID = id;
+        }
+    }
+
+    public struct SteamAPICall_t
+    {
+        public ulong m_SteamAPICall;
+
+        public SteamAPICall_t(ulong value)
+        {
+            m_SteamAPICall = value;
+        }
+    }
+
+    public struct SteamLeaderboard_t
+    {
+        public ulong m_SteamLeaderboard;
+
+        public SteamLeaderboard_t(ulong value)
+        {
+            m_SteamLeaderboard = value;
+        }
+    }
+
+    public struct SteamLeaderboardEntries_t
+    {
+        public ulong m_SteamLeaderboardEntries;
+
+        public SteamLeaderboardEntries_t(ulong value)
+        {
+            m_SteamLeaderboardEntries = value;
+        }
+    }
+
+    public enum ELeaderboardDataRequest
+    {
+        k_ELeaderboardDataRequestGlobal,
+        k_ELeaderboardDataRequestGlobalAroundUser,
+        k_ELeaderboardDataRequestFriends
+    }
+
+    public enum ELeaderboardUploadScoreMethod
+    {
+        k_ELeaderboardUploadScoreMethodKeepBest = 1,
+        k_ELeaderboardUploadScoreMethodForceUpdate = 2
+    }
+
+    public struct LeaderboardEntry_t
+    {
+        public CSteamID m_steamIDUser;
+        public int m_nGlobalRank;
+        public int m_nScore;
+    }
+
+    public struct LeaderboardFindResult_t
+    {
+        public SteamLeaderboard_t m_hSteamLeaderboard;
+        public byte m_bLeaderboardFound;
+    }
+
+    public struct LeaderboardScoreUploaded_t
+    {
+        public byte m_bSuccess;
+        public SteamLeaderboard_t m_hSteamLeaderboard;
+        public int m_nScore;
+        public byte m_bScoreChanged;
+        public int m_nGlobalRankNew;
+        public int m_nGlobalRankPrevious;
+    }
+
+    public struct LeaderboardScoresDownloaded_t
+    {
+        public SteamLeaderboard_t m_hSteamLeaderboard;
+        public SteamLeaderboardEntries_t m_hSteamLeaderboardEntries;
+        public int m_cEntryCount;
+    }
+}
