@@ -21,7 +21,11 @@ public static partial class Scenes
         EngineHost.RegisterScene("DemoSell", DemoSell);
         EngineHost.RegisterScene("CurrentLevel", () => Add<CurrentLevelLoader>(Obj("Loader")));
         EngineHost.RegisterScene("LevelComplete", () => Camera());
+        RegisterLevels();
     }
+
+    // The LevelNN scenes (LevelScenes.cs).
+    static partial void RegisterLevels();
 
     public static GameObject Obj(string name, GameObject parent = null, float x = 0f, float y = 0f, string tag = null)
     {
@@ -60,7 +64,7 @@ public static partial class Scenes
         return go;
     }
 
-    static void Camera()
+    public static void Camera()
     {
         Add<Camera>(Obj("Main Camera", tag: GameGlobals.GameObjectTags.MainCamera), c =>
         {
