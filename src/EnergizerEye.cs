@@ -207,9 +207,8 @@ public class EnergizerEye : MonoBehaviour {
 	// @Messages Sent from Armour.cs
 	void OnDestroyed () {
 		AnimateDestroyed ();
-		// Firing stays enabled after destruction; the eye only hides its sprite here and Update
-		// keeps running.
-		AllowFire = true;
+		// A destroyed eye stops firing.
+		AllowFire = false;
 	}
 
 	// Animates the destroyed state.

@@ -278,7 +278,7 @@ public class PythargControl : MonoBehaviour
     private void CheckDestroyedState()
     {
         // This counts segments that are already destroyed (null by Unity's check), not segments
-        // left. The head is included, but the total it is compared against is not.
+        // left. The head is included, so the total it is compared against adds one for it.
         int baseSegmentsRemaining = 0;
 
         for (int i = 0; i < NumberOfBodySegments; i++)
@@ -295,7 +295,7 @@ public class PythargControl : MonoBehaviour
         if (_head == null)
             baseSegmentsRemaining++;
 
-        if (baseSegmentsRemaining == TotalSegments)
+        if (baseSegmentsRemaining == TotalSegments + 1)
         {
             // The armour is marked directly because the pieces die on their own rather than
             // through hits on this object.

@@ -118,7 +118,7 @@ public class Spider : MonoBehaviour
         }
 
         float toLocationX = 0;
-        if (direction == HSGlobals.GameGlobals.HorizontalDirection.Left)
+        if (direction == HSGlobals.GameGlobals.HorizontalDirection.Right)
         {
             toLocationX = Random.Range(0, _gameWorld.maxBounds.x);
             // Targets closer than MinXMoveDistance to the centre are pushed out to it, so targets
@@ -168,7 +168,7 @@ public class Spider : MonoBehaviour
         }
 
         float toLocationY = 0;
-        if (direction == HSGlobals.GameGlobals.VerticalDirection.Down)
+        if (direction == HSGlobals.GameGlobals.VerticalDirection.Up)
         {
             toLocationY = Random.Range(0, _gameWorld.maxBounds.y);
             if (toLocationY < MinYMoveDistance)
