@@ -13,6 +13,7 @@ public static class Program
 {
     public static int Main(string[] args)
     {
+        if (args.Length > 0 && args[0] == "Leaderboard") return LeaderboardRun.Run(args.Skip(1));
         var positional = args.Where((a, i) => !a.StartsWith("--") && (i == 0 || args[i - 1] != "--frames")).ToList();
         int frameLimit = args.Contains("--frames") ? int.Parse(args[Array.IndexOf(args, "--frames") + 1]) : 600;
         string scene = positional.Count > 0 ? positional[0] : "Title";

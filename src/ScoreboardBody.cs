@@ -96,6 +96,7 @@ public class ScoreboardBody : MonoBehaviour
 
 	private void ShowLoading()
 	{
+		HideLoading();
 		_loadingTween = DOVirtual.DelayedCall(LoadingMessageDelay, () =>
 		{
 			_loading.SetActive(true);
