@@ -1,6 +1,7 @@
 // The host's scene builders: each creates only the objects, tags and components that the scene's
 // scripts look up, with blank placeholder art, and registers the prefabs they instantiate.
 using System;
+using System.Linq;
 using HSGlobals;
 using InControl;
 using UnityEngine;
@@ -15,7 +16,9 @@ public static partial class Scenes
     public static void Register()
     {
         Pad = InputManager.Devices[0];
+        _mixerFirst = false;
         EngineHost.RegisterScene("Title", Title);
+        EngineHost.RegisterScene("Mixer", () => { _mixerFirst = true; Title(); });
         EngineHost.RegisterScene("Help", Help);
         EngineHost.RegisterScene("Credits", Credits);
         EngineHost.RegisterScene("DemoSell", DemoSell);
@@ -73,10 +76,15 @@ public static partial class Scenes
         });
     }
 
-    static GameObject Menu(string name, MenuType type, float y, Type handler, params (string child, Option type, Option prev, Option next, Option left, Option right)[] options)
+    // The "Mixer" scene is the title with the mixer menu first: the main menu hides its Mixer option,
+    // so this is the way the host reaches the mixer menu. It lasts over the title's reloads.
+    static bool _mixerFirst;
+
+    // Options are placed in a column; a null label leaves the option without an OptionRender.
+    static GameObject Menu(string name, MenuType type, Type handler, params (string child, string label, Option type, Option prev, Option next, Option left, Option right)[] options)
     {
-        var menu = Obj(name, null, 0f, y);
-        Add<MenuSelector>(menu, m => { m.MenuType = type; m.YPosition = y; });
+        var menu = Obj(name);
+        Add<MenuSelector>(menu, m => m.MenuType = type);
         menu.AddComponent(handler);
         float optionY = 0f;
         foreach (var o in options)
@@ -91,14 +99,17 @@ public static partial class Scenes
                 a.LeftOption = o.left;
                 a.RightOption = o.right;
             });
-            Add<OptionRender>(option);
+            if (o.label != null)
+            {
+                Add<OptionRender>(option, r => r.Text = o.label);
+            }
         }
         return menu;
     }
 
     // An option linked up and down in a column; left and right go to the handler.
-    static (string, Option, Option, Option, Option, Option) Row(string child, Option type, Option prev, Option next) =>
-        (child, type, prev, next, type, type);
+    static (string, string, Option, Option, Option, Option, Option) Row(string child, string label, Option type, Option prev, Option next) =>
+        (child, label, type, prev, next, type, type);
 
     static void Title()
     {
@@ -108,48 +119,54 @@ public static partial class Scenes
         Add<ControllerManager>(manager);
         var prompt = Obj("InitialEngagementPrompt", manager);
         Add<InitialEngagementPrompt>(prompt, p => p._TitleManager = title);
-        Charset.Instance.GetStringAsSprite("press any button", out Rect _, GameGlobals.SortingLayers.Foreground, GameGlobals.GameLayers.HUD)
-            .transform.SetParent(prompt.transform, false);
+        if (InitialEngagementPrompt._firstLaunchOrRelaunch)
+        {
+            Charset.Instance.GetStringAsSprite("press any button", out Rect _, GameGlobals.SortingLayers.Foreground, GameGlobals.GameLayers.HUD)
+                .transform.SetParent(prompt.transform, false);
+        }
         Add<TitleLoader>(Obj(GameGlobals.GameObjectTags.HyperSentinelTitle, null, 0f, 300f), t => Art(t.gameObject, 64f));
 
-        // The main menu's handler lays out and links its ring itself; Profile and Kickstarter hang
-        // off Play to the right.
-        Menu("MenuMain", MenuType.Main, 0f, typeof(MainOptionsRun),
-            ("OptionPlay", Option.Play, Option.Play, Option.Play, Option.Play, Option.Profile),
-            ("OptionMixer", Option.Mixer, Option.Mixer, Option.Mixer, Option.Mixer, Option.Mixer),
-            ("OptionLeaderboards", Option.Leaderboards, Option.Leaderboards, Option.Leaderboards, Option.Leaderboards, Option.Leaderboards),
-            ("OptionSettings", Option.Options, Option.Options, Option.Options, Option.Options, Option.Options),
-            ("OptionHelp", Option.Tutorial, Option.Tutorial, Option.Tutorial, Option.Tutorial, Option.Tutorial),
-            ("OptionDLC", Option.DLC, Option.DLC, Option.DLC, Option.DLC, Option.DLC),
-            ("OptionQuit", Option.Quit, Option.Quit, Option.Quit, Option.Quit, Option.Quit),
-            ("OptionProfile", Option.Profile, Option.Profile, Option.Profile, Option.Play, Option.Kickstarter),
-            ("OptionKickstarter", Option.Kickstarter, Option.Kickstarter, Option.Kickstarter, Option.Profile, Option.Kickstarter));
+        // The main menu's handler lays out and links its ring itself; Profile and Kickstarter sit
+        // on Play's row, to its right.
+        var main = Menu("MenuMain", _mixerFirst ? MenuType.Mixer : MenuType.Main, typeof(MainOptionsRun),
+            ("OptionPlay", "play", Option.Play, Option.Play, Option.Play, Option.Play, Option.Profile),
+            ("OptionMixer", "mixer", Option.Mixer, Option.Mixer, Option.Mixer, Option.Mixer, Option.Mixer),
+            ("OptionLeaderboards", "leaderboards", Option.Leaderboards, Option.Leaderboards, Option.Leaderboards, Option.Leaderboards, Option.Leaderboards),
+            ("OptionSettings", "options", Option.Options, Option.Options, Option.Options, Option.Options, Option.Options),
+            ("OptionHelp", "help", Option.Tutorial, Option.Tutorial, Option.Tutorial, Option.Tutorial, Option.Tutorial),
+            ("OptionDLC", "store", Option.DLC, Option.DLC, Option.DLC, Option.DLC, Option.DLC),
+            ("OptionQuit", "quit", Option.Quit, Option.Quit, Option.Quit, Option.Quit, Option.Quit),
+            ("OptionProfile", "profile", Option.Profile, Option.Profile, Option.Profile, Option.Play, Option.Kickstarter),
+            ("OptionKickstarter", "kickstarter", Option.Kickstarter, Option.Kickstarter, Option.Kickstarter, Option.Profile, Option.Kickstarter));
+        main.transform.Find("OptionQuit").localPosition = new Vector3(-200f, -80f);
+        main.transform.Find("OptionProfile").localPosition = new Vector3(0f, 0f);
+        main.transform.Find("OptionKickstarter").localPosition = new Vector3(200f, 0f);
 
-        var missions = Menu("MenuMissionSelect", MenuType.MissionSelect, 0f, typeof(MissionSelectOptionsRun),
-            Row("OptionLevel", Option.LevelSelect, Option.Medals, Option.GameMode),
-            Row("OptionGameMode", Option.GameMode, Option.LevelSelect, Option.Skill),
-            Row("OptionSkill", Option.Skill, Option.GameMode, Option.MissionPlay),
-            Row("OptionMissionPlay", Option.MissionPlay, Option.Skill, Option.Medals),
-            Row("OptionMedals", Option.Medals, Option.MissionPlay, Option.LevelSelect));
+        var missions = Menu("MenuMissionSelect", MenuType.MissionSelect, typeof(MissionSelectOptionsRun),
+            Row("OptionLevel", "level", Option.LevelSelect, Option.Medals, Option.GameMode),
+            Row("OptionGameMode", "mode", Option.GameMode, Option.LevelSelect, Option.Skill),
+            Row("OptionSkill", "skill", Option.Skill, Option.GameMode, Option.MissionPlay),
+            Row("OptionMissionPlay", "play", Option.MissionPlay, Option.Skill, Option.Medals),
+            Row("OptionMedals", "medals", Option.Medals, Option.MissionPlay, Option.LevelSelect));
         Add<LevelSetting>(missions.transform.Find("OptionLevel").gameObject);
         Add<GameModeSetting>(missions.transform.Find("OptionGameMode").gameObject);
         Add<SkillSetting>(missions.transform.Find("OptionSkill").gameObject);
         var panel = Obj("MissionPanel", missions, 200f, 0f);
-        Add<MissionPanel>(panel, p => p.MissionPanelElementPrefab = MissionRowPrefab());
-        Add<MedalCompletionPanel>(Obj("MedalCompletion", panel, 0f, -180f));
-        Add<TotalCompletionPanel>(Obj("TotalCompletion", panel, 0f, -200f));
+        Add<MissionPanel>(panel, p => { p.MissionPanelElementPrefab = MissionRowPrefab(); p.RowSpacing = 20f; });
+        Add<MedalCompletionPanel>(Obj("MedalCompletion", panel, 0f, -250f));
+        Add<TotalCompletionPanel>(Obj("TotalCompletion", panel, 0f, -270f));
 
-        var mixer = Menu("MenuMixer", MenuType.Mixer, 0f, typeof(MixerOptionsRun),
-            Row("OptionMixerLevel", Option.MixerLevel, Option.MixerPlay, Option.MixerPlay),
-            Row("OptionMixerPlay", Option.MixerPlay, Option.MixerLevel, Option.MixerLevel));
+        var mixer = Menu("MenuMixer", _mixerFirst ? MenuType.Main : MenuType.Mixer, typeof(MixerOptionsRun),
+            Row("OptionMixerLevel", "level", Option.MixerLevel, Option.MixerPlay, Option.MixerPlay),
+            Row("OptionMixerPlay", "play", Option.MixerPlay, Option.MixerLevel, Option.MixerLevel));
         Add<LevelSetting>(mixer.transform.Find("OptionMixerLevel").gameObject);
 
-        var settings = Menu("MenuSettings", MenuType.Settings, 0f, typeof(SettingsOptionsRun),
-            Row("OptionGraphics", Option.Graphics, Option.Credits, Option.Music),
-            Row("OptionMusic", Option.Music, Option.Graphics, Option.Sound),
-            Row("OptionSound", Option.Sound, Option.Music, Option.Controls),
-            Row("OptionControls", Option.Controls, Option.Sound, Option.Credits),
-            Row("OptionCredits", Option.Credits, Option.Controls, Option.Graphics));
+        var settings = Menu("MenuSettings", MenuType.Settings, typeof(SettingsOptionsRun),
+            Row("OptionGraphics", "graphics", Option.Graphics, Option.Credits, Option.Music),
+            Row("OptionMusic", "music", Option.Music, Option.Graphics, Option.Sound),
+            Row("OptionSound", "sound", Option.Sound, Option.Music, Option.Controls),
+            Row("OptionControls", "controls", Option.Controls, Option.Sound, Option.Credits),
+            Row("OptionCredits", "credits", Option.Credits, Option.Controls, Option.Graphics));
         Add<GraphicsSetting>(settings.transform.Find("OptionGraphics").gameObject);
         Add<MusicSetting>(settings.transform.Find("OptionMusic").gameObject);
         Add<SoundSetting>(settings.transform.Find("OptionSound").gameObject);
@@ -158,27 +175,31 @@ public static partial class Scenes
         Add<MenuSelector>(controls, m => m.MenuType = MenuType.Controls);
         Add<ImagePrompt>(Obj("FirePrompt", controls, 0f, -40f), p => p.PromptText = "fire");
 
-        var medals = Menu("MenuMedalInfo", MenuType.MedalInfo, 0f, typeof(MedalInfoOptionsRun),
-            Row("OptionMedalLevel", Option.MedalInfoLevelSelect, Option.MedalInfoMedalSelect5, Option.MedalInfoMedalSelect1),
-            Row("OptionMedal1", Option.MedalInfoMedalSelect1, Option.MedalInfoLevelSelect, Option.MedalInfoMedalSelect2),
-            Row("OptionMedal2", Option.MedalInfoMedalSelect2, Option.MedalInfoMedalSelect1, Option.MedalInfoMedalSelect3),
-            Row("OptionMedal3", Option.MedalInfoMedalSelect3, Option.MedalInfoMedalSelect2, Option.MedalInfoMedalSelect4),
-            Row("OptionMedal4", Option.MedalInfoMedalSelect4, Option.MedalInfoMedalSelect3, Option.MedalInfoMedalSelect5),
-            Row("OptionMedal5", Option.MedalInfoMedalSelect5, Option.MedalInfoMedalSelect4, Option.MedalInfoLevelSelect));
+        var medals = Menu("MenuMedalInfo", MenuType.MedalInfo, typeof(MedalInfoOptionsRun),
+            Row("OptionMedalLevel", "level", Option.MedalInfoLevelSelect, Option.MedalInfoMedalSelect5, Option.MedalInfoMedalSelect1),
+            Row("OptionMedal1", null, Option.MedalInfoMedalSelect1, Option.MedalInfoLevelSelect, Option.MedalInfoMedalSelect2),
+            Row("OptionMedal2", null, Option.MedalInfoMedalSelect2, Option.MedalInfoMedalSelect1, Option.MedalInfoMedalSelect3),
+            Row("OptionMedal3", null, Option.MedalInfoMedalSelect3, Option.MedalInfoMedalSelect2, Option.MedalInfoMedalSelect4),
+            Row("OptionMedal4", null, Option.MedalInfoMedalSelect4, Option.MedalInfoMedalSelect3, Option.MedalInfoMedalSelect5),
+            Row("OptionMedal5", null, Option.MedalInfoMedalSelect5, Option.MedalInfoMedalSelect4, Option.MedalInfoLevelSelect));
         Add<MedalLevelSetting>(medals.transform.Find("OptionMedalLevel").gameObject);
+        var icons = new SpriteRenderer[6];
+        var complete = new Sprite[6];
         for (int i = 1; i <= 5; i++)
         {
             var option = medals.transform.Find("OptionMedal" + i).gameObject;
             int medal = i;
-            Add<MedalTypeSetting>(option, m => { m.MedalNumber = medal; m.MedalComplete = Blank(); m.MedalIncomplete = Blank(); });
-            Art(Obj("MenuOption", option));
+            complete[i] = Blank();
+            Add<MedalTypeSetting>(option, m => { m.MedalNumber = medal; m.MedalComplete = complete[medal]; m.MedalIncomplete = Blank(); });
+            icons[i] = Art(Obj("MenuOption", option));
         }
+        Add<Watch>(medals, w => w.Show = () => "Medals shown complete:" + string.Concat(Enumerable.Range(1, 5).Select(m => icons[m].sprite == complete[m] ? " " + m : "")));
         var info = Obj("MedalInfoPanel", medals, 200f, 0f);
         Art(Obj("Background", info), 128f);
-        Art(Obj("MissionElementMedal", info)).gameObject.AddComponent<MissionElementMedal>();
+        Art(Obj("MissionElementMedal", info, 0f, 70f)).gameObject.AddComponent<MissionElementMedal>();
         Add<MedalTitle>(Obj("MedalTitle", info, 0f, 40f));
-        Add<MedalDescription>(Obj("MedalDescription", info, 0f, 0f));
-        Add<MedalInfoPanel>(info);
+        Add<MedalDescription>(Obj("MedalDescription", info), d => d.LineLength = 24);
+        Add<MedalInfoPanel>(info, p => p.ShowTitle = true);
     }
 
     // One mission-list row: level name, medal stars and the three mode pips.
@@ -186,9 +207,10 @@ public static partial class Scenes
     {
         Obj("Level", row, -60f, 0f);
         Obj("Medals", row, 0f, 0f);
+        float x = 60f;
         foreach (string pip in new[] { "ArcadeMode", "SurgeMode", "BossMode" })
         {
-            Art(Obj(pip, row, 60f, 0f), 8f);
+            Art(Obj(pip, row, x += 12f, 0f), 8f);
         }
         Add<MissionPanelElement>(row, e =>
         {
@@ -197,9 +219,11 @@ public static partial class Scenes
         });
     });
 
+    // Help and Credits load the texts themselves, as the title would have, for runs that start there.
     static void Help()
     {
         Camera();
+        SceneUtils.LoadLocalizations();
         var loader = Obj("ControlsSceneLoader");
         foreach (var (name, text, y) in new[] { ("FirePrompt", "fire", 40f), ("BoostPrompt", "boost", 0f), ("PausePrompt", "pause", -40f) })
         {
@@ -211,6 +235,7 @@ public static partial class Scenes
     static void Credits()
     {
         Camera();
+        SceneUtils.LoadLocalizations();
         var roller = Obj("Roller");
         Add<RectTransform>(roller);
         float y = 0f;
@@ -223,13 +248,14 @@ public static partial class Scenes
         Add<ImagePrompt>(Obj("BackPrompt", credits, 0f, -480f), p => p.PromptText = "back");
         Add<CreditSceneControls>(credits);
         Add<CreditSceneLoader>(credits);
-        Add<CreditRoller>(credits);
+        Add<CreditRoller>(credits, r => { r.defaultScrollSpeed = 60f; r.highScrollSpeed = 240f; });
+        Add<Watch>(roller, w => w.Show = () => "Credits rolled to y " + (int)(roller.transform.localPosition.y / 100f) * 100);
     }
 
     static void DemoSell()
     {
         Camera();
-        Add<DemoSellScreenControl>(Obj("DemoSell"), d =>
+        var demoSell = Add<DemoSellScreenControl>(Obj("DemoSell"), d =>
         {
             d._rawImage = Add<RawImage>(Obj("Image"));
             d._demoSellEnglish = new Texture2D(960, 540) { name = "DemoSell-English" };
@@ -239,5 +265,22 @@ public static partial class Scenes
             d._demoSellItalian = new Texture2D(960, 540) { name = "DemoSell-Italian" };
             d._demoSellPortuguese = new Texture2D(960, 540) { name = "DemoSell-Portuguese" };
         });
+        Add<Watch>(demoSell.gameObject, w => w.Show = () => "DemoSell shows " + demoSell._rawImage.texture?.name);
+    }
+}
+
+// Logs what a scene shows that is not text (a picture, a scroll position) whenever it changes.
+public class Watch : MonoBehaviour
+{
+    public Func<string> Show;
+    private string _last;
+
+    void LateUpdate()
+    {
+        string shown = Show();
+        if (shown != _last)
+        {
+            Debug.Log(_last = shown);
+        }
     }
 }

@@ -55,10 +55,11 @@ public class MenuSelector : MonoBehaviour
         }
     }
 
-    // The panel's place in the scene is where it shows; TitleManager parks it off-screen.
+    // The panel's place in the scene is where it shows; it waits off-screen until selected.
     void Awake()
     {
         _viewX = transform.localPosition.x;
+        Slide(OffScreen(), false, () => { });
     }
 
     void Start()
@@ -66,11 +67,17 @@ public class MenuSelector : MonoBehaviour
         _actions = new MenuActions();
     }
 
+    // Input waits while a scene fade runs; a panel without options (the controls page) only goes back.
     void Update()
     {
         _actions.Device = PlatformUserManager.GetActiveInputDevice();
-        if (!_inView || Time.frameCount < _inputFrame || GameGlobals.IsSystemPromptDisplayed)
+        if (!_inView || Time.frameCount < _inputFrame || GameGlobals.IsSystemPromptDisplayed || SceneFader.Instance.Fading())
         {
+            return;
+        }
+        if (_actions.Back.WasPressed)
+        {
+            Back();
             return;
         }
         if (_focused == null || !_focused.gameObject.activeSelf)
@@ -84,11 +91,7 @@ public class MenuSelector : MonoBehaviour
 
         if (_actions.Run.WasPressed)
         {
-            Send("OptionRun", _focused.OptionType);
-        }
-        else if (_actions.Back.WasPressed)
-        {
-            Back();
+            Change("OptionRun");
         }
         else if (_actions.Up.WasPressed)
         {
@@ -108,11 +111,11 @@ public class MenuSelector : MonoBehaviour
         }
         else if (_actions.Left.WasPressed && !Move(o => o.LeftOption))
         {
-            Send("OptionLeft", _focused.OptionType);
+            Change("OptionLeft");
         }
         else if (_actions.Right.WasPressed && !Move(o => o.RightOption))
         {
-            Send("OptionRight", _focused.OptionType);
+            Change("OptionRight");
         }
     }
 
@@ -141,14 +144,13 @@ public class MenuSelector : MonoBehaviour
         return option != null ? option.gameObject : null;
     }
 
-    // Back returns to the menu this one was swapped from, saving the settings changed here.
+    // Back returns to the menu this one was swapped from.
     private void Back()
     {
         if (_previousMenu == null)
         {
             return;
         }
-        PlayerSettingManager.Instance.Save(GameGlobals.PlayerNumber);
 
         GameObject title = GameObject.Find(GameGlobals.GameObjectTags.HyperSentinelTitle);
         TitleLoader titleLoader = title != null ? title.GetComponent<TitleLoader>() : null;
@@ -183,7 +185,12 @@ public class MenuSelector : MonoBehaviour
         {
             Send("OptionDefocus", _focused.OptionType);
         }
-        Slide(-(CameraHelper.SceneCameraBounds.size.x * 0.5f) + OffScreenX, animate, () => { });
+        Slide(OffScreen(), animate, () => { });
+    }
+
+    private static float OffScreen()
+    {
+        return -(CameraHelper.SceneCameraBounds.size.x * 0.5f) + OffScreenX;
     }
 
     // Runs on unscaled time, so menus also slide while the game is paused.
@@ -261,6 +268,13 @@ public class MenuSelector : MonoBehaviour
             }
         }
         return null;
+    }
+
+    // Runs the focused option's action and saves at once whatever it changed.
+    private void Change(string method)
+    {
+        Send(method, _focused.OptionType);
+        PlayerSettingManager.Instance.Save(GameGlobals.PlayerNumber);
     }
 
     private void Send(string method, GameGlobals.MenuOptionType optionType)

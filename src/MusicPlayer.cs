@@ -44,12 +44,14 @@ public class MusicPlayer : MonoBehaviour
     {
         KillFade();
         _source.Stop();
+        Debug.Log("Music stopped");
     }
 
     // Runs on unscaled time, so fades still play while the game is paused.
     public void FadeToVolume(float volume, float duration)
     {
         KillFade();
+        Debug.Log("Music fades to " + volume);
         if (duration <= 0f)
         {
             _volume = volume;
@@ -62,6 +64,7 @@ public class MusicPlayer : MonoBehaviour
     public void PlayerChangedVolume()
     {
         ApplyVolume();
+        Debug.Log("Music volume: " + _source.volume);
     }
 
     private static VolumeLevel Setting()

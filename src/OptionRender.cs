@@ -1,7 +1,8 @@
 using HSGlobals;
 using UnityEngine;
 
-// Draws a menu option's label, its left edge at the option's origin.
+// Draws a menu option's label, ending just left of the option's origin; its value (if any) starts
+// right of the origin.
 public class OptionRender : MonoBehaviour
 {
     // Empty draws the option type's name.
@@ -31,7 +32,11 @@ public class OptionRender : MonoBehaviour
         Rect rect;
         _text = Charset.Instance.GetStringAsSprite(label, out rect, GameGlobals.SortingLayers.HUDElement, GameGlobals.GameLayers.HUD);
         _text.transform.parent = transform;
-        _text.transform.localPosition = new Vector3(rect.width * 0.5f, 0f);
+        _text.transform.localPosition = new Vector3(-rect.width * 0.5f - 8f, 0f);
         Charset.ColourCharSetSprite(_text, disabled ? ColourHelper.GrayColour : ColourHelper.WhiteColour);
+        if (disabled)
+        {
+            _text.name += " (disabled)";
+        }
     }
 }

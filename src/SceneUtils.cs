@@ -43,7 +43,10 @@ public static class SceneUtils
     public static void CancelSystemPrompt()
     {
         if (_prompt != null)
+        {
+            Debug.Log("SystemPrompt cancelled");
             Object.Destroy(_prompt);
+        }
         _prompt = null;
         GameGlobals.IsSystemPromptDisplayed = false;
     }
