@@ -48,6 +48,7 @@ public class EnergyGauge : MonoBehaviour
             Player.CurrentLevelAggregates.NoOfTimesInRedHealth++;
         }
         _shownEnergy = energy;
+        Debug.Log("Energy: " + energy);
 
         if (_energySprite != null)
         {

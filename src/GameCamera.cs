@@ -118,6 +118,7 @@ public class GameCamera : MonoBehaviour
         }
 
         _flying = true;
+        Debug.Log("Camera flies through x " + string.Join(", ", points.ConvertAll(p => p.x.ToString("0"))));
         _flySequence = DOTween.Sequence();
         _flySequence.AppendInterval(startDelay);
         for (int i = 0; i < points.Count; i++)

@@ -49,5 +49,6 @@ public class GameOverHandler : MonoBehaviour
         }
 
         PlayerSettingManager.Instance.Save(GameGlobals.PlayerNumber);
+        Debug.Log("Saved, hi-score " + player.HiScore);
     }
 }

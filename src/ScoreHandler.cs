@@ -41,7 +41,9 @@ public class ScoreHandler : MonoBehaviour
     public void UpdateScore(int points, bool applyMultiplier = true)
     {
         PlayerSettings player = PlayerSettingManager.Instance.Player(GameGlobals.PlayerNumber);
-        _score += applyMultiplier ? player.CurrentMultiplier.MultiplyScore(points) : points;
+        int added = applyMultiplier ? player.CurrentMultiplier.MultiplyScore(points) : points;
+        _score += added;
+        Debug.Log("Score: " + (applyMultiplier ? points + " x" + player.CurrentMultiplier.MultiplierValue + " = " : "") + added + ", total " + _score);
 
         if (_score > player.HiScore)
         {

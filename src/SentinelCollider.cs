@@ -101,6 +101,7 @@ public class SentinelCollider : MonoBehaviour
             return;
         }
 
+        Debug.Log("Sentinel hit by " + hit.name);
         TakeDamage(damage);
     }
 

@@ -32,6 +32,7 @@ public class SentinelWarp : MonoBehaviour
     /// </summary>
     public void AnimateWarpIn()
     {
+        Debug.Log("Sentinel warps in");
         _renderer.enabled = true;
         SpriteHelper.SetAlpha(_renderer, 0f);
         transform.localScale = new Vector3(4f, 0.25f, 1f);
@@ -51,6 +52,7 @@ public class SentinelWarp : MonoBehaviour
         // The streak is as long as the jump, up to twelve ship lengths.
         float width = Mathf.Max(1f, _renderer.bounds.size.x / Mathf.Abs(transform.localScale.x));
         float stretch = Mathf.Clamp(distance / width, 1f, 12f);
+        Debug.Log("Sentinel warps out");
 
         _warpSequence = DOTween.Sequence();
         _warpSequence.Append(transform.DOScaleX(stretch, duration));

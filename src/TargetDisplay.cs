@@ -54,6 +54,7 @@ public class TargetDisplay : MonoBehaviour
             && _gameplayManager.CurrentState == GameplayManager.GameplayState.Targets)
         {
             _targetHandler.TargetDestroyed();
+            Debug.Log("Ground target destroyed, " + _targetHandler.TargetsRemaining + " left");
         }
     }
 }

@@ -1,0 +1,158 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using HSGlobals;
+using UnityEngine;
+using Xunit;
+
+// Level01 played through the example's scene builder and host, as `dotnet run --project example`
+// plays it.
+public class LevelTests
+{
+    // Shoots the three ground targets (climbing, boosting across the world's edge, diving), then
+    // turns back and climbs to the boss and shoots it.
+    const string LevelScript = "330-2200:Space 420-435:UpArrow 440-560:RightArrow 525-556:DownArrow 1160-1175:LeftArrow 1180-1195:UpArrow";
+    // Two shots at the first target, then turns back and forth in its guns' and enemies' way.
+    const string GameOverScript = "330-340:Space 380-395:LeftArrow 500-515:RightArrow 620-635:LeftArrow 740-755:RightArrow 860-875:LeftArrow 980-995:RightArrow 1100-1115:LeftArrow";
+
+    static PlayerSettings Player => PlayerSettingManager.Instance.Player(GameGlobals.PlayerNumber);
+
+    // Plays Level01 from fresh saved settings and returns the log.
+    static List<string> Play(string script, int frames, Action<PlayerSettings> setUp = null)
+    {
+        var log = new List<string>();
+        EngineHost.Reset();
+        Application.persistentDataPath = Directory.CreateTempSubdirectory().FullName;
+        PlayerSettingManager.Instance.Load(GameGlobals.PlayerNumber, null);
+        GameGlobals.IsSystemPromptDisplayed = false;
+        setUp?.Invoke(Player);
+        Action<string> hostLog = EngineHost.Log;
+        EngineHost.Log = log.Add;
+        try
+        {
+            new Host(script).Run("Level01", frames);
+        }
+        finally
+        {
+            EngineHost.Log = hostLog;
+        }
+        return log;
+    }
+
+    // Each part is found in a later line than the one before.
+    static void InOrder(List<string> log, params string[] parts)
+    {
+        int at = 0;
+        foreach (string part in parts)
+        {
+            at = log.FindIndex(at, line => line.Contains(part));
+            Assert.True(at >= 0, "Not found in order: " + part);
+        }
+    }
+
+    [Fact]
+    public void LevelStartsWithCardBannerAndWarpIn()
+    {
+        var log = Play("", 340);
+
+        InOrder(log, "Music: MusicGameplay01", "drew Text: 1A", "drew Text: DESTROY GROUND TARGETS", "Sentinel warps in", "Play state: Targets");
+    }
+
+    [Fact]
+    public void ShipTurnsClimbsDivesAndBoostsAcrossTheWrappingWorld()
+    {
+        var log = Play("330-480:RightArrow 360-375:UpArrow 400-415:DownArrow 500-515:LeftArrow", 540);
+
+        InOrder(log, "Ship: Right, boosting at", "Ship: Right, climbing, boosting", "Ship: Right, diving, boosting",
+            "Ship: Right, boosting at (-800, 0), camera x -800", "Ship: Left at");
+        Transform ship = GameObject.FindGameObjectWithTag(GameGlobals.GameObjectTags.Sentinel).transform;
+        Assert.Equal(ship.position.x, Camera.main.transform.position.x);
+    }
+
+    [Fact]
+    public void ShotsDestroyGroundTargetsAndScoreThroughTheMultiplier()
+    {
+        var log = Play(LevelScript, 520);
+
+        InOrder(log, "Ground target destroyed, 2 left", "Score: 10 x32 = 320", "Ground target destroyed, 1 left");
+        Assert.True(GameObject.Find("GroundTarget2").GetComponent<Armour>().destroyed);
+    }
+
+    [Fact]
+    public void BossBattleEndsInTheDestructSequenceAndUnlocksTheNextLevel()
+    {
+        var log = Play(LevelScript, 2200);
+
+        InOrder(log, "Ground target destroyed, 0 left", "Boss Intro", "drew Text: GUARDIAN DETECTED", "Music: MusicBoss01",
+            "Camera flies through x -550", "Play state: BossBattle", "Boss Destroyed", "Time scale: 0.5", "Sentinel warps out",
+            "Play state: DestructSequence", "Level 1 completed in Arcade Normal", "Scene loaded: LevelComplete");
+        PlayerSettingManager.Instance.Load(GameGlobals.PlayerNumber, null);
+        Assert.True(Player.MissionRecords.ArcadeMissionData(GameGlobals.SkillLevel.Normal)[1].IsUnlocked);
+    }
+
+    [Fact]
+    public void HitsTakeEnergyUntilGameOverSavesTheHiScoreAndReturnsToTitle()
+    {
+        var log = Play(GameOverScript, 1700);
+
+        InOrder(log, "Sentinel hit by", "Energy: 9", "Energy: 0", "Play state: GameOver", "Saved, hi-score 2", "drew Text: GAME OVER", "Scene loaded: Title");
+        PlayerSettingManager.Instance.Load(GameGlobals.PlayerNumber, null);
+        Assert.Equal(2, Player.HiScore);
+    }
+
+    [Fact]
+    public void PauseStopsTimeUntilResumed()
+    {
+        var log = Play("400:P 480:Return", 560);
+
+        InOrder(log, "Time scale: 0", "drew Text: PAUSED", "Time scale: 1");
+        // The level timer leaves out the 80 paused frames.
+        Assert.Equal((559 - 80) / 60f, Player.CurrentTimer, 3);
+    }
+
+    [Fact]
+    public void HudTimerCountsFromTheLevelStartAndTimesTheGameEvents()
+    {
+        // The previous level's 2:05 is not shown.
+        var log = Play("330-345:Space", 400, player => player.CurrentTimer = 125f);
+
+        Assert.DoesNotContain("[1] drew Text: 05", log);
+        InOrder(log, "[1] drew Text: 00", "GameEvent: Multiplier 1 t=5.7", "[361] drew Text: 06");
+        Assert.Equal(399 / 60f, Player.CurrentTimer, 3);
+        Assert.Equal(Player.CurrentTimer, GameGlobals.gameEvent.TimeProvider.Time());
+    }
+
+    [Fact]
+    public void PooledEnemyComesBackReset()
+    {
+        Play("", 1);
+        PoolBuilder pool = GameObject.Find("SurgePooler").GetComponent<PoolBuilder>();
+        GameObject horde = pool.GetObjectFromPool();
+        horde.GetComponent<Horde>().Run();
+        Armour armour = horde.GetComponent<Armour>();
+
+        armour.TakeDamage(1);
+
+        Assert.False(horde.activeSelf);
+        Assert.Same(horde, pool.GetObjectFromPool());
+        Assert.False(armour.destroyed);
+        Assert.True(horde.GetComponent<Collider2D>().enabled);
+    }
+
+    [Fact]
+    public void ShipShotDamagesTheArmourItOverlaps()
+    {
+        Play("", 340);
+        GameObject ship = GameObject.FindGameObjectWithTag(GameGlobals.GameObjectTags.Sentinel);
+        var block = new GameObject("Block");
+        block.transform.position = ship.transform.position + new Vector3(60f, 0f, 0f);
+        block.AddComponent<BoxCollider2D>().size = new Vector2(16f, 16f);
+        Armour armour = block.AddComponent<Armour>();
+        armour._HitsToKill = 3;
+
+        ship.GetComponent<WeaponControl>().Fire();
+        EngineHost.Step(10);
+
+        Assert.Equal(1, armour.damageLevel);
+    }
+}
