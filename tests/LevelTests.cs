@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using HSGlobals;
 using UnityEngine;
 using Xunit;
@@ -15,40 +14,12 @@ public class LevelTests
     // Two shots at the first target, then turns back and forth in its guns' and enemies' way.
     const string GameOverScript = "330-340:Space 380-395:LeftArrow 500-515:RightArrow 620-635:LeftArrow 740-755:RightArrow 860-875:LeftArrow 980-995:RightArrow 1100-1115:LeftArrow";
 
-    static PlayerSettings Player => PlayerSettingManager.Instance.Player(GameGlobals.PlayerNumber);
+    static PlayerSettings Player => TestGame.Player;
 
-    // Plays Level01 from fresh saved settings and returns the log.
-    static List<string> Play(string script, int frames, Action<PlayerSettings> setUp = null)
-    {
-        var log = new List<string>();
-        EngineHost.Reset();
-        Application.persistentDataPath = Directory.CreateTempSubdirectory().FullName;
-        PlayerSettingManager.Instance.Load(GameGlobals.PlayerNumber, null);
-        GameGlobals.IsSystemPromptDisplayed = false;
-        setUp?.Invoke(Player);
-        Action<string> hostLog = EngineHost.Log;
-        EngineHost.Log = log.Add;
-        try
-        {
-            new Host(script).Run("Level01", frames);
-        }
-        finally
-        {
-            EngineHost.Log = hostLog;
-        }
-        return log;
-    }
+    static List<string> Play(string script, int frames, Action<PlayerSettings> setUp = null) =>
+        TestGame.Run("Level01", script, frames, setUp);
 
-    // Each part is found in a later line than the one before.
-    static void InOrder(List<string> log, params string[] parts)
-    {
-        int at = 0;
-        foreach (string part in parts)
-        {
-            at = log.FindIndex(at, line => line.Contains(part));
-            Assert.True(at >= 0, "Not found in order: " + part);
-        }
-    }
+    static void InOrder(List<string> log, params string[] parts) => TestGame.InOrder(log, parts);
 
     [Fact]
     public void LevelStartsWithCardBannerAndWarpIn()
