@@ -1,7 +1,7 @@
 using UnityEngine;
 using HSGlobals;
 
-// What the player is doing, as shown to friends; here it goes to the log.
+// Stand-in for the platform's rich presence (what the player is doing, as shown to friends): it goes to the log.
 public static class SocialPresence
 {
     public static void SetRichPresenceInMenu()
