@@ -80,6 +80,12 @@ public static partial class Scenes
         }
         var droid = Prefab("Powerdroid", d => { Art(d, 8f); Box(d, 8f, 8f); d.AddComponent<Powerdroid>(); }).GetComponent<Powerdroid>();
 
+        // The world comes first: the scripts that read its bounds in their Start run after its own.
+        var world = Obj("GameWorld");
+        Obj("LevelBoundaryLeft", world, -halfWidth);
+        Obj("LevelBoundaryRight", world, halfWidth);
+        Add<GameWorld>(world, w => w.VerticalBounds = WorldHeight);
+
         var game = Obj("Game", tag: GameGlobals.GameObjectTags.Game);
         var manager = Add<GameplayManager>(game, g =>
         {
@@ -127,11 +133,6 @@ public static partial class Scenes
         ship.AddComponent<SentinelCollider>();
         Add<WeaponControl>(ship, w => w._ShotPrefab = Prefab("SentinelShot", s => { Art(s, 4f); Box(s, 12f, 3f); }));
 
-        var world = Obj("GameWorld");
-        Obj("LevelBoundaryLeft", world, -halfWidth);
-        Obj("LevelBoundaryRight", world, halfWidth);
-        Add<GameWorld>(world, w => w.VerticalBounds = WorldHeight);
-
         // Ground targets stand evenly across the world at three heights, each with a gun.
         var destroyer = Obj("Destroyer", tag: GameGlobals.GameObjectTags.Destroyer);
         Art(Obj("Hull", destroyer, 0f, -WorldHeight - 10f), 64f);
@@ -148,6 +149,7 @@ public static partial class Scenes
         var light = Obj("SceneLight", tag: GameGlobals.GameObjectTags.SceneLight);
         light.AddComponent<Light>();
         light.AddComponent<SceneLight>();
+        AddSurge(level, game);
     }
 
     static void Box(GameObject go, float width, float height) =>

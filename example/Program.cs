@@ -1,11 +1,13 @@
 // The host's part: builds the scenes the game loads, feeds an input script and runs frames.
-// Usage: dotnet run --project example -- [Scene] ["input script"] [--frames N]
+// Usage: dotnet run --project example -- [Scene] ["input script"] [--frames N] [--mode Horde] [--mixer]
 // Input script: space-separated steps; "F:Name" taps Name at frame F (held three frames), "F-G:Name"
 // holds it from frame F to G. Name is an InControl Key (Space, DownArrow, Z...), a device control
-// (Action1, DPadDown, Start...) or a host command (detach, attach).
+// (Action1, DPadDown, Start...) or a host command (detach, attach, or a surge command:
+// mixer:Call:viewer, waveclear, alienoidsurge; see Scenes.SurgeCommand).
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using HSGlobals;
 using InControl;
 using UnityEngine;
 
@@ -14,9 +16,13 @@ public static class Program
     public static int Main(string[] args)
     {
         if (args.Length > 0 && args[0] == "Leaderboard") return LeaderboardRun.Run(args.Skip(1));
-        var positional = args.Where((a, i) => !a.StartsWith("--") && (i == 0 || args[i - 1] != "--frames")).ToList();
+        var positional = args.Where((a, i) => !a.StartsWith("--") && (i == 0 || args[i - 1] != "--frames" && args[i - 1] != "--mode")).ToList();
         int frameLimit = args.Contains("--frames") ? int.Parse(args[Array.IndexOf(args, "--frames") + 1]) : 600;
         string scene = positional.Count > 0 ? positional[0] : "Title";
+        // The mode as the mission menu sets it, or a mixer game as the mixer menu starts it.
+        PlayerSettings player = PlayerSettingManager.Instance.Player(GameGlobals.PlayerNumber);
+        if (args.Contains("--mode")) player.SetGameMode(Enum.Parse<GameGlobals.GameMode>(args[Array.IndexOf(args, "--mode") + 1]));
+        if (args.Contains("--mixer")) player.StartNewMixerGame(int.TryParse(scene.Replace("Level", ""), out int level) ? level : player.CurrentLevel);
         var host = new Host(positional.Count > 1 ? positional[1] : "");
         int frames = host.Run(scene, frameLimit);
         Console.WriteLine($"Stopped after {frames} frames{(EngineHost.QuitRequested ? " (quit)" : "")}. Active objects:");
@@ -70,6 +76,10 @@ public class Host
         {
             if (frame == from && name == "detach") InputManager.DetachDevice(Scenes.Pad);
             else if (frame == from && name == "attach") InputManager.AttachDevice(Scenes.Pad);
+            else if (name.StartsWith("mixer:") || name == "waveclear" || name == "alienoidsurge")
+            {
+                if (frame == from) Scenes.SurgeCommand(name);
+            }
             else if (frame >= from && frame <= to + 1 && name != "detach" && name != "attach")
             {
                 Set(name, frame <= to);

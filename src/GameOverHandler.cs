@@ -45,6 +45,7 @@ public class GameOverHandler : MonoBehaviour
             if (seconds > player.GetBestSurvivalTime(player.GameMode, player.CurrentLevel, player.SkillLevel))
             {
                 player.SetBestSurvivalTime(player.GameMode, player.CurrentLevel, player.SkillLevel, seconds);
+                Debug.Log("Best survival time " + seconds + " s");
             }
         }
 

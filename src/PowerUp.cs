@@ -4,7 +4,7 @@ using HSGlobals;
 
 // A pickup the ship collects by touching it; Kind says what it gives. A bouncing one falls and
 // bounces within the world's height; a timed one vanishes uncollected.
-public class PowerUp : MonoBehaviour, IPowerUpBehaviour
+public class PowerUp : MonoBehaviour, IPowerUpBehaviour, IMixerTaggable
 {
     public enum PowerUpKind { Score, Energy, Invincible, SmartBomb }
 
@@ -24,6 +24,8 @@ public class PowerUp : MonoBehaviour, IPowerUpBehaviour
     private float _spawnTime;
     private float _timeoutTime;
     private bool _collected;
+
+    public HyperSentinel.Mixer.MixerPlayerStat PlayerStat { get; set; }
 
     public void SetBouncingScore200()
     {

@@ -32,10 +32,14 @@ public class PowerUpManager : MonoBehaviour
         Drop(PowerUpSmartBomb, source.transform.position);
     }
 
-    // A viewer's gift to the host; the pickup carries no tag.
+    // A viewer's gift to the host, tagged with the viewer.
     public void DropPowerUpByPrefab(GameObject prefab, MixerPlayerStat player)
     {
-        Drop(prefab, AheadOfSentinel());
+        PowerUp powerUp = Drop(prefab, AheadOfSentinel());
+        if (powerUp != null)
+        {
+            powerUp.PlayerStat = player;
+        }
     }
 
     void Awake()
@@ -44,16 +48,17 @@ public class PowerUpManager : MonoBehaviour
         _gameWorld = FindObjectOfType<GameWorld>();
     }
 
-    private void Drop(GameObject prefab, Vector3 position)
+    private PowerUp Drop(GameObject prefab, Vector3 position)
     {
         if (prefab == null)
         {
-            return;
+            return null;
         }
         PowerUp powerUp = Instantiate(prefab, position, Quaternion.identity).GetComponent<PowerUp>();
         powerUp.AllowCollectionDelay = 0.5f;
         powerUp.SetTimeout(Timeout);
         powerUp.GetComponent<IPowerUpBehaviour>().Animate();
+        return powerUp;
     }
 
     // Up to half a camera width ahead of the ship, at any height, inside the world.

@@ -32,7 +32,8 @@ public class ScoreHandler : MonoBehaviour
 
     void Start()
     {
-        DrawScore(_score);
+        // A mixer game shows the host's score from the start.
+        DrawScore(_gameplayManager != null && _gameplayManager.IsMixerOn ? _gameplayManager.MixerHostStat.Score : _score);
     }
 
     /// <summary>
