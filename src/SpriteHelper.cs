@@ -49,11 +49,15 @@ public static class SpriteHelper
         r.transform.DOScale(fadeIn ? scale : 0f, duration);
     }
 
+    // The parts below it fade in too: a boss is hidden whole (SetAlpha with children) before it enters.
     public static void AnimateFadeInFromScale(SpriteRenderer r, float duration, float fromScale)
     {
-        SetAlpha(r, 0f);
+        SetAlpha(r, 0f, true);
         r.transform.localScale = new Vector3(fromScale, fromScale, fromScale);
-        r.DOFade(1f, duration);
+        foreach (SpriteRenderer each in r.GetComponentsInChildren<SpriteRenderer>())
+        {
+            each.DOFade(1f, duration);
+        }
         r.transform.DOScale(1f, duration);
     }
 

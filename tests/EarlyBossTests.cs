@@ -1,0 +1,87 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using HSGlobals;
+using UnityEngine;
+using Xunit;
+
+// The guardians of levels 1-6, fought in boss-run mode (the ground targets do not count) in the
+// example's level scenes: each comes in, fires, flashes and shows its gauge when hit, drops bonuses
+// and, destroyed, counts down the boss targets so that the game reaches BossDestroyed.
+public class EarlyBossTests
+{
+    // Returns the name of every object that was active during the fight.
+    static HashSet<string> Fight(string level, string script, int frames, params string[] inOrder)
+    {
+        var seen = new HashSet<string>();
+        Action look = () => seen.UnionWith(UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.name));
+        List<string> log;
+        EngineHost.FrameStarted += look;
+        try
+        {
+            log = TestGame.Run(level, script, frames, player => player.SetGameMode(GameGlobals.GameMode.BossRun));
+        }
+        finally
+        {
+            EngineHost.FrameStarted -= look;
+        }
+        TestGame.InOrder(log, inOrder.Append("Boss Destroyed").ToArray());
+        Assert.Equal(0, UnityEngine.Object.FindObjectOfType<TargetHandler>().TargetsRemaining);
+        Assert.Contains("EnemyGauge", seen);
+        Assert.Contains("PowerUp-Bonus(Clone)", seen);
+        return seen;
+    }
+
+    [Fact]
+    public void DoorBossComesOutOfTheLargeDoorAndFallsToTheShipsFire()
+    {
+        var seen = Fight("Level01", "600-700:Space", 700,
+            "Camera flies through x -550", "Boss hit: DualCannon damage 10%, flashing", "EnemyDestroyed DualCannon at (-550, 0)");
+
+        Assert.Contains("DoorBossShot(Clone)", seen);
+    }
+
+    [Fact]
+    public void SaucersLoseTheirShellsThenExplode()
+    {
+        var seen = Fight("Level02", "560-574:UpArrow 600-1600:Space 813-833:DownArrow", 1600,
+            "Boss hit: Saucer(Clone) damage 5%", "Sound: ExplosionCrunch", "Boss hit: Saucer(Clone) damage 80%, flashing",
+            "EnemyDestroyed Sauceroid", "EnemyDestroyed Sauceroid");
+
+        Assert.Contains("SaucerShellExplosion(Clone)", seen);
+    }
+
+    [Fact]
+    public void TrianoidRisesToTheCentreFiresAndSpinsOut()
+    {
+        var seen = Fight("Level03", "840-851:DownArrow 870-1610:Space 1531-1558:UpArrow 1573-1577:DownArrow", 1610,
+            "Boss hit: Trianoid(Clone) damage 10%, flashing", "Sound: Eliminated", "EnemyDestroyed TrianoidControl");
+
+        Assert.Contains("FireLong(Clone)", seen);
+    }
+
+    [Fact]
+    public void BothDoorBossesMustFall()
+    {
+        Fight("Level04", "600-1220:Space", 1220,
+            "Camera flies through x -300, 600", "EnemyDestroyed DualCannon", "EnemyDestroyed DualCannon");
+    }
+
+    [Fact]
+    public void ViperLosesItsShellThenItsBodyBesideTheSaucers()
+    {
+        var seen = Fight("Level05", "560-573:UpArrow 600-1260:Space 913-915:DownArrow 981-996:DownArrow", 1260,
+            "EnemyDestroyed ViperShell", "Boss hit: Viper(Clone) damage 50%", "Boss hit: Body damage 20%, flashing", "EnemyDestroyed ViperBody");
+
+        Assert.Contains("ViperShot(Clone)", seen);
+    }
+
+    [Fact]
+    public void BattleOrbsSendOutSentientsAtHalfDamage()
+    {
+        var seen = Fight("Level06", "600-1150:Space", 1150,
+            "Boss hit: BattleOrb(Clone) damage 50%, flashing", "EnemyDestroyed BattleOrb", "EnemyDestroyed BattleOrb");
+
+        Assert.Contains("Sentient(Clone)", seen);
+    }
+}
