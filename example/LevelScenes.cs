@@ -139,7 +139,7 @@ public static partial class Scenes
         {
             float x = 250f + 2f * halfWidth * i / targets;
             var target = Obj("GroundTarget" + (i + 1), destroyer, x > halfWidth ? x - 2f * halfWidth : x, new[] { 0f, 40f, -40f }[i % 3]);
-            Cannon(target, 16f, hits, 1.5f);
+            GroundTarget(level, i, target, hits);
             target.AddComponent<TargetDisplay>();
         }
         destroyer.AddComponent<DestructSequence>();
@@ -148,6 +148,7 @@ public static partial class Scenes
         var light = Obj("SceneLight", tag: GameGlobals.GameObjectTags.SceneLight);
         light.AddComponent<Light>();
         light.AddComponent<SceneLight>();
+        LevelKit(level, world);
     }
 
     static void Box(GameObject go, float width, float height) =>

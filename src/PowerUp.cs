@@ -68,6 +68,7 @@ public class PowerUp : MonoBehaviour, IPowerUpBehaviour
     {
         if (_timeoutTime > 0f && Time.time > _timeoutTime)
         {
+            Debug.Log(name + " timed out");
             Destroy(gameObject);
             return;
         }
@@ -92,6 +93,7 @@ public class PowerUp : MonoBehaviour, IPowerUpBehaviour
             return;
         }
         _collected = true;
+        Debug.Log("Collected " + name);
         switch (Kind)
         {
             case PowerUpKind.Score:

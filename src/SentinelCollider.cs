@@ -91,6 +91,10 @@ public class SentinelCollider : MonoBehaviour
 
         if ((_gameplayManager != null && !_gameplayManager.IsUnderPlayerControl) || _warp.IsWarping || Time.time < _invincibleUntil)
         {
+            if (Time.time < _invincibleUntil)
+            {
+                Debug.Log("Sentinel invincible to " + hit.name);
+            }
             return;
         }
 
@@ -107,8 +111,9 @@ public class SentinelCollider : MonoBehaviour
 
     private int DamageFrom(GameObject hit, ref bool dodgeable)
     {
+        // A sentry is a bolt for its beams only (below).
         IEnemyPlasmaBolt bolt = hit.GetComponent<IEnemyPlasmaBolt>();
-        if (bolt != null)
+        if (bolt != null && !(bolt is Sentry))
         {
             return bolt.SentinelHitAmount;
         }

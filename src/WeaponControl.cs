@@ -145,6 +145,7 @@ public class WeaponControl : MonoBehaviour
             }
             else if (solid != null)
             {
+                Debug.Log(other.name + " blocks a shot");
                 solid.PlayCollisionSfx();
                 solid.AnimateHitParticles(transform.position, ColourHelper.WhiteColour);
             }
