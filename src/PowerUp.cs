@@ -70,6 +70,7 @@ public class PowerUp : MonoBehaviour, IPowerUpBehaviour, IMixerTaggable
     {
         if (_timeoutTime > 0f && Time.time > _timeoutTime)
         {
+            Debug.Log(name + " timed out");
             Destroy(gameObject);
             return;
         }
@@ -94,6 +95,7 @@ public class PowerUp : MonoBehaviour, IPowerUpBehaviour, IMixerTaggable
             return;
         }
         _collected = true;
+        Debug.Log("Collected " + name);
         switch (Kind)
         {
             case PowerUpKind.Score:
