@@ -73,10 +73,10 @@ public class EnergizerControl : MonoBehaviour
             {
                 destroyed++;
             }
-            // This also silences a destroyed eye, which its own OnDestroyed leaves firing.
-            if (eye != null)
+            // A destroyed eye is left as its own OnDestroyed set it: silent.
+            if (eye != null && !eye.IsDestroyed)
             {
-                eye.AllowFire = firing && !eye.IsDestroyed;
+                eye.AllowFire = firing;
             }
         }
 

@@ -99,7 +99,8 @@ public class PythargControl : MonoBehaviour
     // ------------------------------------------
     private void Update()
     {
-        CheckPythargState();
+        if (!_isDestroyed)
+            CheckPythargState();
     }
 
     // ------------------------------------------
