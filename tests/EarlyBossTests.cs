@@ -44,7 +44,7 @@ public class EarlyBossTests
     [Fact]
     public void SaucersLoseTheirShellsThenExplode()
     {
-        var seen = Fight("Level02", "560-574:UpArrow 600-1600:Space 813-833:DownArrow", 1600,
+        var seen = Fight("Level02", "600-1600:Space 700-716:UpArrow 793-802:DownArrow 816-839:DownArrow 1027-1055:UpArrow 1360-1386:DownArrow", 1600,
             "Boss hit: Saucer(Clone) damage 5%", "Sound: ExplosionCrunch", "Boss hit: Saucer(Clone) damage 80%, flashing",
             "EnemyDestroyed Sauceroid", "EnemyDestroyed Sauceroid");
 
