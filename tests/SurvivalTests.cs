@@ -18,7 +18,7 @@ public class SurvivalTests
         // Two rows of three droids, 300 inside each edge of the world.
         foreach (string row in new[] { " at (-500, ", " at (500, " })
         {
-            Assert.Equal(3, log.Count(l => l.StartsWith("[1] Powerdroid") && l.Contains(row)));
+            Assert.Equal(3, log.Count(l => l.StartsWith("[1] Powerdroid") && l.Contains(row) && l.EndsWith(" in")));
         }
         InOrder(log, "drew Text: SURVIVAL", "drew Text: SURVIVAL GOAL 01:00", "Scenery: Tower", "Scene light: dimming", "Scene light: night",
             "Energy: 0", "Play state: GameOver", "Best survival time 24 s", "Saved");
@@ -59,14 +59,14 @@ public class SurvivalTests
     [Fact]
     public void SurgeEnemiesComeGoAndStayPooled()
     {
-        var log = Run("Level02", "330-1300:Space 500:alienoidsurge 540-547:UpArrow", 1300);
+        var log = Run("Level02", "330-1300:Space 500:alienoidsurge 540-547:UpArrow 740-750:DownArrow", 1300);
 
         InOrder(log, "SpinMine at (-300, 0) in", "Hunter at (298, 0) in", "EnemyDestroyed Hunter", "Surge state: AlienoidSurge",
-            "AlienoidSurge at (950, 18) in", "AlienoidSurge at (861, 18) out", "AlienoidSurge at (-950, -26) out", "EnemyDestroyed SpikeMine",
+            "AlienoidSurge at (950, 22) in", "AlienoidSurge at (-273, 22) out", "AlienoidSurge at (-950, 53) out", "EnemyDestroyed SpikeMine",
             "Alienoid at (-210, 80) in", "Alienoid at (-211, -68) out");
         // The ship-relative horde ends inside the left edge, the carrier's crosses the world.
-        Assert.Contains("[649] Horde at (-650, 68) out", log);
-        Assert.Contains("[689] Horde at (-950, -68) out", log);
+        Assert.Contains("[649] Horde at (-650, -66) out", log);
+        Assert.Contains("[678] Horde at (-950, 15) out", log);
         Assert.Equal(3, log.Count(l => l.Contains("] SpinMine") && l.EndsWith(" in")));
         foreach (string pooled in new[] { "] Horde ", "] AlienoidSurge " })
         {
