@@ -63,14 +63,16 @@ public class EarlyBossTests
     [Fact]
     public void BothDoorBossesMustFall()
     {
-        Fight("Level04", "600-1220:Space", 1220,
+        // Holds fire past the ground DualCannon at x 250: any DualCannon felled in the battle counts as a boss target.
+        Fight("Level04", "600-850:Space 1115-1250:Space", 1250,
             "Camera flies through x -300, 600", "EnemyDestroyed DualCannon", "EnemyDestroyed DualCannon");
     }
 
     [Fact]
     public void ViperLosesItsShellThenItsBodyBesideTheSaucers()
     {
-        var seen = Fight("Level05", "560-573:UpArrow 600-1260:Space 913-915:DownArrow 981-996:DownArrow", 1260,
+        // Turns back twice to finish a saucer it has flown past.
+        var seen = Fight("Level05", "560-573:UpArrow 600-1450:Space 913-915:DownArrow 945-947:LeftArrow 1000-1022:DownArrow 1400-1402:RightArrow 1413-1416:UpArrow", 1450,
             "EnemyDestroyed ViperShell", "Boss hit: Viper(Clone) damage 50%", "Boss hit: Body damage 20%, flashing", "EnemyDestroyed ViperBody");
 
         Assert.Contains("ViperShot(Clone)", seen);

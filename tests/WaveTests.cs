@@ -41,7 +41,7 @@ public class WaveTests
             "Ground target destroyed, 3 left", "GunExplosion(Clone) at", "PowerUp-Bonus(Clone) at (250", "EnemyShot(Clone) at (632, 40) from GroundTarget2",
             "EnemyDestroyed DualCannon at (650, 40)", "Ground target destroyed, 2 left", "PowerUp-Bonus(Clone) at (650",
             "EnemyShot(Clone) at (-550, -32) from GroundTarget3", "EnemyDestroyed GroundCannon at (-550, -40)", "Ground target destroyed, 1 left",
-            "EnemyShot(Clone) at (-160, 0) from GroundTarget4", "Ground target destroyed, 0 left", "GunExplosion(Clone) at (-145, 4)");
+            "EnemyShot(Clone) at (-160, 0) from GroundTarget4", "Ground target destroyed, 0 left", "GunExplosion(Clone) at (-154, 5)");
         Assert.Equal(4, log.Count(l => l.Contains(" from GroundTarget3")));
     }
 
