@@ -53,7 +53,7 @@ public class LateBossTests
     public void EnergizerFallsWithItsEyesAndShellsAndADestroyedEyeStopsFiring()
     {
         bool eyesFired = false, deadEyeArmed = false;
-        var log = Fight(7, "330-2040:Space", 2040, () =>
+        var log = Fight(7, "390-679:Space 829-1119:Space 1369-1559:Space 1709-2040:Space", 2040, () =>
         {
             EnergizerEye[] eyes = Object.FindObjectsOfType<EnergizerEye>();
             eyesFired |= Object.FindObjectsOfType<EnemyFire>().Any(f => f.GetComponentInParent<EnergizerEye>() != null);
@@ -90,7 +90,7 @@ public class LateBossTests
     public void SpirokBodyOpensToFireAndItsBeamsComeOutOnceItsBladesAreGone()
     {
         bool beamOn = false;
-        var log = Fight(9, "330-2100:Space", 2100, () => beamOn |= Object.FindObjectOfType<EnemyPlasmaBolt>()?.GetComponent<SpriteRenderer>().size.x > 40f);
+        var log = Fight(9, "330-1130:Space 1156-2120:Space 330-333:UpArrow 1096-1099:DownArrow 1167-1170:UpArrow", 2120, () => beamOn |= Object.FindObjectOfType<EnemyPlasmaBolt>()?.GetComponent<SpriteRenderer>().size.x > 40f);
 
         Destroyed(log, "Blade hit, 50% damage, flashing", "Blade destroyed", "Sound: SirenAlert", "Sound: BeamEngage", "Body hit, 10% damage, flashing",
             "Body destroyed", "Sound: Eliminated");
@@ -100,7 +100,7 @@ public class LateBossTests
     [Fact]
     public void BlasteraxHuntsTheShipFiringItsCannonsAndExplodes()
     {
-        var log = Fight(10, "330-1320:Space 800:LeftArrow", 1320);
+        var log = Fight(10, "330-2260:Space 800:LeftArrow", 2260);
 
         Destroyed(log, "Sound: Lazer5", "Blasterax(Clone) hit, 5% damage, flashing, gauge 22.8 wide", "GameEvent: EnemyDestroyed BlasteraxControl", "Blasterax(Clone) destroyed");
         Assert.DoesNotContain(log, l => l.Contains("EnemyDestroyed BlasteraxControl at (0, 0)"));
@@ -110,10 +110,10 @@ public class LateBossTests
     public void SpiderNestOpensItsDoorsAndFallsWithItsLastSpider()
     {
         // Sweeps up and down through the spiders' heights.
-        string sweeps = string.Concat(Enumerable.Range(0, 37).Select(i => $" {342 + 56 * i}-{397 + 56 * i}:{(i % 2 == 0 ? "DownArrow" : "UpArrow")}"));
+        string sweeps = string.Concat(Enumerable.Range(0, 29).Select(i => $" {342 + 72 * i}-{413 + 72 * i}:{(i % 2 == 0 ? "DownArrow" : "UpArrow")}"));
         var lastX = new Dictionary<Spider, float>();
         float fastest = 0f, leftmost = 0f;
-        var log = Fight(11, "330-2400:Space 330-341:UpArrow" + sweeps, 2400, () =>
+        var log = Fight(11, "370-2400:Space 330-341:UpArrow" + sweeps, 2400, () =>
         {
             foreach (Spider spider in Object.FindObjectsOfType<Spider>())
             {
@@ -134,7 +134,7 @@ public class LateBossTests
     [Fact]
     public void MechoidTurnsIntoTheAlienoidWhenItsBlastersAreGone()
     {
-        var log = Fight(12, "330-2600:Space 330-336:UpArrow 1240-1252:DownArrow 1400:LeftArrow 1510-1515:UpArrow", 2600);
+        var log = Fight(12, "330-2600:Space 330-336:UpArrow 1240-1252:DownArrow 1400:LeftArrow 1510-1519:UpArrow", 2600);
 
         Destroyed(log, "Sound: LazerMechoidBlaster", "MechoidBlaster hit, 20% damage, flashing, gauge 19.2 wide", "EnemyDestroyed BlasterControl", "EnemyDestroyed BlasterControl",
             "EnemyDestroyed BlasterControl", "EnemyDestroyed BlasterControl", "Sound: AlienoidScream", "AlienoidMaster(Clone) hit, 10% damage, flashing",
