@@ -56,6 +56,8 @@ public class Host
 
     public int Run(string scene, int frameLimit)
     {
+        // Numbers in the log read the same on every machine; the game's language follows the UI culture.
+        System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
         EngineHost.Reset();
         Scenes.Register();
         EngineHost.LoadScene(scene);
