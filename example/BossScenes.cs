@@ -341,7 +341,7 @@ public static partial class Scenes
     // A pool of enemy shots; the boss finds it by its prefab's name.
     static void Shots(GameObject go, string name, int size) => Add<PoolBuilder>(go, p =>
     {
-        p._poolabeGameObject = Prefab(name, s => { Art(s, 4f); Box(s, 4f, 2f); s.AddComponent<EnemyFire>(); });
+        p._poolabeGameObject = Shot(name);
         p._poolSize = size;
     });
 
