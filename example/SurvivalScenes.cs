@@ -1,12 +1,11 @@
 // The level scenes' survival and surge parts: the enemies SurgeManager spawns and the alienoid
 // pool, scenery that survival clears, level 2's hunter door, bonus saucers and spin mines, the
-// mixer sidebars and the mixer manager, and a host log of the surges.
+// mixer sidebars and the mixer manager prefab, and a host log of the surges.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using HSGlobals;
-using HyperSentinel.Mixer;
 using UnityEngine;
 using UnityEngine.UI;
 using Surge = SurgeManager.SurgeState;
@@ -98,14 +97,20 @@ public static partial class Scenes
         script(f);
     });
 
-    // The host's calls that nothing in the game makes: "mixer:Call:viewer" (a viewer's call through
-    // the mixer manager), "waveclear" (SurgeManager.WaveClear) and "alienoidsurge" (that state).
+    // The host's calls that nothing in the game makes: "mixer:Call:viewer" (the streaming service
+    // passing a viewer's call to the game's mixer manager), "waveclear" (SurgeManager.WaveClear)
+    // and "alienoidsurge" (that state).
     public static void SurgeCommand(string command)
     {
         string[] parts = command.Split(':');
         if (parts[0] == "mixer")
         {
-            UnityEngine.Object.FindObjectOfType<MixerManager>()?.Call(parts[1], parts[2]);
+            Debug.Log($"[{Time.frameCount}] Viewer {parts[2]}: Mixer{parts[1]}");
+            // The viewer steers a mixeroid at the ship.
+            if (UnityEngine.Object.FindObjectOfType<MixerManager>()?.Call(parts[1], parts[2]) is Mixeroid mixeroid)
+            {
+                mixeroid.DirectionInput((UnityEngine.Object.FindObjectOfType<SentinelMotion>().transform.position - mixeroid.transform.position).normalized);
+            }
         }
         else if (command == "waveclear")
         {
@@ -114,94 +119,6 @@ public static partial class Scenes
         else
         {
             SurgeManager.instance.CurrentState = Surge.AlienoidSurge;
-        }
-    }
-}
-
-// Stands in for the streaming service's mixer manager: it makes each viewer call the host's input
-// script names, tagged with that viewer's stats, steers the viewer's mixeroids at the ship, fills
-// the sidebars, and adds the host's kills of viewers' enemies and dodges to the host score.
-public class MixerManager : MonoBehaviour
-{
-    private readonly Dictionary<string, MixerPlayerStat> _viewers = new Dictionary<string, MixerPlayerStat>();
-    private GameplayManager _game;
-    private MixerSidebar[] _sidebars;
-    private int _dodges;
-
-    void Awake()
-    {
-        _game = FindObjectOfType<GameplayManager>();
-        _sidebars = FindObjectsOfType<MixerSidebar>();
-    }
-
-    // call names a SurgeManager or AttackDirector method after its "Mixer".
-    public void Call(string call, string viewer)
-    {
-        if (!_viewers.TryGetValue(viewer, out MixerPlayerStat stat))
-        {
-            _viewers[viewer] = stat = new MixerPlayerStat { NameTagText = viewer };
-        }
-        stat.SpawnCount++;
-        Debug.Log($"[{Time.frameCount}] Viewer {viewer}: Mixer{call}");
-        MethodInfo method = typeof(SurgeManager).GetMethod("Mixer" + call);
-        object made = method != null ? method.Invoke(SurgeManager.instance, new object[] { stat })
-            : typeof(AttackDirector).GetMethod("Mixer" + call).Invoke(FindObjectOfType<AttackDirector>(), new object[] { stat });
-        if (made is Mixeroid mixeroid)
-        {
-            mixeroid.DirectionInput((FindObjectOfType<SentinelMotion>().transform.position - mixeroid.transform.position).normalized);
-        }
-        ShowStats();
-    }
-
-    public void Killed()
-    {
-        _game.MixerHostStat.RecordEnemyKill();
-        Scored();
-    }
-
-    void LateUpdate()
-    {
-        foreach (MonoBehaviour part in FindObjectsOfType<MonoBehaviour>())
-        {
-            if (part is IMixerTaggable tagged && tagged.PlayerStat != null && part.GetComponent<MixerKill>() == null)
-            {
-                part.gameObject.AddComponent<MixerKill>();
-            }
-        }
-        while (_dodges < PlayerSettingManager.Instance.Player(GameGlobals.PlayerNumber).CurrentLevelAggregates.EnemiesDodged)
-        {
-            _dodges++;
-            _game.MixerHostStat.RecordDodge();
-            Scored();
-        }
-    }
-
-    void Scored()
-    {
-        _game.MixerHostScoreUpdate();
-        ShowStats();
-        Debug.Log($"[{Time.frameCount}] Host score {_game.MixerHostStat.Score}");
-    }
-
-    void ShowStats()
-    {
-        string top = string.Join("\n", _viewers.Values.OrderByDescending(v => v.SpawnCount).Take(5).Select(v => v.NameTagText + " " + v.SpawnCount));
-        foreach (MixerSidebar bar in _sidebars)
-        {
-            MixerHostStat host = _game.MixerHostStat;
-            bar.SetPanelTextValues(bar.SidebarType == MixerSidebar.SidebarTypes.EnemyTop5 ? top : $"kills {host.Kills}\ndodges {host.Dodges}");
-        }
-    }
-}
-
-// Put on a viewer's enemy: its kill counts for the host.
-public class MixerKill : MonoBehaviour
-{
-    void OnDestroyed()
-    {
-        if (GetComponents<MonoBehaviour>().Any(c => c is IMixerTaggable t && t.PlayerStat != null))
-        {
-            FindObjectOfType<MixerManager>().Killed();
         }
     }
 }

@@ -92,6 +92,10 @@ public class Armour : MonoBehaviour, IMixerTaggable
 			gameObject.SendMessage("OnDestroyed", SendMessageOptions.DontRequireReceiver);
 			if (_collider != null)
 				_collider.enabled = false;
+
+			MixerManager mixerManager = FindObjectOfType<MixerManager>();
+			if (mixerManager != null)
+				mixerManager.EnemyKilled(gameObject);
 		}
 	}
 }

@@ -370,6 +370,11 @@ public class SentinelMotion : MonoBehaviour {
         if (dodge == true)
         {
             PlayerSettingManager.Instance.Player(GameGlobals.PlayerNumber).CurrentLevelAggregates.EnemiesDodged++;
+            MixerManager mixerManager = FindObjectOfType<MixerManager>();
+            if (mixerManager != null)
+            {
+                mixerManager.Dodged();
+            }
         }
 
         var swirl = dodge == true ? GameObject.Instantiate<Swirl>(_DodgeSwirl) : GameObject.Instantiate<Swirl>(_FlipSwirl); 

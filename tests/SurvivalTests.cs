@@ -89,7 +89,7 @@ public class SurvivalTests
     {
         var log = Run("Level01", "380-392:UpArrow 400:mixer:FireHordeEnemy:ann 418-425:LeftArrow 440-660:Space 460:mixer:FireHordeEnemy:bob "
             + "480:mixer:FireSentient:cat 500:mixer:LaunchBuddy:ann 520:mixer:DropPowerUpEnergy:bob 540:mixer:LaunchFormation:cat "
-            + "560:mixer:FireSauceroid:ann 580:mixer:FireMixeroid:bob 600:mixer:FireMeteorite:cat 620:mixer:FireRocket:ann 640:mixer:FireHunter:bob", 660,
+            + "560:mixer:FireSauceroid:ann 580:mixer:FireMixeroid:bob 600:mixer:FireMeteorite:cat 620:mixer:FireRocket:ann 630:mixer:FireDragon:kim 640:mixer:FireHunter:bob", 660,
             p => p.StartNewMixerGame(1));
 
         InOrder(log, "[1] drew Text: 0001000", "Sidebars: Attackers top 5:  | Attacker stats: ", "Horde of ann at (900, 32) in",
@@ -99,6 +99,8 @@ public class SurvivalTests
         {
             Assert.Contains(log, l => l.Contains(spawn));
         }
+        // A call the game does not have is logged and skipped.
+        InOrder(log, "Unknown mixer call FireDragon from kim", "Hunter of bob");
         // Shot, ann's horde went back to the pool where it was hit; bob's, launched with the ship
         // facing left, ends inside the right edge.
         Assert.Contains("[656] Horde of bob at (650, 79) out", log);
