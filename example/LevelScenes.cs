@@ -3,6 +3,7 @@
 using System;
 using HSGlobals;
 using UnityEngine;
+using Option = HSGlobals.GameGlobals.MenuOptionType;
 
 public static partial class Scenes
 {
@@ -54,6 +55,11 @@ public static partial class Scenes
         {
             player.StartNewGame(level);
         }
+        // Nor has anyone signed in yet: the player does so with the pad, as at the title's first press.
+        if (PlatformUserManager.GetActiveUser() == null)
+        {
+            PlatformUserManager.SetUserAndInputDevice(PlatformUserManager.FindUserByController(Pad), Pad);
+        }
 
         var camera = Obj("Main Camera", tag: GameGlobals.GameObjectTags.MainCamera);
         Add<Camera>(camera, c => c.orthographicSize = ViewSize);
@@ -61,10 +67,21 @@ public static partial class Scenes
 
         var hud = Obj("HUD", null, 0f, -5000f, GameGlobals.GameObjectTags.HUD);
         Add<Camera>(hud, c => c.orthographicSize = ViewSize);
-        foreach (Type handler in new[] { typeof(ScoreHandler), typeof(MultiplierHandler), typeof(MessageBannerHandler), typeof(PauseHandler), typeof(GameOverHandler) })
+        foreach (Type handler in new[] { typeof(ScoreHandler), typeof(MultiplierHandler), typeof(MessageBannerHandler), typeof(GameOverHandler) })
         {
             hud.AddComponent(handler);
         }
+        // The pause menu: the title's settings menu with music, sound and the controls page.
+        var pause = Menu("MenuPause", MenuType.Settings, typeof(SettingsOptionsRun),
+            Row("OptionMusic", "music", Option.Music, Option.PauseControls, Option.Sound),
+            Row("OptionSound", "sound", Option.Sound, Option.Music, Option.PauseControls),
+            Row("OptionControls", "controls", Option.PauseControls, Option.Sound, Option.Music));
+        Add<MusicSetting>(pause.transform.Find("OptionMusic").gameObject);
+        Add<SoundSetting>(pause.transform.Find("OptionSound").gameObject);
+        pause.transform.SetParent(hud.transform, false);
+        pause.transform.localPosition = new Vector3(240f, 0f, 0f);
+        ControlsMenu().transform.SetParent(hud.transform, false);
+        Add<PauseHandler>(hud, p => p.PauseMenu = pause.GetComponent<MenuSelector>());
         Add<TargetHandler>(hud, t => t._targetImage = new Texture2D(8, 8));
         Add<TimeHandler>(hud, t => t._seperatorImage = new Texture2D(2, 8));
         var gauge = Obj("EnergyGauge", hud, -140f, -75f);
@@ -87,6 +104,8 @@ public static partial class Scenes
         Add<GameWorld>(world, w => w.VerticalBounds = WorldHeight);
 
         var game = Obj("Game", tag: GameGlobals.GameObjectTags.Game);
+        // Unplugging the pad shows the disconnect prompt, as on the title.
+        Add<ControllerManager>(game);
         var manager = Add<GameplayManager>(game, g =>
         {
             g.GameOverZoomPercent = 50f;

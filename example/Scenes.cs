@@ -171,9 +171,7 @@ public static partial class Scenes
         Add<MusicSetting>(settings.transform.Find("OptionMusic").gameObject);
         Add<SoundSetting>(settings.transform.Find("OptionSound").gameObject);
 
-        var controls = Obj("MenuControls");
-        Add<MenuSelector>(controls, m => m.MenuType = MenuType.Controls);
-        Add<ImagePrompt>(Obj("FirePrompt", controls, 0f, -40f), p => p.PromptText = "fire");
+        ControlsMenu();
 
         var medals = Menu("MenuMedalInfo", MenuType.MedalInfo, typeof(MedalInfoOptionsRun),
             Row("OptionMedalLevel", "level", Option.MedalInfoLevelSelect, Option.MedalInfoMedalSelect5, Option.MedalInfoMedalSelect1),
@@ -200,6 +198,15 @@ public static partial class Scenes
         Add<MedalTitle>(Obj("MedalTitle", info, 0f, 40f));
         Add<MedalDescription>(Obj("MedalDescription", info), d => d.LineLength = 24);
         Add<MedalInfoPanel>(info, p => p.ShowTitle = true);
+    }
+
+    // The controls page, opened from the settings menu (or the pause menu in a level).
+    static GameObject ControlsMenu()
+    {
+        var controls = Obj("MenuControls");
+        Add<MenuSelector>(controls, m => m.MenuType = MenuType.Controls);
+        Add<ImagePrompt>(Obj("FirePrompt", controls, 0f, -40f), p => p.PromptText = "fire");
+        return controls;
     }
 
     // One mission-list row: level name, medal stars and the three mode pips.

@@ -124,6 +124,11 @@ public class MenuSelector : MonoBehaviour
         SlideOn(true);
     }
 
+    public void HideFromView()
+    {
+        SlideOff(true);
+    }
+
     public void SwapMenuTo(string menuObjectName, bool animate)
     {
         GameObject menuObject = GameObject.Find(menuObjectName);

@@ -72,13 +72,17 @@ public class LevelTests
     }
 
     [Fact]
-    public void PauseStopsTimeUntilResumed()
+    public void PauseMenuSetsTheMusicOpensTheControlsAndResumes()
     {
-        var log = Play("400:P 480:Return", 560);
+        // Pauses, turns the music down, opens the controls and goes back, then resumes.
+        var log = Play("400:P 440:LeftArrow 450:UpArrow 460:Return 490:Escape 520:P", 560);
 
-        InOrder(log, "Time scale: 0", "drew Text: PAUSED", "Time scale: 1");
-        // The level timer leaves out the 80 paused frames.
-        Assert.Equal((559 - 80) / 60f, Player.CurrentTimer, 3);
+        InOrder(log, "Menu: MenuPause", "Time scale: 0", "drew Text: PAUSED", "Music volume: 0.18", "drew Text: < 9 >",
+            "focus: PauseControls", "Menu: MenuControls", "drew Text:  CONTROLS ", "Menu: MenuPause", "Time scale: 1");
+        // The level timer leaves out the 120 paused frames.
+        Assert.Equal((559 - 120) / 60f, Player.CurrentTimer, 3);
+        PlayerSettingManager.Instance.Load(GameGlobals.PlayerNumber, null);
+        Assert.Equal(VolumeLevel.Level9, Player.MusicVolume);
     }
 
     [Fact]
