@@ -7,6 +7,7 @@ using HyperSentinel.Localization;
 public static class SceneUtils
 {
     private static GameObject _prompt;
+    private static float _timeScaleBeforePrompt = 1f;
 
     // English is always loaded; the machine's language is used when its text is shipped.
     public static void LoadLocalizations()
@@ -22,8 +23,8 @@ public static class SceneUtils
         Debug.Log("Signed in as " + name);
     }
 
-    // Shows a message over the game and holds off game input until a press or CancelSystemPrompt
-    // removes it; a press then loads sceneName, if one is given.
+    // Shows a message over the game, freezes it and holds off game input until a press or
+    // CancelSystemPrompt removes it; a press then loads sceneName, if one is given.
     public static void SystemPrompt(string message, string button, string sceneName)
     {
         CancelSystemPrompt();
@@ -38,6 +39,8 @@ public static class SceneUtils
             AddPromptText(button, -20f);
         _prompt.AddComponent<PromptDismiss>().SceneName = sceneName;
         GameGlobals.IsSystemPromptDisplayed = true;
+        _timeScaleBeforePrompt = Time.timeScale;
+        GameHelper.SetTimeScale(0f);
     }
 
     public static void CancelSystemPrompt()
@@ -46,6 +49,7 @@ public static class SceneUtils
         {
             Debug.Log("SystemPrompt cancelled");
             Object.Destroy(_prompt);
+            GameHelper.SetTimeScale(_timeScaleBeforePrompt);
         }
         _prompt = null;
         GameGlobals.IsSystemPromptDisplayed = false;
@@ -91,6 +95,7 @@ public static class SceneUtils
             {
                 _prompt = null;
                 GameGlobals.IsSystemPromptDisplayed = false;
+                GameHelper.SetTimeScale(_timeScaleBeforePrompt);
             }
         }
     }

@@ -86,6 +86,14 @@ public class LevelTests
     }
 
     [Fact]
+    public void UnpluggingThePadFreezesTheLevelUntilItIsBack()
+    {
+        var log = Play("400:detach 460:attach", 480);
+
+        InOrder(log, "SystemPrompt: A wireless controller has been disconnected", "Time scale: 0", "SystemPrompt cancelled", "Time scale: 1");
+    }
+
+    [Fact]
     public void HudTimerCountsFromTheLevelStartAndTimesTheGameEvents()
     {
         // The previous level's 2:05 is not shown.
