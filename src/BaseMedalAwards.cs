@@ -21,4 +21,17 @@ public class BaseMedalAwards
             medalManager.SetMedalInfo(level, new MedalInfo(5, "Unscathed", "complete the level", "without dropping", "into red health"));
         }
     }
+
+    // Medals 1-5 as a completed level earns them from what LevelAggregates counted through it.
+    public bool[] EarnedMedals(int level, LevelAggregates counts)
+    {
+        return new[]
+        {
+            true,
+            counts.FormationsDestroyed >= Goals[level - 1, 0],
+            counts.EnemiesDodged >= Goals[level - 1, 1],
+            counts.SpeedBoosts >= Goals[level - 1, 2],
+            counts.NoOfTimesInRedHealth == 0
+        };
+    }
 }

@@ -70,10 +70,11 @@ public class DestructSequence : MonoBehaviour
         soundPlayer.Play("LevelCleared");
         yield return new WaitForSeconds(1f);
 
-        // The level counts as completed for the mode and skill played, which unlocks the next one;
-        // the results (e.g. a new hi-score) are kept before the scene changes.
+        // The level counts as completed for the mode and skill played, which unlocks the next one
+        // and earns its medals; the results (e.g. a new hi-score) are kept before the scene changes.
         PlayerSettings player = PlayerSettingManager.Instance.Player(GameGlobals.PlayerNumber);
         player.MissionRecords.CompleteLevel(player.GameMode, player.SkillLevel, player.CurrentLevel);
+        player.AwardMedals(player.CurrentLevel, GameGlobals.baseMedalAwards.EarnedMedals(player.CurrentLevel, player.CurrentLevelAggregates));
         PlayerSettingManager.Instance.Save(GameGlobals.PlayerNumber);
         Debug.Log("Level " + player.CurrentLevel + " completed in " + player.GameMode + " " + player.SkillLevel);
         gameplayManager.DestructSequenceComplete();

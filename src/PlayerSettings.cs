@@ -112,6 +112,15 @@ public class PlayerSettings
         return MedalManager.IsInRange(level, medal) && _medals[(level - 1) * MedalsPerLevel + medal - 1];
     }
 
+    // Medals once achieved stay achieved.
+    public void AwardMedals(int level, bool[] earned)
+    {
+        for (int medal = 0; medal < MedalsPerLevel; medal++)
+        {
+            _medals[(level - 1) * MedalsPerLevel + medal] |= earned[medal];
+        }
+    }
+
     // Demo builds hold levels 1-3, or 1, 2 and 5 (the medal screen's demo order).
     internal static bool IsLevelAllowed(int level)
     {

@@ -50,15 +50,17 @@ public class LevelTests
     }
 
     [Fact]
-    public void BossBattleEndsInTheDestructSequenceAndUnlocksTheNextLevel()
+    public void BossBattleEndsInTheDestructSequenceAndUnlocksTheNextLevelAndEarnsMedals()
     {
-        var log = Play(LevelScript, 2200);
+        // Medal 2 from an earlier run stays; this run destroys no formation and dodges none.
+        var log = Play(LevelScript, 2200, _ => { PlayerPrefs.SetString("0_Medals", "01"); PlayerSettingManager.Instance.Load(GameGlobals.PlayerNumber, null); });
 
         InOrder(log, "Ground target destroyed, 0 left", "Boss Intro", "drew Text: GUARDIAN DETECTED", "Music: MusicBoss01",
             "Camera flies through x -550", "Play state: BossBattle", "Boss Destroyed", "Time scale: 0.5", "Sentinel warps out",
             "Play state: DestructSequence", "Level 1 completed in Arcade Normal", "Scene loaded: LevelComplete");
         PlayerSettingManager.Instance.Load(GameGlobals.PlayerNumber, null);
         Assert.True(Player.MissionRecords.ArcadeMissionData(GameGlobals.SkillLevel.Normal)[1].IsUnlocked);
+        Assert.StartsWith("11011", PlayerPrefs.GetString("0_Medals"));
     }
 
     [Fact]
