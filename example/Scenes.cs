@@ -23,7 +23,7 @@ public static partial class Scenes
         EngineHost.RegisterScene("Credits", Credits);
         EngineHost.RegisterScene("DemoSell", DemoSell);
         EngineHost.RegisterScene("CurrentLevel", () => Add<CurrentLevelLoader>(Obj("Loader")));
-        EngineHost.RegisterScene("LevelComplete", () => Camera());
+        EngineHost.RegisterScene("LevelComplete", () => { Camera(); Add<LevelCompleteSceneLoader>(Obj("LevelCompleteSceneLoader")); });
         RegisterLevels();
     }
 

@@ -50,14 +50,18 @@ public class LevelTests
     }
 
     [Fact]
-    public void BossBattleEndsInTheDestructSequenceAndUnlocksTheNextLevelAndEarnsMedals()
+    public void BossBattleEndsInTheDestructSequenceEarnsMedalsAndAPressLeadsToTheTitleWithTheNextLevelOpen()
     {
-        // Medal 2 from an earlier run stays; this run destroys no formation and dodges none.
-        var log = Play(LevelScript, 2200, _ => { PlayerPrefs.SetString("0_Medals", "01"); PlayerSettingManager.Instance.Load(GameGlobals.PlayerNumber, null); });
+        // Medal 2 from an earlier run stays; this run destroys no formation and dodges none. After
+        // the level: a press, then the title's press, Play and the next level in the mission menu.
+        var log = Play(LevelScript + " 2250:Space 2300:Space 2400:Space 2430:RightArrow", 2470,
+            _ => { PlayerPrefs.SetString("0_Medals", "01"); PlayerSettingManager.Instance.Load(GameGlobals.PlayerNumber, null); });
 
         InOrder(log, "Ground target destroyed, 0 left", "Boss Intro", "drew Text: GUARDIAN DETECTED", "Music: MusicBoss01",
             "Camera flies through x -550", "Play state: BossBattle", "Boss Destroyed", "Time scale: 0.5", "Sentinel warps out",
-            "Play state: DestructSequence", "Level 1 completed in Arcade Normal", "Scene loaded: LevelComplete");
+            "Play state: DestructSequence", "Level 1 completed in Arcade Normal", "Scene loaded: LevelComplete",
+            "Music: MusicLevelComplete", "Scene loaded: Title", "Menu: MenuMissionSelect", "drew Text: <1B>", "drew Text: PLAY");
+        Assert.DoesNotContain(log, line => line.Contains("PLAY (disabled)"));
         PlayerSettingManager.Instance.Load(GameGlobals.PlayerNumber, null);
         Assert.True(Player.MissionRecords.ArcadeMissionData(GameGlobals.SkillLevel.Normal)[1].IsUnlocked);
         Assert.StartsWith("11011", PlayerPrefs.GetString("0_Medals"));
