@@ -144,6 +144,7 @@ public static partial class Scenes
                     Art(Obj("Shadow", s, 0f, -8f));
                     Box(s, 16f, 16f);
                     Add<Armour>(s, a => a._HitsToKill = 2);
+                    s.AddComponent<CauseSentinelDamage>();
                     Add<Spider>(s, p => p.ExplosionBeamPrefab = deathBeam);
                     s.AddComponent<PartLog>();
                 });

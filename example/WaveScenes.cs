@@ -93,6 +93,7 @@ public static partial class Scenes
             {
                 Art(l, 6f);
                 Box(l, 12f, 3f);
+                l.AddComponent<Rigidbody2D>();
                 l.AddComponent<Animator>();
                 Add<ArcStreamerLazer>(l, a => a.LazerSprite = new Texture2D(12, 3));
             });

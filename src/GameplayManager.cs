@@ -976,7 +976,8 @@ public class GameplayManager : MonoBehaviour
 	/// This is the shared boss-entrance pattern. Each boss spawns hidden, is registered through
 	/// AddToBossList, then ground targets are built per boss, and a camera fly-by ends in
 	/// BossBattle. In boss run the state switches at once and the coroutine waits one frame before
-	/// building targets. The fly-by callback then sets BossBattle a second time.
+	/// building targets. The fly-by's end moves to BossBattle only from BossIntro, so a boss
+	/// destroyed during the fly-by is not destroyed again.
 	/// </summary>
 	private IEnumerator AnimateBossEntranceLevel1(float delay, GameObject bossDoor)
 	{
@@ -1011,7 +1012,7 @@ public class GameplayManager : MonoBehaviour
 		// The camera visits the boss and returns to the sentinel. Control stays with the camera
 		// until the last point is reached.
 		_gameCamera.MoveThroughLocationSet(locations, 0.5f, 1f, 2f, delegate {
-				CurrentState = GameplayState.BossBattle;
+				if (CurrentState == GameplayState.BossIntro) CurrentState = GameplayState.BossBattle;
 			});
 
 		StartCoroutine(AnimateBossTransformFadeIn(bossRenderer, 1.5f));
@@ -1047,7 +1048,7 @@ public class GameplayManager : MonoBehaviour
 				new Vector3(_sentinelRender.transform.position.x, 0f, zPos)
 			};
 		_gameCamera.MoveThroughLocationSet(locations, 0.5f, 1f, 2f, delegate {
-				CurrentState = GameplayState.BossBattle;
+				if (CurrentState == GameplayState.BossIntro) CurrentState = GameplayState.BossBattle;
 			});
 
 		// This uses the parent's renderer because the list holds Armour components, which may sit
@@ -1083,7 +1084,7 @@ public class GameplayManager : MonoBehaviour
 			new Vector3(_sentinelRender.transform.position.x, 0f, zPos)
 		};
 		_gameCamera.MoveThroughLocationSet(locations, 0.5f, 1f, 2f, delegate {
-				CurrentState = GameplayState.BossBattle;
+				if (CurrentState == GameplayState.BossIntro) CurrentState = GameplayState.BossBattle;
 			});
 	}
 
@@ -1121,7 +1122,7 @@ public class GameplayManager : MonoBehaviour
 		}
 		locations.Add(new Vector3(_sentinelRender.transform.position.x, 0f, _gameCamera.transform.position.z));
 		_gameCamera.MoveThroughLocationSet(locations, 0.5f, 1f, 2f, delegate {
-				CurrentState = GameplayState.BossBattle;
+				if (CurrentState == GameplayState.BossIntro) CurrentState = GameplayState.BossBattle;
 			});
 	}
 
@@ -1167,7 +1168,7 @@ public class GameplayManager : MonoBehaviour
 			new Vector3(_sentinelRender.transform.position.x, 0f, zPos)
 		};
 		_gameCamera.MoveThroughLocationSet(locations, 0.5f, 1f, 2f, delegate {
-				CurrentState = GameplayState.BossBattle;
+				if (CurrentState == GameplayState.BossIntro) CurrentState = GameplayState.BossBattle;
 			});
 
 		foreach (Armour bossObject in _bossObjects)
@@ -1213,7 +1214,7 @@ public class GameplayManager : MonoBehaviour
 			new Vector3(_sentinelRender.transform.position.x, 0f, zPos)
 		};
 		_gameCamera.MoveThroughLocationSet(locations, 0.25f, 1f, 2f, delegate {
-				CurrentState = GameplayState.BossBattle;
+				if (CurrentState == GameplayState.BossIntro) CurrentState = GameplayState.BossBattle;
 			});
 	}
 
@@ -1241,7 +1242,7 @@ public class GameplayManager : MonoBehaviour
 			new Vector3(_sentinelRender.transform.position.x, 0f, zPos)
 		};
 		_gameCamera.MoveThroughLocationSet(locations, 0.5f, 1f, 2f, delegate {
-				CurrentState = GameplayState.BossBattle;
+				if (CurrentState == GameplayState.BossIntro) CurrentState = GameplayState.BossBattle;
 			});
 	}
 
@@ -1272,7 +1273,7 @@ public class GameplayManager : MonoBehaviour
 			new Vector3(_sentinelRender.transform.position.x, 0f, zPos)
 		};
 		_gameCamera.MoveThroughLocationSet(locations, 0.5f, 1f, 2f, delegate {
-				CurrentState = GameplayState.BossBattle;
+				if (CurrentState == GameplayState.BossIntro) CurrentState = GameplayState.BossBattle;
 			});
 	}
 
@@ -1300,7 +1301,7 @@ public class GameplayManager : MonoBehaviour
 			new Vector3(_sentinelRender.transform.position.x, 0f, zPos)
 		};
 		_gameCamera.MoveThroughLocationSet(locations, 0.5f, 1f, 2f, delegate {
-				CurrentState = GameplayState.BossBattle;
+				if (CurrentState == GameplayState.BossIntro) CurrentState = GameplayState.BossBattle;
 			});
 	}
 
@@ -1328,7 +1329,7 @@ public class GameplayManager : MonoBehaviour
 			new Vector3(_sentinelRender.transform.position.x, 0f, zPos)
 		};
 		_gameCamera.MoveThroughLocationSet(locations, 0.5f, 1f, 2f, delegate {
-				CurrentState = GameplayState.BossBattle;
+				if (CurrentState == GameplayState.BossIntro) CurrentState = GameplayState.BossBattle;
 			});
 	}
 
@@ -1359,7 +1360,7 @@ public class GameplayManager : MonoBehaviour
 		// Spawning starts one second into the fly-by and runs alongside it.
 		StartCoroutine(spiderManager.StartSpawning(1f));
 		_gameCamera.MoveThroughLocationSet(locations, 0.5f, 1f, 2f, delegate {
-				CurrentState = GameplayState.BossBattle;
+				if (CurrentState == GameplayState.BossIntro) CurrentState = GameplayState.BossBattle;
 			});
 	}
 
@@ -1387,7 +1388,7 @@ public class GameplayManager : MonoBehaviour
 			new Vector3(_sentinelRender.transform.position.x, 0f, zPos)
 		};
 		_gameCamera.MoveThroughLocationSet(locations, 0.5f, 1f, 2f, delegate {
-				CurrentState = GameplayState.BossBattle;
+				if (CurrentState == GameplayState.BossIntro) CurrentState = GameplayState.BossBattle;
 			});
 	}
 

@@ -42,6 +42,16 @@ public class EarlyBossTests
     }
 
     [Fact]
+    public void DoorBossKilledDuringTheCameraFlyByFallsOnceAndTheLevelCompletes()
+    {
+        // The ship flies at the door and fells the boss before the camera is back on it.
+        var log = TestGame.Run("Level01", "330-900:Space 330-420:LeftArrow", 1290, player => player.SetGameMode(GameGlobals.GameMode.BossRun));
+
+        TestGame.InOrder(log, "Camera flies through x -550, 101", "Boss Destroyed", "Level 1 completed in BossRun", "Scene loaded: LevelComplete");
+        Assert.Single(log, line => line == "Boss Destroyed");
+    }
+
+    [Fact]
     public void SaucersLoseTheirShellsThenExplode()
     {
         var seen = Fight("Level02", "600-1600:Space 700-716:UpArrow 793-802:DownArrow 816-839:DownArrow 1027-1055:UpArrow 1360-1386:DownArrow", 1600,
