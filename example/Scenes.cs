@@ -71,7 +71,6 @@ public static partial class Scenes
     {
         Add<Camera>(Obj("Main Camera", tag: GameGlobals.GameObjectTags.MainCamera), c =>
         {
-            c.orthographic = true;
             c.orthographicSize = 540f;
         });
     }

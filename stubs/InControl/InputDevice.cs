@@ -12,14 +12,12 @@ namespace InControl
 
         public InputDevice(string name)
         {
-            Name = name;
             for (int i = 0; i < _controls.Length; i++)
             {
                 _controls[i] = new InputControl((InputControlType)i);
             }
         }
 
-        public string Name { get; }
         public bool IsAttached { get; internal set; }
 
         public InputControl GetControl(InputControlType type) => _controls[(int)type];

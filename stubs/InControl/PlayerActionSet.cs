@@ -25,11 +25,8 @@ namespace InControl
 
         internal PlayerAction(string name, PlayerActionSet owner)
         {
-            Name = name;
             _owner = owner;
         }
-
-        public string Name { get; }
 
         public void AddDefaultBinding(Key key)
         {

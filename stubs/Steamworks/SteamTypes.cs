@@ -44,14 +44,12 @@ namespace Steamworks
     public enum ELeaderboardDataRequest
     {
         k_ELeaderboardDataRequestGlobal,
-        k_ELeaderboardDataRequestGlobalAroundUser,
         k_ELeaderboardDataRequestFriends
     }
 
     public enum ELeaderboardUploadScoreMethod
     {
-        k_ELeaderboardUploadScoreMethodKeepBest = 1,
-        k_ELeaderboardUploadScoreMethodForceUpdate = 2
+        k_ELeaderboardUploadScoreMethodKeepBest = 1
     }
 
     public struct LeaderboardEntry_t
@@ -70,11 +68,6 @@ namespace Steamworks
     public struct LeaderboardScoreUploaded_t
     {
         public byte m_bSuccess;
-        public SteamLeaderboard_t m_hSteamLeaderboard;
-        public int m_nScore;
-        public byte m_bScoreChanged;
-        public int m_nGlobalRankNew;
-        public int m_nGlobalRankPrevious;
     }
 
     public struct LeaderboardScoresDownloaded_t

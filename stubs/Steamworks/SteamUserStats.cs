@@ -40,10 +40,7 @@ namespace Steamworks
             var board = Board(hSteamLeaderboard);
             var user = SteamUser.GetSteamID();
             int previous = board.FindIndex(e => e.m_steamIDUser.m_SteamID == user.m_SteamID);
-            bool changed = previous < 0
-                || eLeaderboardUploadScoreMethod == ELeaderboardUploadScoreMethod.k_ELeaderboardUploadScoreMethodForceUpdate
-                || nScore > board[previous].m_nScore;
-            if (changed)
+            if (previous < 0 || nScore > board[previous].m_nScore)
             {
                 if (previous >= 0)
                 {
@@ -52,32 +49,16 @@ namespace Steamworks
                 int rank = board.FindIndex(e => e.m_nScore < nScore);
                 board.Insert(rank < 0 ? board.Count : rank, new LeaderboardEntry_t { m_steamIDUser = user, m_nScore = nScore });
             }
-            return SteamAPI.Post(new LeaderboardScoreUploaded_t
-            {
-                m_bSuccess = 1,
-                m_hSteamLeaderboard = hSteamLeaderboard,
-                m_nScore = nScore,
-                m_bScoreChanged = (byte)(changed ? 1 : 0),
-                m_nGlobalRankNew = board.FindIndex(e => e.m_steamIDUser.m_SteamID == user.m_SteamID) + 1,
-                m_nGlobalRankPrevious = previous + 1
-            });
+            return SteamAPI.Post(new LeaderboardScoreUploaded_t { m_bSuccess = 1 });
         }
 
-        // Ranks are 1-based and inclusive. Around the user the range is relative to the user's rank
-        // (nothing when the user has no entry); friends are the user and the user's friends, of
-        // whom the stand-in's user has none, and the range is ignored.
+        // Ranks are 1-based and inclusive; friends are the user and the user's friends, of whom the
+        // stand-in's user has none, and the range is ignored.
         public static SteamAPICall_t DownloadLeaderboardEntries(SteamLeaderboard_t hSteamLeaderboard, ELeaderboardDataRequest eLeaderboardDataRequest, int nRangeStart, int nRangeEnd)
         {
             if (eLeaderboardDataRequest == ELeaderboardDataRequest.k_ELeaderboardDataRequestFriends)
             {
                 return DownloadLeaderboardEntriesForUsers(hSteamLeaderboard, new[] { SteamUser.GetSteamID() }, 1);
-            }
-            if (eLeaderboardDataRequest == ELeaderboardDataRequest.k_ELeaderboardDataRequestGlobalAroundUser)
-            {
-                var user = SteamUser.GetSteamID();
-                int own = Board(hSteamLeaderboard).FindIndex(e => e.m_steamIDUser.m_SteamID == user.m_SteamID) + 1;
-                nRangeStart = own == 0 ? 1 : own + nRangeStart;
-                nRangeEnd = own == 0 ? 0 : own + nRangeEnd;
             }
             return Download(hSteamLeaderboard, e => e.m_nGlobalRank >= nRangeStart && e.m_nGlobalRank <= nRangeEnd);
         }

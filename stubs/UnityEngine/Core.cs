@@ -1,4 +1,4 @@
-// Stand-in for the engine's Time, Debug, Application, Screen, Input, LayerMask and inspector attributes (UnityEngine).
+// Stand-in for the engine's Time, Debug, Application, Input, LayerMask and inspector attributes (UnityEngine).
 using System;
 using System.IO;
 
@@ -40,11 +40,9 @@ namespace UnityEngine
         static void Write(string text) => EngineHost.Log?.Invoke(text);
 
         public static void Log(object message) => Write(message?.ToString() ?? "Null");
-        public static void Log(object message, Object context) => Log(message);
         public static void LogWarning(object message) => Write("Warning: " + message);
         public static void LogError(object message) => Write("Error: " + message);
         public static void LogException(Exception e) => Write("Exception: " + e);
-        public static void DrawLine(Vector3 start, Vector3 end, Color color = default, float duration = 0) { }
     }
 
     public static class Application
@@ -68,41 +66,28 @@ namespace UnityEngine
         public static void OpenURL(string url) => EngineHost.Log?.Invoke("OpenURL: " + url);
     }
 
-    public static class Screen
-    {
-        public static int width => 1920;
-        public static int height => 1080;
-    }
-
-    // Key and mouse state comes from the host; each frame compares it with the last frame's.
+    // Key state comes from the host; each frame compares it with the last frame's. No mouse is pressed.
     public static class Input
     {
         static bool _anyKey, _anyKeyNow, _anyKeyLast;
-        static readonly bool[] _mouse = new bool[3], _mouseNow = new bool[3], _mouseLast = new bool[3];
 
         public static bool touchSupported => false;
         public static int touchCount => 0;
         public static bool anyKey => _anyKeyNow;
         public static bool anyKeyDown => _anyKeyNow && !_anyKeyLast;
-        public static bool GetMouseButtonDown(int button) => _mouseNow[button] && !_mouseLast[button];
+        public static bool GetMouseButtonDown(int button) => false;
 
         public static void SetAnyKey(bool down) => _anyKey = down;
-        public static void SetMouseButton(int button, bool down) => _mouse[button] = down;
 
         internal static void NextFrame()
         {
             _anyKeyLast = _anyKeyNow;
             _anyKeyNow = _anyKey;
-            Array.Copy(_mouseNow, _mouseLast, 3);
-            Array.Copy(_mouse, _mouseNow, 3);
         }
 
         internal static void Reset()
         {
             _anyKey = _anyKeyNow = _anyKeyLast = false;
-            Array.Clear(_mouse);
-            Array.Clear(_mouseNow);
-            Array.Clear(_mouseLast);
         }
     }
 
@@ -111,11 +96,6 @@ namespace UnityEngine
         // The engine's built-in layers; other names get the next free layer from 8 on.
         static readonly System.Collections.Generic.List<string> _names = new System.Collections.Generic.List<string>
             { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "" };
-
-        public int value;
-
-        public static implicit operator int(LayerMask m) => m.value;
-        public static implicit operator LayerMask(int v) => new LayerMask { value = v };
 
         public static int NameToLayer(string name)
         {
@@ -140,18 +120,12 @@ namespace UnityEngine
         public string text { get; }
     }
 
-    [AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
-    [AttributeUsage(AttributeTargets.Field)] public class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
-    [AttributeUsage(AttributeTargets.Field)] public class SpaceAttribute : Attribute { public SpaceAttribute(float height = 8) { } }
-    [AttributeUsage(AttributeTargets.Field)] public class TextAreaAttribute : Attribute { public TextAreaAttribute(int minLines = 3, int maxLines = 3) { } }
     [AttributeUsage(AttributeTargets.Field)] public class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public class RequireComponent : Attribute
     {
         internal readonly Type[] _types;
         public RequireComponent(Type type) { _types = new[] { type }; }
-        public RequireComponent(Type type, Type type2) { _types = new[] { type, type2 }; }
     }
 }

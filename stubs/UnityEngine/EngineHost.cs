@@ -27,7 +27,6 @@ namespace UnityEngine
             Input.Reset();
             PlayerPrefs.ClearCache();
             Physics2D.Clear();
-            SceneManagement.SceneManager._activeName = "";
             OnReset?.Invoke();
         }
 
@@ -48,7 +47,6 @@ namespace UnityEngine
             }
             foreach (GameObject go in World.Objects.ToArray())
                 if (go._transform._parent == null && !go._kept) World.DestroyNow(go);
-            SceneManagement.SceneManager._activeName = name;
             Log?.Invoke("Scene loaded: " + name);
             World.Building = true;
             try

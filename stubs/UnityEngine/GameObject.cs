@@ -37,8 +37,6 @@ namespace UnityEngine
             if (value != _activeSelf) World.ChangeHierarchy(this, () => _activeSelf = value);
         }
 
-        public bool CompareTag(string t) => tag == t;
-
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 
         public Component AddComponent(Type type)
@@ -134,14 +132,6 @@ namespace UnityEngine
             for (Transform t = _transform; t != null; t = t._parent) got |= World.SendTo(t.gameObject, methodName, value);
             if (!got && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError($"SendMessage {methodName} has no receiver!");
-        }
-
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            bool got = false;
-            foreach (GameObject go in World.Subtree(this)) got |= World.SendTo(go, methodName, value);
-            if (!got && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError($"BroadcastMessage {methodName} has no receiver!");
         }
 
         // A name with '/' is a path; a leading '/' anchors it at a root object.

@@ -20,11 +20,6 @@ namespace UnityEngine
             return co;
         }
 
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null && routine._owner == this) routine.Stop();
-        }
-
         public void StopAllCoroutines()
         {
             foreach (Coroutine co in World.Coroutines.ToArray())
@@ -63,7 +58,6 @@ namespace UnityEngine
             switch (_wait)
             {
                 case WaitForSeconds _: return Time.time >= _until;
-                case WaitForSecondsRealtime _: return Time.realtimeSinceStartup >= _until;
                 case Coroutine c: return c._done;
                 default: return true;
             }
@@ -99,7 +93,6 @@ namespace UnityEngine
                 _wait = y;
                 _waitFrame = Time.frameCount;
                 if (y is WaitForSeconds w) _until = Time.time + w._seconds;
-                if (y is WaitForSecondsRealtime r) _until = Time.realtimeSinceStartup + r._seconds;
                 return;
             }
             Stop();
@@ -112,20 +105,5 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { _seconds = seconds; }
     }
 
-    public sealed class WaitForSecondsRealtime : YieldInstruction
-    {
-        internal readonly float _seconds;
-        public WaitForSecondsRealtime(float time) { _seconds = time; }
-    }
-
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-
-    // Runs as a nested routine that waits while keepWaiting is true.
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-        public object Current => null;
-        public bool MoveNext() => keepWaiting;
-        public void Reset() { }
-    }
 }

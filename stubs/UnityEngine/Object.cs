@@ -34,8 +34,6 @@ namespace UnityEngine
             World.Clone(original, parent, worldPositionStays, null, null);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
             World.Clone(original, null, false, position, rotation);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object =>
-            World.Clone(original, parent, false, position, rotation);
 
         public static T FindObjectOfType<T>() where T : Object
         {

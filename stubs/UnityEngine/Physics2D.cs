@@ -4,24 +4,15 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum ForceMode2D { Force, Impulse }
     public enum RigidbodyType2D { Dynamic, Kinematic, Static }
 
-    // Velocity moves the body each physics step; gravity is not applied (gravityScale only holds its value).
+    // Velocity moves the body each physics step; gravity is not applied.
     public class Rigidbody2D : Component
     {
         public Vector2 velocity { get; set; }
-        public float angularVelocity { get; set; }
-        public float gravityScale { get; set; } = 1;
-        public float mass { get; set; } = 1;
         public float drag { get; set; }
-        public bool isKinematic { get => bodyType == RigidbodyType2D.Kinematic; set => bodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; }
+        public bool isKinematic { set => bodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; }
         public RigidbodyType2D bodyType { get; set; }
-        public Vector2 position { get => transform.position; set => transform.position = new Vector3(value.x, value.y, transform.position.z); }
-
-        public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force) =>
-            velocity += mode == ForceMode2D.Impulse ? force / mass : force / mass * Time.fixedDeltaTime;
-        public void MovePosition(Vector2 p) => position = p;
 
         internal void Move(float dt)
         {
@@ -29,7 +20,6 @@ namespace UnityEngine
             if (drag > 0) velocity *= 1 / (1 + drag * dt);
             Vector3 p = transform.position;
             transform.position = new Vector3(p.x + velocity.x * dt, p.y + velocity.y * dt, p.z);
-            if (angularVelocity != 0) transform.Rotate(0, 0, angularVelocity * dt);
         }
     }
 
@@ -42,15 +32,13 @@ namespace UnityEngine
         internal Vector2 Center => transform.TransformPoint(offset);
         internal Vector2 Scale { get { Vector3 s = transform.lossyScale; return new Vector2(Math.Abs(s.x), Math.Abs(s.y)); } }
 
-        public Bounds bounds { get { Box(out Vector2 min, out Vector2 max); var b = new Bounds(); b.SetMinMax(min, max); return b; } }
-
         // World-space box around the shape (rotation is ignored).
         internal abstract void Box(out Vector2 min, out Vector2 max);
     }
 
     public class BoxCollider2D : Collider2D
     {
-        public Vector2 size { get; set; } = Vector2.one;
+        public Vector2 size { get; set; } = new Vector2(1, 1);
 
         internal override void Box(out Vector2 min, out Vector2 max)
         {
@@ -93,10 +81,7 @@ namespace UnityEngine
     public struct RaycastHit2D
     {
         public Collider2D collider { get; internal set; }
-        public Vector2 point { get; internal set; }
         public float distance { get; internal set; }
-        public Transform transform => collider != null ? collider.transform : null;
-        public Rigidbody2D rigidbody => collider != null ? collider.attachedRigidbody : null;
 
         public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
     }
@@ -249,7 +234,7 @@ namespace UnityEngine
                 if ((layerMask & (1 << c.gameObject.layer)) == 0) continue;
                 float t = RayHit(origin, dir, c);
                 if (t > distance || hit.collider != null && t >= hit.distance) continue;
-                hit = new RaycastHit2D { collider = c, point = origin + dir * t, distance = t };
+                hit = new RaycastHit2D { collider = c, distance = t };
             }
             return hit;
         }

@@ -21,14 +21,13 @@ namespace UnityEngine
 
     public class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
         public Vector2 pivot { get; private set; }
         public float pixelsPerUnit { get; private set; }
 
         // Pivot is given normalised (0..1) and kept in pixels, as the engine does.
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100) =>
-            new Sprite { texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), pixelsPerUnit = pixelsPerUnit, name = texture?.name ?? "" };
+            new Sprite { rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), pixelsPerUnit = pixelsPerUnit, name = texture?.name ?? "" };
 
         internal static Sprite Blank() => Create(new Texture2D(32, 32), new Rect(0, 0, 32, 32), new Vector2(0.5f, 0.5f), 1);
 
@@ -72,7 +71,6 @@ namespace UnityEngine
         public Sprite sprite { get; set; }
         public Color color { get; set; } = Color.white;
         public bool flipX { get; set; }
-        public bool flipY { get; set; }
         Vector2? _size;
 
         // Drawn size in local units: the sprite's unless set.
@@ -97,17 +95,13 @@ namespace UnityEngine
 
     public class TrailRenderer : Renderer
     {
-        public float time { get; set; } = 5;
         public void Clear() { }
     }
 
     public class Camera : Behaviour
     {
-        public bool orthographic { get; set; } = true;
         public float orthographicSize { get; set; } = 5;
-        public float aspect { get; set; } = 16f / 9f;
-        public int pixelHeight => 1080;
-        public int pixelWidth => Mathf.RoundToInt(pixelHeight * aspect);
+        public float aspect => 16f / 9f;
 
         // The first enabled camera on an active object tagged MainCamera.
         public static Camera main
@@ -126,28 +120,13 @@ namespace UnityEngine
             Vector3 p = transform.position;
             return new Vector3(p.x + (v.x - 0.5f) * 2 * orthographicSize * aspect, p.y + (v.y - 0.5f) * 2 * orthographicSize, p.z + v.z);
         }
-
-        public Vector3 WorldToViewportPoint(Vector3 w)
-        {
-            Vector3 p = transform.position;
-            return new Vector3((w.x - p.x) / (2 * orthographicSize * aspect) + 0.5f, (w.y - p.y) / (2 * orthographicSize) + 0.5f, w.z - p.z);
-        }
-
-        public Vector3 ScreenToWorldPoint(Vector3 s) => ViewportToWorldPoint(new Vector3(s.x / pixelWidth, s.y / pixelHeight, s.z));
-
-        public Vector3 WorldToScreenPoint(Vector3 w)
-        {
-            Vector3 v = WorldToViewportPoint(w);
-            return new Vector3(v.x * pixelWidth, v.y * pixelHeight, v.z);
-        }
     }
 
     public enum LightType { Spot, Directional, Point, Area }
 
     public class Light : Behaviour
     {
-        public LightType type { get; set; } = LightType.Point;
-        public Color color { get; set; } = Color.white;
+        public LightType type { get; } = LightType.Point;
         public float intensity { get; set; } = 1;
     }
 
@@ -159,8 +138,6 @@ namespace UnityEngine
         public bool isStopped => !_playing;
         public void Play() => _playing = true;
         public void Stop() => _playing = false;
-        public void Pause() => _playing = false;
-        public void Clear() { }
     }
 
     public class Animator : Behaviour
@@ -181,12 +158,10 @@ namespace UnityEngine
 
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1;
-        public float pitch { get; set; } = 1;
-        public bool loop { get; set; }
+        public bool loop { private get; set; }
         public bool isPlaying => _playing;
         public void Play() => _playing = clip != null;
         public void Stop() => _playing = false;
-        public void Pause() => _playing = false;
         public void PlayOneShot(AudioClip clip, float volumeScale = 1) { }
     }
 

@@ -25,8 +25,7 @@ namespace UnityEngine
                     string[] p = line.Split('\t', 3);
                     if (p.Length < 3) continue;
                     string v = p[2].Replace("\\n", "\n").Replace("\\t", "\t").Replace("\\\\", "\\");
-                    _values[p[0]] = p[1] == "i" ? int.Parse(v, CultureInfo.InvariantCulture)
-                        : p[1] == "f" ? float.Parse(v, CultureInfo.InvariantCulture) : (object)v;
+                    _values[p[0]] = p[1] == "i" ? int.Parse(v, CultureInfo.InvariantCulture) : (object)v;
                 }
                 return _values;
             }
@@ -35,21 +34,16 @@ namespace UnityEngine
         internal static void ClearCache() => _values = null;
 
         public static int GetInt(string key, int defaultValue = 0) => Values.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0) => Values.TryGetValue(key, out object v) && v is float f ? f : defaultValue;
         public static string GetString(string key, string defaultValue = "") => Values.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
         public static void SetInt(string key, int value) => Values[key] = value;
-        public static void SetFloat(string key, float value) => Values[key] = value;
         public static void SetString(string key, string value) => Values[key] = value;
-        public static bool HasKey(string key) => Values.ContainsKey(key);
-        public static void DeleteKey(string key) => Values.Remove(key);
-        public static void DeleteAll() => Values.Clear();
 
         public static void Save()
         {
             var lines = new List<string>();
             foreach (var pair in Values)
             {
-                string type = pair.Value is int ? "i" : pair.Value is float ? "f" : "s";
+                string type = pair.Value is int ? "i" : "s";
                 string v = Convert.ToString(pair.Value, CultureInfo.InvariantCulture).Replace("\\", "\\\\").Replace("\n", "\\n").Replace("\t", "\\t");
                 lines.Add(pair.Key + "\t" + type + "\t" + v);
             }

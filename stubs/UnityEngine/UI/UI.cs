@@ -1,15 +1,12 @@
 // Stand-in for the engine's UI components: Graphic, Text, RawImage, LayoutUtility (UnityEngine.UI).
 namespace UnityEngine.UI
 {
-    public class Graphic : Behaviour
-    {
-        public Color color { get; set; } = Color.white;
-    }
+    public class Graphic : Behaviour { }
 
     public class Text : Graphic
     {
         public string text { get; set; } = "";
-        public int fontSize { get; set; } = 14;
+        public int fontSize { get; } = 14;
     }
 
     public class RawImage : Graphic
