@@ -111,17 +111,10 @@ public class SentinelCollider : MonoBehaviour
 
     private int DamageFrom(GameObject hit, ref bool dodgeable)
     {
-        // A sentry is a bolt for its beams only (below).
         IEnemyPlasmaBolt bolt = hit.GetComponent<IEnemyPlasmaBolt>();
-        if (bolt != null && !(bolt is Sentry))
+        if (bolt != null)
         {
             return bolt.SentinelHitAmount;
-        }
-
-        SentryLazerBolt lazerBolt = hit.GetComponent<SentryLazerBolt>();
-        if (lazerBolt != null)
-        {
-            return lazerBolt.SentinelHitAmount;
         }
 
         // A sentry's beams are its children; the sentry body itself is only solid.
@@ -148,7 +141,7 @@ public class SentinelCollider : MonoBehaviour
         }
 
         dodgeable = false;
-        return hit.GetComponent<EnemyFire>() != null ? 1 : 0;
+        return 0;
     }
 
     private void TakeDamage(int damage)

@@ -6,10 +6,9 @@ using DG.Tweening;
 /// A rotating sentry that scans with a ray and, on a hit on the "Sentinel" layer, switches to
 /// firing a two-sided plasma beam before returning to scanning.
 /// </summary>
-public class Sentry : SolidObject, IEnemyPlasmaBolt
+public class Sentry : SolidObject 
 {	
 	public int SentinelHitAmount = 2;    
-	int IEnemyPlasmaBolt.SentinelHitAmount => SentinelHitAmount;
     [Range(1f, 5f)]
     public float ScanSpeed = 2.5f;    
     public float DetectionRayLength = 200f;        
