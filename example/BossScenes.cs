@@ -10,7 +10,6 @@ public static partial class Scenes
 {
     static void AddBoss(int level, GameplayManager game)
     {
-        game.gameObject.AddComponent<BossLog>();
         switch (level)
         {
             case 1:
@@ -47,7 +46,7 @@ public static partial class Scenes
                     for (int i = 0; i < 4; i++)
                     {
                         bool shell = i % 3 == 0;
-                        var part = Part(Obj(shell ? "Shell" : "Eye", boss, 24f * i - 36f, 0f), 16f, 5);
+                        var part = Flash(Part(Obj(shell ? "Shell" : "Eye", boss, 24f * i - 36f, 0f), 16f, 5));
                         if (shell)
                         {
                             Add<ExplosionSpinOut>(part, s => s.enabled = false);
@@ -83,10 +82,10 @@ public static partial class Scenes
                 {
                     boss.AddComponent<Armour>();
                     boss.AddComponent<EnemyGauge>();
-                    Part(Obj("Body", boss), 24f, 10, false).AddComponent<SpirokBody>().gameObject.AddComponent<PartLog>();
+                    Flash(Part(Obj("Body", boss), 24f, 10, false)).AddComponent<SpirokBody>().gameObject.AddComponent<PartLog>();
                     foreach (float x in new[] { -30f, 30f })
                     {
-                        var blade = Part(Obj("Blade", boss, x, 0f), 16f, 2, false);
+                        var blade = Flash(Part(Obj("Blade", boss, x, 0f), 16f, 2, false));
                         Add<ExplosionSpinOut>(blade, s => s.enabled = false);
                         blade.AddComponent<SpirokBlade>();
                         blade.AddComponent<PartLog>();
@@ -162,7 +161,7 @@ public static partial class Scenes
                     Art(Obj("Shield", Art(Obj("Body", boss), 40f).gameObject), 48f);
                     foreach (var (x, y) in new[] { (-30f, 16f), (-30f, -16f), (30f, 16f), (30f, -16f) })
                     {
-                        var blaster = Part(Obj("MechoidBlaster", Obj("Mount", boss, x, y)), 12f, 5);
+                        var blaster = Flash(Part(Obj("MechoidBlaster", Obj("Mount", boss, x, y)), 12f, 5));
                         Add<BlasterMove>(blaster, m => m.MaximumExtent = 6f);
                         Shots(blaster, "MechoidBolt", 3);
                         blaster.AddComponent<HitMaskFlash>();
@@ -179,7 +178,7 @@ public static partial class Scenes
                         m._destroyedExplosionEffect = blast;
                         m.AlienoidMasterPrefab = Prefab("AlienoidMaster", a =>
                         {
-                            Part(a, 24f, 10);
+                            Flash(Part(a, 24f, 10));
                             Shots(a, "Fire-Alien", 4);
                             a.AddComponent<AlienoidFlesh>();
                             Add<AlienoidMaster>(a, n => n.YCurveDistance = 20f);
@@ -189,17 +188,6 @@ public static partial class Scenes
                 });
                 break;
         }
-    }
-
-    // A part the ship's fire damages: its art, hit box, armour and damage gauge; it hurts the ship on contact.
-    static GameObject BossPart(GameObject go, float size, int hits)
-    {
-        Art(go, size);
-        Box(go, size, size);
-        Add<Armour>(go, a => a._HitsToKill = hits);
-        go.AddComponent<EnemyGauge>();
-        go.AddComponent<CauseSentinelDamage>();
-        return go;
     }
 
     // The hit flash, off until a hit turns it on.
@@ -220,14 +208,16 @@ public static partial class Scenes
     static ExplosionCircleBlastAnimator BlastCircle() =>
         Prefab("BlastCircle", b => { Art(b, 32f); b.AddComponent<ExplosionCircleBlastAnimator>(); }).GetComponent<ExplosionCircleBlastAnimator>();
 
-    static GameObject Beam() => Prefab("ExplosionBeam", b => { Art(b, 1f); b.AddComponent<AudioSource>(); b.AddComponent<ExplosionBeamAnimator>(); });
+    static GameObject Beam() => Prefab("ExplosionBeam", b => { Art(b, 4f); b.AddComponent<AudioSource>(); b.AddComponent<ExplosionBeamAnimator>(); });
 
     static GameObject DoorBoss() => Prefab("DoorBoss", boss =>
     {
         Art(boss, 48f);
-        var gun = Flash(Pool(BossPart(Obj("DualCannon", boss), 16f, 10), Shot("DoorBossShot")));
+        var gun = Flash(Pool(Part(Obj("DualCannon", boss), 16f, 10), Shot("DoorBossShot")));
+        gun.AddComponent<CauseSentinelDamage>();
         gun.AddComponent<Animator>();
         Add<DualCannon>(gun, c => { c._destroyedExplosionPrefab = _gunBlast; c._fireRate = 0.5f; });
+        gun.AddComponent<PartLog>();
     });
 
     static void SaucerDoors(float[] xs)
@@ -249,7 +239,7 @@ public static partial class Scenes
 
     static GameObject Saucer() => Prefab("Saucer", s =>
     {
-        BossPart(s, 32f, 20);
+        Part(s, 32f, 20).AddComponent<CauseSentinelDamage>();
         s.AddComponent<Animator>();
         s.AddComponent<Rigidbody2D>();
         Art(Obj("Shell", s), 32f);
@@ -266,6 +256,7 @@ public static partial class Scenes
             a.ExplosionParticlePrefab = BlastCircle();
         });
         s.AddComponent<Sauceroid>();
+        s.AddComponent<PartLog>();
     });
 
     static GameObject Viper() => Prefab("Viper", v =>
@@ -274,17 +265,22 @@ public static partial class Scenes
         Art(v, 1f);
         Add<Armour>(v, a => a._HitsToKill = 2);
         // The broken shell flies apart in pieces, as a saucer's does.
-        var shell = Flash(BossPart(Obj("Shell", v), 24f, 5));
+        var shell = Flash(Part(Obj("Shell", v), 24f, 5));
+        shell.AddComponent<CauseSentinelDamage>();
         Obj("Trail", shell, 8f, 0f).AddComponent<TrailRenderer>();
         Add<ViperShell>(shell, s => { s._destroyedExplosionPrefab = _gunBlast; s._ShellDestroyedPrefab = Resources.Load<GameObject>(GameGlobals.PrefabPaths.EnemyEffects + "SaucerShellExplosion"); });
+        shell.AddComponent<PartLog>();
         Art(Obj("ShellShadow", v, 0f, -12f), 24f);
-        var body = Flash(Pool(BossPart(Obj("Body", v), 20f, 5), Shot("ViperShot")));
+        var body = Flash(Pool(Part(Obj("Body", v), 20f, 5), Shot("ViperShot")));
+        body.AddComponent<CauseSentinelDamage>();
         Add<ViperBody>(body, b => { b._destroyedExplosionPrefab = _gunBlast; b._destroyedExplosionEffect = b._explosionEffectPrefab = BlastCircle(); });
+        body.AddComponent<PartLog>();
         var bodyShadow = Obj("BodyShadow", v, 0f, -12f);
         Art(bodyShadow, 20f);
         body.SetActive(false);
         bodyShadow.SetActive(false);
         v.AddComponent<ViperControl>();
+        v.AddComponent<PartLog>();
     });
 
     static GameObject Trianoid() => Prefab("Trianoid", t =>
@@ -302,11 +298,12 @@ public static partial class Scenes
         Art(Obj("Shadow", t, 0f, -12f), 40f);
         Obj("Smoke", t).AddComponent<ParticleSystem>();
         Add<TrianoidControl>(t, c => { c.DestroyedExplosionEffect = BlastCircle(); c.ExplosionStar4 = _gunBlast; });
+        t.AddComponent<PartLog>();
     });
 
     static GameObject BattleOrb() => Prefab("BattleOrb", o =>
     {
-        BossPart(o, 32f, 10);
+        Part(o, 32f, 10).AddComponent<CauseSentinelDamage>();
         var body = Flash(Obj("Body", o));
         Art(body, 32f);
         body.AddComponent<Explodable>();
@@ -322,15 +319,15 @@ public static partial class Scenes
             Add<Sentient>(s, n => n.ExplosionBeamPrefab = beam);
         });
         Add<BattleOrb>(o, b => { b.ExplosionBeamPrefab = beam; b._explosionCirclePrefab = BlastCircle(); b._sentientPrefab = sentient; });
+        o.AddComponent<PartLog>();
     });
 
-    // A boss part: its art and box, its armour, the hit flash and, with gauge, a damage gauge.
+    // A boss part: its art and box, its armour and, with gauge, a damage gauge.
     static GameObject Part(GameObject go, float size, int hits, bool gauge = true)
     {
         Art(go, size);
         Box(go, size, size);
         Add<Armour>(go, a => a._HitsToKill = hits);
-        Add<_2dxFX_Color>(go, c => c.enabled = false);
         if (gauge)
         {
             go.AddComponent<EnemyGauge>();
@@ -348,40 +345,13 @@ public static partial class Scenes
     // A worm piece whose gun fires from its pool of shots.
     static GameObject Segment(string name, string shots, System.Type gun) => Prefab(name, s =>
     {
-        Part(s, 12f, 2);
+        Flash(Part(s, 12f, 2));
         Shots(s, shots, 3);
         s.AddComponent(gun);
         Add<PythargSegment>(s, p => p.ShellDestroyedSprite = p.BodySprite = p.BoneSprite = Blank(12f));
         s.AddComponent<PartLog>();
     });
 }
-
-// Logs each hit on a boss part as its gauge shows it (the damage) and whether its hit flash is on.
-public class BossLog : MonoBehaviour
-{
-    private GameplayManager _game;
-    private readonly Dictionary<Armour, int> _damage = new Dictionary<Armour, int>();
-
-    void Awake()
-    {
-        _game = GetComponent<GameplayManager>();
-    }
-
-    void LateUpdate()
-    {
-        foreach (Armour part in _game.BossObjects.Where(b => b != null).SelectMany(b => b.GetComponentsInChildren<Armour>()))
-        {
-            _damage.TryGetValue(part, out int last);
-            if (part.damageLevel != last)
-            {
-                _damage[part] = part.damageLevel;
-                bool flash = part.transform.root.GetComponentsInChildren<_2dxFX_Color>().Any(c => c.enabled);
-                Debug.Log($"[{Time.frameCount}] Boss hit: {part.name} damage {part.damagePercent:0}%{(flash ? ", flashing" : "")}");
-            }
-        }
-    }
-}
-
 
 // The host's view of a boss part: logs each hit (the damage, the flash and the gauge bar under the
 // part) and its fall.

@@ -71,7 +71,7 @@ public static partial class Scenes
         Art(Obj("EdgeFader", gauge), 1f);
         Add<EnergyGauge>(gauge);
 
-        _enemyShot = Prefab("EnemyShot", s => { Art(s, 4f); Box(s, 4f, 2f); s.AddComponent<EnemyFire>(); });
+        _enemyShot = Shot("EnemyShot");
         _gunBlast = Prefab("GunExplosion", Fx<ExplosionParticles>);
         Resource(GameGlobals.PrefabPaths.EnemyEffects, "EnemyExplosion", e => Fx<EnemyExplosion>(e));
         foreach (var p in PowerUps)

@@ -3,6 +3,7 @@
 using System;
 using System.Linq;
 using HSGlobals;
+using HyperSentinel.Localization;
 using InControl;
 using UnityEngine;
 using UnityEngine.UI;
@@ -113,14 +114,16 @@ public static partial class Scenes
     static void Title()
     {
         Camera();
+        SceneUtils.LoadLocalizations();
         var manager = Obj("TitleManager");
         var title = Add<TitleManager>(manager);
         Add<ControllerManager>(manager);
         var prompt = Obj("InitialEngagementPrompt", manager);
         Add<InitialEngagementPrompt>(prompt, p => p._TitleManager = title);
+        // The host prints text as the scene is built, before the prompt's Start could hide it.
         if (InitialEngagementPrompt._firstLaunchOrRelaunch)
         {
-            Charset.Instance.GetStringAsSprite("press any button", out Rect _, GameGlobals.SortingLayers.Foreground, GameGlobals.GameLayers.HUD)
+            Charset.Instance.GetStringAsSprite(LocalizationManager.Instance.Value("pressanybutton"), out Rect _, GameGlobals.SortingLayers.Foreground, GameGlobals.GameLayers.HUD)
                 .transform.SetParent(prompt.transform, false);
         }
         Add<TitleLoader>(Obj(GameGlobals.GameObjectTags.HyperSentinelTitle, null, 0f, 300f), t => Art(t.gameObject, 64f));

@@ -15,7 +15,7 @@ public static partial class Scenes
 {
     static void AddSurge(int level, GameObject game)
     {
-        var beam = Prefab("ExplosionBeam", b => { Art(b, 4f); b.AddComponent<AudioSource>(); b.AddComponent<ExplosionBeamAnimator>(); });
+        var beam = Beam();
         var hunter = Foe("Hunter", 2, h => h.AddComponent<Hunter>()).GetComponent<Hunter>();
         var surge = game.GetComponent<SurgeManager>();
         surge.SurgeRocket = Foe("SpinnerRocket", 0, r => r.AddComponent<SpinnerRocket>()).GetComponent<SpinnerRocket>();

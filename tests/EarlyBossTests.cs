@@ -36,7 +36,7 @@ public class EarlyBossTests
     public void DoorBossComesOutOfTheLargeDoorAndFallsToTheShipsFire()
     {
         var seen = Fight("Level01", "600-700:Space", 700,
-            "Camera flies through x -550", "Boss hit: DualCannon damage 10%, flashing", "EnemyDestroyed DualCannon at (-550, 0)");
+            "Camera flies through x -550", "DualCannon hit, 10% damage, flashing", "EnemyDestroyed DualCannon at (-550, 0)");
 
         Assert.Contains("DoorBossShot(Clone)", seen);
     }
@@ -45,7 +45,7 @@ public class EarlyBossTests
     public void SaucersLoseTheirShellsThenExplode()
     {
         var seen = Fight("Level02", "600-1600:Space 700-716:UpArrow 793-802:DownArrow 816-839:DownArrow 1027-1055:UpArrow 1360-1386:DownArrow", 1600,
-            "Boss hit: Saucer(Clone) damage 5%", "Sound: ExplosionCrunch", "Boss hit: Saucer(Clone) damage 80%, flashing",
+            "Saucer(Clone) hit, 5% damage", "Sound: ExplosionCrunch", "Saucer(Clone) hit, 80% damage, flashing",
             "EnemyDestroyed Sauceroid", "EnemyDestroyed Sauceroid");
 
         Assert.Contains("SaucerShellExplosion(Clone)", seen);
@@ -55,7 +55,7 @@ public class EarlyBossTests
     public void TrianoidRisesToTheCentreFiresAndSpinsOut()
     {
         var seen = Fight("Level03", "840-851:DownArrow 870-1610:Space 1531-1558:UpArrow 1573-1577:DownArrow", 1610,
-            "Boss hit: Trianoid(Clone) damage 10%, flashing", "Sound: Eliminated", "EnemyDestroyed TrianoidControl");
+            "Trianoid(Clone) hit, 10% damage, flashing", "Sound: Eliminated", "EnemyDestroyed TrianoidControl");
 
         Assert.Contains("FireLong(Clone)", seen);
     }
@@ -73,7 +73,7 @@ public class EarlyBossTests
     {
         // Turns back twice to finish a saucer it has flown past.
         var seen = Fight("Level05", "560-573:UpArrow 600-1450:Space 913-915:DownArrow 945-947:LeftArrow 1000-1022:DownArrow 1400-1402:RightArrow 1413-1416:UpArrow", 1450,
-            "EnemyDestroyed ViperShell", "Boss hit: Viper(Clone) damage 50%", "Boss hit: Body damage 20%, flashing", "EnemyDestroyed ViperBody");
+            "EnemyDestroyed ViperShell", "Viper(Clone) hit, 50% damage", "Body hit, 20% damage, flashing", "EnemyDestroyed ViperBody");
 
         Assert.Contains("ViperShot(Clone)", seen);
     }
@@ -82,7 +82,7 @@ public class EarlyBossTests
     public void BattleOrbsSendOutSentientsAtHalfDamage()
     {
         var seen = Fight("Level06", "600-1150:Space", 1150,
-            "Boss hit: BattleOrb(Clone) damage 50%, flashing", "EnemyDestroyed BattleOrb", "EnemyDestroyed BattleOrb");
+            "BattleOrb(Clone) hit, 50% damage, flashing", "EnemyDestroyed BattleOrb", "EnemyDestroyed BattleOrb");
 
         Assert.Contains("Sentient(Clone)", seen);
     }
