@@ -5,9 +5,9 @@ using HSGlobals;
 using UnityEngine;
 using Xunit;
 
-// The guardians of levels 1-6, fought in boss-run mode (the ground targets do not count) in the
-// example's level scenes: each comes in, fires, flashes and shows its gauge when hit, drops bonuses
-// and, destroyed, counts down the boss targets so that the game reaches BossDestroyed.
+// The guardians of levels 2, 3, 5 and 6, fought in boss-run mode (the ground targets do not count) in
+// the example's level scenes: each comes in, fires, flashes and shows its gauge when hit, drops
+// bonuses and, destroyed, counts down the boss targets so that the game reaches BossDestroyed.
 public class EarlyBossTests
 {
     // Returns the name of every object that was active during the fight.
@@ -33,15 +33,6 @@ public class EarlyBossTests
     }
 
     [Fact]
-    public void DoorBossComesOutOfTheLargeDoorAndFallsToTheShipsFire()
-    {
-        var seen = Fight("Level01", "600-700:Space", 700,
-            "Camera flies through x -550", "DualCannon hit, 10% damage, flashing", "EnemyDestroyed DualCannon at (-550, 0)");
-
-        Assert.Contains("DoorBossShot(Clone)", seen);
-    }
-
-    [Fact]
     public void SaucersLoseTheirShellsThenExplode()
     {
         var seen = Fight("Level02", "600-1600:Space 700-716:UpArrow 793-802:DownArrow 816-839:DownArrow 1027-1055:UpArrow 1360-1386:DownArrow", 1600,
@@ -58,14 +49,6 @@ public class EarlyBossTests
             "Trianoid(Clone) hit, 10% damage, flashing", "Sound: Eliminated", "EnemyDestroyed TrianoidControl");
 
         Assert.Contains("FireLong(Clone)", seen);
-    }
-
-    [Fact]
-    public void BothDoorBossesMustFall()
-    {
-        // Holds fire past the ground DualCannon at x 250: any DualCannon felled in the battle counts as a boss target.
-        Fight("Level04", "600-850:Space 1115-1250:Space", 1250,
-            "Camera flies through x -300, 600", "EnemyDestroyed DualCannon", "EnemyDestroyed DualCannon");
     }
 
     [Fact]

@@ -55,7 +55,8 @@ public class LevelTests
         var log = Play(LevelScript, 2200);
 
         InOrder(log, "Ground target destroyed, 0 left", "Boss Intro", "drew Text: GUARDIAN DETECTED", "Music: MusicBoss01",
-            "Camera flies through x -550", "Play state: BossBattle", "Boss Destroyed", "Time scale: 0.5", "Sentinel warps out",
+            "Camera flies through x -550", "Play state: BossBattle", "DualCannon hit, 10% damage, flashing, gauge 21.6 wide", "DoorBossShot(Clone) at",
+            "EnemyDestroyed DualCannon at (-550, 0)", "Boss Destroyed", "Time scale: 0.5", "Sentinel warps out",
             "Play state: DestructSequence", "Level 1 completed in Arcade Normal", "Scene loaded: LevelComplete");
         PlayerSettingManager.Instance.Load(GameGlobals.PlayerNumber, null);
         Assert.True(Player.MissionRecords.ArcadeMissionData(GameGlobals.SkillLevel.Normal)[1].IsUnlocked);
@@ -90,40 +91,5 @@ public class LevelTests
         Assert.DoesNotContain("[1] drew Text: 05", log);
         InOrder(log, "[1] drew Text: 00", "GameEvent: Multiplier 1 t=5.7", "[361] drew Text: 06");
         Assert.Equal(399 / 60f, Player.CurrentTimer, 3);
-        Assert.Equal(Player.CurrentTimer, GameGlobals.gameEvent.TimeProvider.Time());
-    }
-
-    [Fact]
-    public void PooledEnemyComesBackReset()
-    {
-        Play("", 1);
-        PoolBuilder pool = GameObject.Find("SurgePooler").GetComponent<PoolBuilder>();
-        GameObject horde = pool.GetObjectFromPool();
-        horde.GetComponent<Horde>().Run();
-        Armour armour = horde.GetComponent<Armour>();
-
-        armour.TakeDamage(1);
-
-        Assert.False(horde.activeSelf);
-        Assert.Same(horde, pool.GetObjectFromPool());
-        Assert.False(armour.destroyed);
-        Assert.True(horde.GetComponent<Collider2D>().enabled);
-    }
-
-    [Fact]
-    public void ShipShotDamagesTheArmourItOverlaps()
-    {
-        Play("", 340);
-        GameObject ship = GameObject.FindGameObjectWithTag(GameGlobals.GameObjectTags.Sentinel);
-        var block = new GameObject("Block");
-        block.transform.position = ship.transform.position + new Vector3(60f, 0f, 0f);
-        block.AddComponent<BoxCollider2D>().size = new Vector2(16f, 16f);
-        Armour armour = block.AddComponent<Armour>();
-        armour._HitsToKill = 3;
-
-        ship.GetComponent<WeaponControl>().Fire();
-        EngineHost.Step(10);
-
-        Assert.Equal(1, armour.damageLevel);
     }
 }

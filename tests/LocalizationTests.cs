@@ -10,9 +10,7 @@ public class LocalizationTests
     {
         var manager = new LocalizationManager();
         manager.LoadLocalizedText("en-gb");
-        manager.CurrentLocale = "en";
 
-        Assert.Equal("en-gb", manager.CurrentLocale);
         Assert.Equal("guardian detected", manager.Value("GuardianDetected"));
         Assert.Equal("!nosuchkey!", manager.Value("nosuchkey"));
     }

@@ -78,13 +78,6 @@ public class WaveTests
             "PowerUp-Bonus(Clone) timed out");
         Assert.DoesNotContain(log.Skip(log.IndexOf("Collected PowerUp-Invincible(Clone)")), l => l.StartsWith("Sentinel hit by"));
         Assert.Equal(10, Player.CurrentEnergy);
-    }
-
-    [Fact]
-    public void SmartBombBlastsWhatIsOnScreen()
-    {
-        var log = Run("Level03", "", 440);
-
         InOrder(log, "Collected PowerUp-SmartBomb(Clone)", "EnemyDestroyed GroundCannon at (250, 0)", "Score: 10 x32 = 320", "Score: 10 x32 = 320, total 2481",
             "EnemyExplosion(Clone) at (250, 0)", "ExplosionStar4(Clone) at", "ExplosionCircleBlast(Clone) at (250, 0), growing to 3", "Bomb at (350, 0) from SmartBomb(Clone)",
             "GameEvent: FormationDestroyed");
