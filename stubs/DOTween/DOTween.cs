@@ -82,6 +82,11 @@ namespace DG.Tweening
                 {
                     continue;
                 }
+                if (t._link is GameObject link && link == null)
+                {
+                    t._active = false;
+                    continue;
+                }
                 try
                 {
                     t.Goto(t._time + (t._ignoreTimeScale ? Time.unscaledDeltaTime : Time.deltaTime), true);

@@ -27,6 +27,13 @@ namespace DG.Tweening
             return t;
         }
 
+        // The tween is killed once the linked object is destroyed.
+        public static T SetLink<T>(this T t, GameObject gameObject) where T : Tween
+        {
+            t._link = gameObject;
+            return t;
+        }
+
         // True runs the tween on unscaled time.
         public static T SetUpdate<T>(this T t, bool isIndependentUpdate) where T : Tween
         {

@@ -9,6 +9,7 @@ namespace DG.Tweening
     {
         internal object _id;
         internal object _target;
+        internal GameObject _link;
         internal float _duration;
         internal int _loops = 1;
         internal LoopType _loopType;
