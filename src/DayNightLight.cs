@@ -31,9 +31,8 @@ public class DayNightLight : MonoBehaviour
 		{
 			float cycle = (Time.time + phase) * frequency;
 			cycle = cycle - Mathf.Floor(cycle);
-			// The sine swings from IntensityMin - IntensityMax to IntensityMin + IntensityMax;
-			// with defaults, -1.0 to 1.5.
-			m_Light.intensity = IntensityMax * Mathf.Sin(2 * Mathf.PI * cycle) + IntensityMin;
+			// The sine swings the intensity between IntensityMin and IntensityMax.
+			m_Light.intensity = IntensityMin + (IntensityMax - IntensityMin) * (Mathf.Sin(2 * Mathf.PI * cycle) + 1) / 2;
 		}
 	}
 }

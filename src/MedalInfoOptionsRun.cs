@@ -159,9 +159,11 @@ public class MedalInfoOptionsRun : MonoBehaviour {
             // Cycles 1..3 forwards. For 3: 3%3+1 = 1. For 1: 1%3+1 = 2.
             level = (level - 1 + 1) % 3 + 1;
         } else if(GameGlobals.Demo_Game) {
-            // Matches the demo order in DecrementLevel: after 2 comes 5.
+            // Matches the demo order in DecrementLevel: after 2 comes 5, and after 5 comes 1.
             if(level == 2) {
                 level = 5;
+            }else if(level == 5) {
+                level = 1;
             }else {
                 level ++;
             }

@@ -17,7 +17,7 @@ public class ScoreBarRotator : MonoBehaviour
 	void Start()
 	{
 		// Bar starts flattened on y; RotateBar opens it to full height over RotationSpeed seconds.
-		_Transform.localScale = new Vector3(1f, 0f, 0f);
+		_Transform.localScale = new Vector3(1f, 0f, 1f);
 
 		if (AutoStart)
 		{

@@ -224,8 +224,9 @@ public class SentinelMotion : MonoBehaviour {
         get
         {
             // Level flight means pitch is exactly 0 or 180. UpdatePitchAndRoll clamps pitch to
-            // those exact values, so this equality test is reliable.
-            return false == InLevelFlight;
+            // those exact values, so this equality test is reliable. A flip that TryFlip started
+            // counts before the next physics step moves the pitch.
+            return false == InLevelFlight || pitchSpeed != 0.0f;
         }
     }
 

@@ -172,13 +172,13 @@ public class SpinCannon : BaseCannon, ICannon
         transform.DOBlendableRotateBy(new Vector3(0, 0, 45), 0.25f, RotateMode.LocalAxisAdd);
         // Fires after the turn completes, so the angle is a multiple of 45; this call ignores time
         // scale while the spin reschedule does not.
-        DOVirtual.DelayedCall(0.25f, RotateActions, true);
-        DOVirtual.DelayedCall(_spinRate, Spin, false);
+        DOVirtual.DelayedCall(0.25f, RotateActions, true).SetLink(gameObject);
+        DOVirtual.DelayedCall(_spinRate, Spin, false).SetLink(gameObject);
     }
 
     private void RotateActions()
     {
-        if (!IsInDetectionRadius)
+        if (_sentinel == null || _armour.destroyed || !IsInDetectionRadius)
         {
             return;
         }

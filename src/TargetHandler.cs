@@ -203,16 +203,16 @@ public class TargetHandler : MonoBehaviour
             return;
         }
 
-        // The surge thresholds are the literal 5, not TargetsLeftForSurge or TargetsLeftForBounce,
-        // so editing those fields in the inspector does not move the switch points.
-        if (_TargetCount > 5)
+        // More than TargetsLeftForSurge targets left keeps a single surge; at or below it the surge
+        // starts.
+        if (_TargetCount > TargetsLeftForSurge)
         {
             _SurgeManager.CurrentState = SurgeManager.SurgeState.Single;
         }
-        else if (_TargetCount <= 5 && _TargetCount > 0)
+        else if (_TargetCount <= TargetsLeftForSurge && _TargetCount > 0)
         {
-            // The Started event fires only on the first drop into the 1 to 5 range; later kills in
-            // that range find the state already Surge and stay silent.
+            // The Started event fires only on the first drop into the 1 to TargetsLeftForSurge
+            // range; later kills in that range find the state already Surge and stay silent.
             if (_SurgeManager.CurrentState != SurgeManager.SurgeState.Surge && !_gameplayManager.IsSurgeMode)
             {
                 gameEvent.SendSurgeEvent(GameEvent.Types.SurgeEvent.Phase.Started);
