@@ -771,6 +771,7 @@ public class BlasteraxControl : MonoBehaviour
         {
             Destroy(beam);
         });
+        _attachedBeams.Clear();
 
         if (_BeamMoveSequence != null)
         {

@@ -227,7 +227,10 @@ public class Sentient : MonoBehaviour
     IEnumerator AnimateHit(float animTime)
     {
         if (_colourMask == null)
+        {
             yield return new WaitForEndOfFrame();
+            _colourMask                     = _body.GetComponent<_2dxFX_Color>();
+        }
 
         _colourMask.enabled = true;
         yield return new WaitForSeconds(animTime);

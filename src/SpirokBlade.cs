@@ -150,9 +150,12 @@ public class SpirokBlade : MonoBehaviour
 
     private IEnumerator AnimateHit(float animTime)
     {
-        //Wait end of frame in case colour mask is about to start up.
+        //Wait end of frame in case colour mask is about to start up, then fetch it again.
         if (_colourMask == null)
+        {
             yield return new WaitForEndOfFrame();
+            _colourMask = GetComponent<_2dxFX_Color>();
+        }
 
         // Flashes the colour mask for the given time, then turns it off again.
         _colourMask.enabled = true;

@@ -18,7 +18,7 @@ public class StarfieldSimulator : MonoBehaviour
 
   /// <summary>
   /// Only directional starfields drift; the wind picks a new direction now and every 7 seconds,
-  /// looping forever.
+  /// looping until the starfield is destroyed.
   /// </summary>
   void Start()
   {
@@ -28,6 +28,7 @@ public class StarfieldSimulator : MonoBehaviour
       wind.AppendCallback(() => { ChangeParallax(); });
       wind.AppendInterval(7.0f);
       wind.SetLoops(-1);
+      wind.SetLink(gameObject);
     }
   }
 

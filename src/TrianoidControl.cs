@@ -331,7 +331,7 @@ public class TrianoidControl : MonoBehaviour
             // Scales the random base duration by the share of the world width to travel, so speed
             // stays roughly constant. Example: base 6s, from x=-100 to 300 in a width of 1000
             // gives 6 * 400/1000 = 2.4s.
-            moveDuration = moveDuration * ((xLocation - transform.position.x) / _gameWorld.width);
+            moveDuration = moveDuration * (Mathf.Abs(xLocation - transform.position.x) / _gameWorld.width);
         }
         else
         {
@@ -341,7 +341,7 @@ public class TrianoidControl : MonoBehaviour
             // the same minimum-distance clamp.
             xLocation = -xLocation;
 
-            moveDuration = moveDuration * ((transform.position.x - xLocation) / _gameWorld.width);
+            moveDuration = moveDuration * (Mathf.Abs(transform.position.x - xLocation) / _gameWorld.width);
         }
 
         MoveToLocationX(xLocation, moveDuration);
@@ -375,7 +375,7 @@ public class TrianoidControl : MonoBehaviour
 
             // Same scaling as the X move but against twice VerticalBounds as the full height.
             // Example: base 5s, from y=-20 to 60 with VerticalBounds 100 gives 5 * 80/200 = 2s.
-            moveDuration = moveDuration * ((yLocation - transform.position.y) / (_gameWorld.VerticalBounds*2));
+            moveDuration = moveDuration * (Mathf.Abs(yLocation - transform.position.y) / (_gameWorld.VerticalBounds*2));
         }
         else
         {
@@ -383,7 +383,7 @@ public class TrianoidControl : MonoBehaviour
             if (yLocation < MinYMoveDistance) yLocation = MinYMoveDistance;
             yLocation = -yLocation;
 
-            moveDuration = moveDuration * ((transform.position.y - yLocation) / (_gameWorld.VerticalBounds*2));
+            moveDuration = moveDuration * (Mathf.Abs(transform.position.y - yLocation) / (_gameWorld.VerticalBounds*2));
         }
 
 
@@ -397,7 +397,7 @@ public class TrianoidControl : MonoBehaviour
         TrailEnable(true);
         _destinationX = xLocation;
         // When the X tween finishes it starts a wait coroutine, which picks the next X move, so
-        // horizontal movement repeats until the tween is killed.
+        // horizontal movement repeats while the boss tracks the player.
         _moveX = transform.DOMoveX(xLocation, duration).SetEase(Ease.InOutQuad).OnComplete(() => StartCoroutine(WaitForNextXMove()));
     }
 
@@ -408,7 +408,7 @@ public class TrianoidControl : MonoBehaviour
         // player while the boss pauses for 3 seconds.
         _destinationX = _sentinel.transform.position.x;
         yield return new WaitForSeconds(3f);
-        SetNewDirectionX();
+        if (_currentMoveState == MoveState.TrackPlayer) SetNewDirectionX();
     }
 
     void TrailEnable(bool enabled)
@@ -534,8 +534,8 @@ public class TrianoidControl : MonoBehaviour
             _targetHandler.TargetDestroyed();
         }
 
-        // Kills both move tweens so the tween callbacks do not start new moves during the death
-        // spin.
+        // Kills both move tweens and leaves the tracking state, so neither the tween callbacks nor a
+        // pending wait between X moves start new moves during the death spin.
         SetNewMoveState(MoveState.Stationary);
         StartCoroutine(Explode());
 
@@ -570,11 +570,12 @@ public class TrianoidControl : MonoBehaviour
 
     IEnumerator AnimateHit(float animTime)
     {
-        // The colour mask may not be ready on the first frame, so the flash waits one frame before
-        // using it.
+        // The colour mask may not be ready on the first frame, so the flash waits one frame and
+        // fetches it again before using it.
         if (_colourMask == null) //wait until end of frame if not found
         {
             yield return new WaitForEndOfFrame();
+            _colourMask = _body.GetComponent<_2dxFX_Color>();
         }
 
         //Animate hit

@@ -134,7 +134,11 @@ public class ViperShell : MonoBehaviour
 
     System.Collections.IEnumerator AnimateHit(float animTime)
     {
-        if (_colourMask == null) yield return new WaitForEndOfFrame();
+        if (_colourMask == null)
+        {
+            yield return new WaitForEndOfFrame();
+            _colourMask = GetComponent<_2dxFX_Color>();
+        }
         _colourMask.enabled = true;
         yield return new WaitForSeconds(animTime);
         _colourMask.enabled = false;
