@@ -62,6 +62,14 @@ public class DemoSellScreenControl : MonoBehaviour
 
 	}
 
+	void OnDestroy()
+	{
+		if (m_ControlActions != null)
+		{
+			m_ControlActions.Destroy();
+		}
+	}
+
 	void LoadTitleScene()
 	{
 		SceneFader.Instance.FadeToScene("Title", false);
@@ -82,10 +90,9 @@ public class DemoSellScreenControl : MonoBehaviour
 		}
 
 		// cross-platform controls
-		if(m_ControlActions.ContinueButton.IsPressed)
+		if(m_ControlActions.ContinueButton.WasPressed)
 		{
-			// IsPressed stays true while held, so LoadTitleScene can be called on several frames
-			// before the scene changes.
+			// Only a new press continues, so a button held into or on this screen does not skip it.
 			runContinueButton = true;
 		}
 

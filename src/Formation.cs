@@ -75,10 +75,10 @@ public class Formation : MonoBehaviour
             if (enemy != null)
             {
                 Vector3 localPosition = enemy.transform.localPosition;
-                // Enemies leave vertically off the nearer top or bottom edge, at twice the world
-                // bound.
+                // Enemies leave vertically from their own column off the nearer top or bottom edge,
+                // at twice the world bound.
                 float outY = enemy.transform.localPosition.y >= 0 ? _gameWorld.maxBounds.y * 2 : _gameWorld.minBounds.y * 2;
-                enemy.formationTargetPosition = new Vector3(0, outY, localPosition.z);
+                enemy.formationTargetPosition = new Vector3(localPosition.x, outY, localPosition.z);
             }
         }
     }
@@ -194,8 +194,8 @@ public class Formation : MonoBehaviour
     private void Update()
     {
 
-        // Shape changes stop once no attack passes remain.
-        if (attackPassesToGo > 0 && Time.time > _nextPatternTime)
+        // Shape changes stop once no attack passes remain, and never start without patterns.
+        if (attackPassesToGo > 0 && _PatternTypes.Length > 0 && Time.time > _nextPatternTime)
         {
             FormPattern(GetNextPattern());
             _nextPatternTime = CalculateNextPatternTime();

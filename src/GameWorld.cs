@@ -47,13 +47,13 @@ public class GameWorld : MonoBehaviour
     /// </summary>
     void Start()
     {
-        Vector2 min = Vector2.zero;
-        Vector2 max = Vector2.zero;
+        Vector2 min = transform.childCount > 0 ? (Vector2)transform.GetChild(0).position : Vector2.zero;
+        Vector2 max = min;
 
         for (int i = 0; i < transform.childCount; i++)
         {
-            // Starting min and max at zero means the origin is always inside the bounds; with
-            // every child at x 10..30, minBounds.x stays 0.
+            // Starting min and max at the first child keeps the bounds to the children; with
+            // every child at x 10..30, minBounds.x is 10.
             min = Vector2.Min(min, transform.GetChild(i).position);
             max = Vector2.Max(max, transform.GetChild(i).position);
         }

@@ -78,12 +78,12 @@ public class ParallaxStars : MonoBehaviour
   }
 
   /// <summary>
-  /// Moves every layer each fixed step; an empty StarObjects list leaves the speed list empty, so
-  /// indexing it would throw.
+  /// Moves every built layer each fixed step; an empty StarObjects list builds none, so nothing
+  /// moves.
   /// </summary>
   void FixedUpdate()
   {
-    for(int i = 0; i < m_Layers.Length; i++)
+    for(int i = 0; i < m_LayerSpeed.Count; i++)
       MoveLayer(m_Layers[i], m_LayerSpeed[i]);
   }
 

@@ -171,9 +171,9 @@ public class SentinelInput : MonoBehaviour
             return;
         }
 
-        // The axes are summed before taking the absolute value, so opposite diagonal inputs of
-        // equal size (for example +0.7 and -0.7) give 0 and do not count as gamepad input.
-        var dInput = Mathf.Abs(_controlActions.LeftRight + _controlActions.UpDown);
+        // Each axis counts by its size, so opposite diagonal inputs (for example +0.7 and -0.7)
+        // still count as gamepad input.
+        var dInput = Mathf.Abs(_controlActions.LeftRight) + Mathf.Abs(_controlActions.UpDown);
 
         // A touch switches the on-screen controls on, and a button press or stick movement
         // switches them off; with neither, the current state stays as it is.
@@ -322,8 +322,11 @@ public class SentinelInput : MonoBehaviour
             // If we are past the time to enable boost then do it!
             else if ( Time.time > _boostTime )
             {
-                // Increment the boost counter for this player (P1 or P2)...
-                PlayerSettingManager.Instance.Player(HSGlobals.GameGlobals.PlayerNumber).CurrentLevelAggregates.SpeedBoosts++;
+                // Increment the boost counter for this player (P1 or P2) once per boost...
+                if ( !_sentinelActions.boost )
+                {
+                    PlayerSettingManager.Instance.Player(HSGlobals.GameGlobals.PlayerNumber).CurrentLevelAggregates.SpeedBoosts++;
+                }
 
                 _sentinelActions.boost = true;
             }

@@ -57,14 +57,13 @@ public class SpinShield : SolidObject
     }
 
     /// <summary>
-    /// Loops green between 0.7 and 1 forever; requires the colour component, and the loop is never
-    /// killed here.
+    /// Loops green between 0.7 and 1 until the shield is destroyed; requires the colour component.
     /// </summary>
     private void AnimateColour()
     {
         var sequence = DOTween.Sequence();
         sequence.Append(DOTween.To(() => _shieldColour._ColorG, c => _shieldColour._ColorG = c, 0.7f, ColourCycleDuration));
         sequence.Append(DOTween.To(() => _shieldColour._ColorG, c => _shieldColour._ColorG = c, 1f, ColourCycleDuration));
-        sequence.SetLoops(-1).SetEase(Ease.Linear);
+        sequence.SetLoops(-1).SetEase(Ease.Linear).SetLink(gameObject);
     }
 }

@@ -105,7 +105,7 @@ public class SpinnerRocket : MonoBehaviour, ISpawnable, IMixerTaggable
         if (LR == 0)
         {
             //Spawn the rocket off screen to the absolute left of the game view.
-            startX = _gameCamera.transform.position.x - cameraWidth * 0.5f;
+            startX = _gameCamera.transform.position.x - cameraWidth * 0.5f - _spriteRenderer.bounds.extents.x;
             targetX = _gameWorld.maxBounds.x + BoundsOffset;
 
             _spriteRenderer.flipX = false;
@@ -114,7 +114,7 @@ public class SpinnerRocket : MonoBehaviour, ISpawnable, IMixerTaggable
         else
         {
             //Spawn the rocket off screen to the absolute right of the game view.
-            startX = _gameCamera.transform.position.x + cameraWidth * 0.5f;
+            startX = _gameCamera.transform.position.x + cameraWidth * 0.5f + _spriteRenderer.bounds.extents.x;
             targetX = _gameWorld.minBounds.x - BoundsOffset;
 
             _spriteRenderer.flipX = true;

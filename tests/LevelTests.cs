@@ -52,8 +52,9 @@ public class LevelTests
     [Fact]
     public void BossBattleEndsInTheDestructSequenceEarnsMedalsAndAPressLeadsToTheTitleWithTheNextLevelOpen()
     {
-        // Medal 2 from an earlier run stays; this run destroys no formation and dodges none. After
-        // the level: a press, then the title's press, Play and the next level in the mission menu.
+        // Medal 2 from an earlier run stays; this run destroys no formation, dodges none and boosts
+        // once. After the level: a press, then the title's press, Play and the next level in the
+        // mission menu.
         var log = Play(LevelScript + " 2250:Space 2300:Space 2400:Space 2430:RightArrow", 2470,
             _ => { PlayerPrefs.SetString("0_Medals", "01"); PlayerSettingManager.Instance.Load(GameGlobals.PlayerNumber, null); });
 
@@ -65,7 +66,7 @@ public class LevelTests
         Assert.DoesNotContain(log, line => line.Contains("PLAY (disabled)"));
         PlayerSettingManager.Instance.Load(GameGlobals.PlayerNumber, null);
         Assert.True(Player.MissionRecords.ArcadeMissionData(GameGlobals.SkillLevel.Normal)[1].IsUnlocked);
-        Assert.StartsWith("11011", PlayerPrefs.GetString("0_Medals"));
+        Assert.StartsWith("11001", PlayerPrefs.GetString("0_Medals"));
     }
 
     [Fact]

@@ -51,7 +51,7 @@ public class WaveTests
         // Shoots a falling meteorite, then turns back to the shields below and above the ship's line.
         var log = Run("Level04", "340-351:UpArrow 355-400:Space 410-430:LeftArrow 475-497:DownArrow 500-530:Space 540-562:UpArrow 565-590:Space", 600);
 
-        InOrder(log, "Sentry scans", "Sound: SentryDetect", "SpinnerRocket(Clone) at (-160, -4)", "Sentry fires its beam", "Sound: SentryLazer",
+        InOrder(log, "Sentry scans", "Sound: SentryDetect", "SpinnerRocket(Clone) at (-166, -4)", "Sentry fires its beam", "Sound: SentryLazer",
             "Meteorite(Clone) at (189, 160), ship at x 0", "MeteoriteFragment(Clone) at (252, 33)", "Sentry scans",
             "DeflectorShield blocks a shot", "ExplosionCircleBlast(Clone) at (-112, -28)", "SpinShield blocks a shot", "ExplosionCircleBlast(Clone) at (-114, 30)",
             "Meteorite(Clone) at (-179, 160), ship at x -47");

@@ -15,6 +15,14 @@ namespace InControl
         {
             return new PlayerOneAxisAction(negativeAction, positiveAction);
         }
+
+        // Detaches the set from the input manager: its actions read no input from then on.
+        public void Destroy()
+        {
+            IsDestroyed = true;
+        }
+
+        internal bool IsDestroyed { get; private set; }
     }
 
     public class PlayerAction : OneAxisInputControl
@@ -42,6 +50,10 @@ namespace InControl
         internal override float Read(bool thisFrame)
         {
             float value = 0f;
+            if (_owner.IsDestroyed)
+            {
+                return value;
+            }
             foreach (var key in _keys)
             {
                 if (InputManager.KeyDown(key, thisFrame))
