@@ -56,6 +56,9 @@ public class Armour : MonoBehaviour, IMixerTaggable
 	public void Reset()
 	{
 		_hitsTaken = 0;
+
+		if (_collider != null)
+			_collider.enabled = true;
 	}
 
 

@@ -309,7 +309,7 @@ public class DualCannon : BaseCannon, ICannon
             GroundExplosion.CreateExplosion(targetRenderer, GroundExplosion.ParticleAnimationType.Fire, true);
         });
         sequence.AppendInterval(Random.Range(0.35f, 1f));
-        sequence.SetLoops(-1);
+        sequence.SetLoops(-1).SetLink(gameObject);
     }
 
     private void Fire()

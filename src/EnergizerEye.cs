@@ -188,9 +188,10 @@ public class EnergizerEye : MonoBehaviour {
 	private IEnumerator AnimateHit (float animTime) {
 		// If _colourMask is null, wait until end of frame.
 		if (_colourMask == null) {
-			// This waits a single frame and then continues regardless of whether the mask is still
-			// null.
+			// This waits a single frame, fetches the mask again and then continues regardless of
+			// whether it is still null.
 			yield return new WaitForEndOfFrame ();
+			_colourMask = GetComponent<_2dxFX_Color> ();
 		}
 		
 		// Turn on the mask.

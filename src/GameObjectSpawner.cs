@@ -57,21 +57,19 @@ public class GameObjectSpawner : MonoBehaviour
 			return;
         }
 
-		if (HasNextSpawnTimeElapsed && (_gameplayManager.CurrentState != GameplayManager.GameplayState.DestructSequence))
+		if (HasNextSpawnTimeElapsed && (_gameplayManager == null || _gameplayManager.CurrentState != GameplayManager.GameplayState.DestructSequence))
         {
 			GameObject gameObject = GameObject.Instantiate (GameObjectPrefab) as GameObject;
 			ISpawnable spawnable = gameObject.GetComponent<ISpawnable> ();
             if (spawnable != null)
             {
                 spawnable.Run();
-                // The timer is reset only for ISpawnable objects; otherwise a new object is
-                // created every frame.
-                _nextSpawnTime = GetNextSpawnTime();
             }
 			else
             {
 				Debug.Log ("GameObject being spawned is not ISpawnable");
             }
+            _nextSpawnTime = GetNextSpawnTime();
 		}
 	}
 }

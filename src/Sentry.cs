@@ -26,6 +26,7 @@ public class Sentry : SolidObject
     private float _currentScanAngle;
     private int _layerRaycastMask;
     private bool _manualControl;
+    private Tween _scanDelay;
 
     public bool IsVisible
     {
@@ -74,8 +75,7 @@ public class Sentry : SolidObject
         _collider = GetComponent<CircleCollider2D>();
         _collisionSfx = GetComponent<AudioSource>();
 
-        // The gameplay manager is optional here, but Update reads it unconditionally, so a scene
-        // without the tagged object fails every frame.
+        // The gameplay manager is optional here; without it the sentry never sees a boss battle.
         GameObject go = GameObject.FindGameObjectWithTag(HSGlobals.GameGlobals.GameObjectTags.Game);
 		if (go != null) 
 		{
@@ -84,26 +84,25 @@ public class Sentry : SolidObject
     }
 
     /// <summary>
-    /// Enabling stops the scan tween before the flag is set; disabling restarts scanning only while
+    /// Enabling stops the scan tween and its pending sweep; disabling restarts scanning only while
     /// in Scan mode, so a beam in progress still finishes on its own.
     /// </summary>
     public void EnableManualControl(bool enable)
     {
+        _manualControl = enable;
+
         if (enable)
         {
             StopScanning();
         }
         else
         {
-            // RunMode is called while the flag is still true, so this takes the RotateToAngle path
-            // rather than restarting the automatic scan.
+            // The flag is already clear, so RunMode restarts the automatic scan.
             if (_mode == SentryMode.Scan)
             {
                 RunMode(SentryMode.Scan);
             }
         }
-
-        _manualControl = enable;
     }
 
     /// <summary>
@@ -139,7 +138,7 @@ public class Sentry : SolidObject
     void Update()
 	{	
         // No detection or manual rotation happens during a boss battle.
-        if (_gameplayManager.CurrentState == GameplayManager.GameplayState.BossBattle)
+        if (_gameplayManager != null && _gameplayManager.CurrentState == GameplayManager.GameplayState.BossBattle)
         {
             return;
         }
@@ -280,7 +279,7 @@ public class Sentry : SolidObject
 
     /// <summary>
     /// Reschedules itself after the sweep time plus 0.25 to 1.5 seconds, e.g. with ScanSpeed 2.5
-    /// the next sweep starts 2.75 to 4 seconds later; the chain ends once the mode leaves Scan.
+    /// the next sweep starts 2.75 to 4 seconds later; StopScanning ends the chain.
     /// </summary>
     private void StartScanning(float scanAngle)
     {
@@ -295,19 +294,24 @@ public class Sentry : SolidObject
         var randomDelay = ScanSpeed + Random.Range(0.25f, 1.5f);
 
         // The false argument makes the delay respect timeScale, so scanning pauses with the game.
-        DOVirtual.DelayedCall(randomDelay, () =>
+        _scanDelay = DOVirtual.DelayedCall(randomDelay, () =>
         {
             if (_mode == SentryMode.Scan)
             {
                 StartScanning(GetNewScanAngle());
             }
-        }, false); 
+        }, false).SetLink(gameObject);
     }
 
     private void StopScanning()
     {
         _bodyScan.ScanStop();
         _shadowScan.ScanStop();
+
+        if (_scanDelay != null)
+        {
+            _scanDelay.Kill();
+        }
     }
 
     private void RotateToAngle(float scanAngle)

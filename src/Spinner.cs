@@ -28,12 +28,11 @@ public class Spinner : MonoBehaviour
     }
 
     /// <summary>
-    /// The decoration removes itself once its cannon is destroyed; Update assumes a cannon was
-    /// found.
+    /// The decoration removes itself once its cannon is destroyed; without a cannon it stays still.
     /// </summary>
     void Update()
     {
-        if (_cannon.IsDestroyed)
+        if (_cannon != null && _cannon.IsDestroyed)
         {
             Destroy(gameObject);
         }
@@ -45,6 +44,6 @@ public class Spinner : MonoBehaviour
 
         // Half turns of 0.35s each 0.6s, leaving a pause between turns.
         transform.DOBlendableRotateBy(new Vector3(0, 0, 180f), 0.35f, RotateMode.LocalAxisAdd).SetId(_tweenKeyRotate);
-        DOVirtual.DelayedCall(0.6f, Spin, false);
+        DOVirtual.DelayedCall(0.6f, Spin, false).SetLink(gameObject);
     }
 }
