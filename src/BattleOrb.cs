@@ -122,6 +122,7 @@ public class BattleOrb : MonoBehaviour {
     private void MoveToCentreLine() {
         // Drops to y = 0 over _moveTime, then starts the circling loop from that point.
         transform.DOMoveY(0, _moveTime)
+            .SetLink(gameObject)
             .OnComplete(() => {
                 SetNewMoveState(MoveState.MoveCircle);
             });
@@ -306,20 +307,26 @@ public class BattleOrb : MonoBehaviour {
         yield return new WaitForSeconds(0.5f);
 
         // A short white flash through the curtain, reversed 0.1 s later.
-        _curtainRender.FadeOut(0.1f, 0.75f, ColourHelper.WhiteColour);
+        if (_curtainRender != null) {
+            _curtainRender.FadeOut(0.1f, 0.75f, ColourHelper.WhiteColour);
+        }
 
         yield return new WaitForSeconds(0.1f);
 
-        _curtainRender.FadeIn(0.1f);
+        if (_curtainRender != null) {
+            _curtainRender.FadeIn(0.1f);
+        }
 
         AnimateExplosionEnd();
         Destroy(_beamL);
         Destroy(_beamR);
-        // Destroy takes effect at the end of the frame, so the gauge call below still runs, though
-        // it has no null check here as it does in AnimateExplosionEnd.
+        // Destroy takes effect at the end of the frame, so the gauge call below still runs, with the
+        // same null check as in AnimateExplosionEnd.
         Destroy(gameObject);
 
-        _enemyGauge.Destroy();
+        if (_enemyGauge != null) {
+            _enemyGauge.Destroy();
+        }
     }
 
     private void AnimateExpliosionSet(SpriteRenderer targetRenderer, int loops) {

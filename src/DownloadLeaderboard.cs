@@ -62,10 +62,11 @@ internal class DownloadLeaderboard
     }
     void OnLeaderboardDownloaded(LeaderboardScoresDownloaded_t pCallback, bool bIOFailure)
     {
-        // Here the delegate is never called on IO failure, so the caller gets no result.
+        // An IO failure also calls the delegate with an empty list, so the caller gets a result.
         if (bIOFailure)
         {
-            errorCondition = Errors.LeaderboardNotFound;
+            errorCondition = Errors.IOFailure;
+            m_resultsDelegate(this, new List<ScoreItem>());
             Debug.LogError("LBERR: Failed to retrieve full leaderboard results.");
             return;
         }

@@ -30,9 +30,10 @@ internal class DownloadPlayerScore {
 
 	void OnLeaderboardFoundDownloadLeaderboard (LeaderboardFindResult_t pCallback, bool bIOFailure)
 	{
-		// On this failure the delegate is not called at all.
+		// On this failure the delegate is called with a zeroed item, so callers are not left waiting.
 		if ((pCallback.m_bLeaderboardFound != 1 || bIOFailure)) {
 			this.errorCondition = Errors.LeaderboardNotFound;
+			m_resultsDelegate(this, new ScoreItem() { Position = 0, Score = 0, PlayerName = string.Empty });
 			Debug.LogError ("LBERR: Leaderboard was not found");
 
 			return;
@@ -55,6 +56,7 @@ internal class DownloadPlayerScore {
 	{
 		if (bIOFailure) {
 			errorCondition = Errors.IOFailure;
+			m_resultsDelegate(this, new ScoreItem() { Position = 0, Score = 0, PlayerName = string.Empty });
 			Debug.LogError ("LBERR: Failed to retrieve leaderboard user results.");
 			return;
 		}
@@ -66,8 +68,8 @@ internal class DownloadPlayerScore {
 
 		// Note if the user is not in the table, you always get a Global Rank of 0 ( You should have a global rank at least )
 	    ScoreItem item = success ? new ScoreItem() { Position = lbE.m_nGlobalRank, Score = lbE.m_nScore, PlayerName = SteamFriends.GetPersonaName() } : new ScoreItem() { Position = 0, Score = 0, PlayerName = string.Empty };
-        // The caller is called with a result, even a zeroed one, whenever the download does not
-        // fail.
+        // The caller is called with a result, even a zeroed one; a failed step above sends a
+        // zeroed one too.
         m_resultsDelegate( this, item );
 	}
 

@@ -130,7 +130,7 @@ public class Spider : MonoBehaviour
 
             // For example, 15 s base, from x = -100 to x = 200 in a world 800 wide gives 15 * 300
             // / 800 = 5.6 s.
-            durationX = durationX * ((toLocationX - transform.position.x) / _gameWorld.width);
+            durationX = durationX * (Mathf.Abs(toLocationX - transform.position.x) / _gameWorld.width);
         }
         else
         {
@@ -141,7 +141,7 @@ public class Spider : MonoBehaviour
             }
 
             toLocationX = -toLocationX;
-            durationX = durationX * ((transform.position.x - toLocationX) / _gameWorld.width);
+            durationX = durationX * (Mathf.Abs(transform.position.x - toLocationX) / _gameWorld.width);
         }
 
         MoveToLocationX(toLocationX, durationX);
@@ -176,7 +176,7 @@ public class Spider : MonoBehaviour
                 toLocationY = MinYMoveDistance;
             }
 
-            durationY = durationY * ((toLocationY - transform.position.y) / (_gameWorld.VerticalBounds *2));
+            durationY = durationY * (Mathf.Abs(toLocationY - transform.position.y) / (_gameWorld.VerticalBounds *2));
         }
         else
         {
@@ -188,7 +188,7 @@ public class Spider : MonoBehaviour
 
             toLocationY = -toLocationY;
             // Same scaling vertically using twice VerticalBounds as the full height.
-            durationY = durationY * ((transform.position.y - toLocationY) / (_gameWorld.VerticalBounds * 2));
+            durationY = durationY * (Mathf.Abs(transform.position.y - toLocationY) / (_gameWorld.VerticalBounds * 2));
         }
 
         MoveToLocationY(toLocationY, durationY);
@@ -321,6 +321,7 @@ public class Spider : MonoBehaviour
         if (_colourMask == null)
         {
             yield return new WaitForEndOfFrame();
+            _colourMask = _body.GetComponent<_2dxFX_Color>();
         }
 
         _colourMask.enabled = true;

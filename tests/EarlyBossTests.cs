@@ -79,4 +79,21 @@ public class EarlyBossTests
 
         Assert.Contains("Sentient(Clone)", seen);
     }
+
+    [Fact]
+    public void BattleOrbsExplodeAndGoInASceneWithoutCurtains()
+    {
+        // Once the scene is built the curtains lose their tag, so the orbs find none.
+        Action untag = () => { GameObject curtains = GameObject.FindGameObjectWithTag(GameGlobals.GameObjectTags.Curtains); if (curtains != null) curtains.tag = "Untagged"; };
+        EngineHost.FrameStarted += untag;
+        try
+        {
+            TestGame.Run("Level06", "600-1150:Space", 1250, player => player.SetGameMode(GameGlobals.GameMode.BossRun));
+        }
+        finally
+        {
+            EngineHost.FrameStarted -= untag;
+        }
+        Assert.Empty(UnityEngine.Object.FindObjectsOfType<BattleOrb>());
+    }
 }

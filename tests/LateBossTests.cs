@@ -132,6 +132,24 @@ public class LateBossTests
     }
 
     [Fact]
+    public void SpidersWalkBackTowardTheCentre()
+    {
+        // A spider left of the centre turns to a target nearer to it.
+        var lastX = new Dictionary<Spider, float>();
+        float fastest = 0f;
+        Fight(11, "370-900:Space", 1200, () =>
+        {
+            foreach (Spider spider in Object.FindObjectsOfType<Spider>())
+            {
+                fastest = Mathf.Max(fastest, lastX.TryGetValue(spider, out float was) ? Mathf.Abs(spider.transform.position.x - was) : 0f);
+                lastX[spider] = spider.transform.position.x;
+            }
+        });
+
+        Assert.InRange(fastest, 0.1f, 5f);
+    }
+
+    [Fact]
     public void MechoidTurnsIntoTheAlienoidWhenItsBlastersAreGone()
     {
         var log = Fight(12, "330-2600:Space 330-336:UpArrow 1240-1252:DownArrow 1400:LeftArrow 1510-1519:UpArrow", 2600);
