@@ -278,7 +278,7 @@ public class WaveLog : MonoBehaviour
                 Vector3 at = c.transform.position;
                 string from = c.transform.parent != null && c.transform.parent.GetComponent<GameWorld>() == null ? " from " + c.transform.parent.name : "";
                 string more = c is ExplosionCircleBlastAnimator b ? $", growing to {b.ScaleXTo:0.#}"
-                    : c is Meteorite && c.name.StartsWith("Meteorite(") ? $", ship at x {FindObjectOfType<SentinelMotion>().transform.position.x:0}" : "";
+                    : c is Meteorite && c.name.StartsWith("Meteorite(") && FindObjectOfType<SentinelMotion>() is SentinelMotion ship ? $", ship at x {ship.transform.position.x:0}" : "";
                 Log($"{c.name} at ({at.x:0}, {at.y:0}){from}{more}");
             }
         }

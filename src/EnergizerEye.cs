@@ -188,10 +188,12 @@ public class EnergizerEye : MonoBehaviour {
 	private IEnumerator AnimateHit (float animTime) {
 		// If _colourMask is null, wait until end of frame.
 		if (_colourMask == null) {
-			// This waits a single frame, fetches the mask again and then continues regardless of
-			// whether it is still null.
+			// This waits a single frame and fetches the mask again; with none the flash is skipped.
 			yield return new WaitForEndOfFrame ();
 			_colourMask = GetComponent<_2dxFX_Color> ();
+		}
+		if (_colourMask == null) {
+			yield break;
 		}
 		
 		// Turn on the mask.

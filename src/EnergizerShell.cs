@@ -154,6 +154,10 @@ public class EnergizerShell : MonoBehaviour {
         // If _colourMask is null, wait until end of frame.
         if (_colourMask == null) {
             yield return new WaitForEndOfFrame ();
+            _colourMask = GetComponent<_2dxFX_Color> ();
+        }
+        if (_colourMask == null) {
+            yield break;
         }
 
         // Turn on the mask.

@@ -239,6 +239,11 @@ public class Mixeroid : MonoBehaviour
         if (_colourMask == null)
         {
             yield return new WaitForEndOfFrame();
+            _colourMask = _body.GetComponent<_2dxFX_Color>();
+        }
+        if (_colourMask == null)
+        {
+            yield break;
         }
 
         _colourMask.enabled = true;

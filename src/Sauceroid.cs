@@ -373,10 +373,14 @@ public class Sauceroid : MonoBehaviour
 
     IEnumerator AnimateHit(float animTime)
     {
-        // This only waits one frame; the mask is still used afterwards, so a missing mask throws
-        // at the next line.
+        // This waits one frame and fetches the mask again; with none the flash is skipped.
         if (_colourMask == null)
+        {
             yield return new WaitForEndOfFrame();
+            _colourMask = _alienoid.GetComponent<_2dxFX_Color>();
+        }
+        if (_colourMask == null)
+            yield break;
 
         _colourMask.enabled = true;
         yield return new WaitForSeconds(animTime);

@@ -231,6 +231,8 @@ public class Sentient : MonoBehaviour
             yield return new WaitForEndOfFrame();
             _colourMask                     = _body.GetComponent<_2dxFX_Color>();
         }
+        if (_colourMask == null)
+            yield break;
 
         _colourMask.enabled = true;
         yield return new WaitForSeconds(animTime);

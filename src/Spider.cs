@@ -323,6 +323,10 @@ public class Spider : MonoBehaviour
             yield return new WaitForEndOfFrame();
             _colourMask = _body.GetComponent<_2dxFX_Color>();
         }
+        if (_colourMask == null)
+        {
+            yield break;
+        }
 
         _colourMask.enabled = true;
         yield return new WaitForSeconds(animTime);

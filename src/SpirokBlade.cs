@@ -156,6 +156,8 @@ public class SpirokBlade : MonoBehaviour
             yield return new WaitForEndOfFrame();
             _colourMask = GetComponent<_2dxFX_Color>();
         }
+        if (_colourMask == null)
+            yield break;
 
         // Flashes the colour mask for the given time, then turns it off again.
         _colourMask.enabled = true;

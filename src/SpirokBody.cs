@@ -179,7 +179,12 @@ public class SpirokBody : MonoBehaviour
     {
         //Wait end of frame in case colour mask is about to start up.
         if (_colourMask == null)
+        {
             yield return new WaitForEndOfFrame();
+            _colourMask = GetComponent<_2dxFX_Color>();
+        }
+        if (_colourMask == null)
+            yield break;
 
         _colourMask.enabled = true;
         yield return new WaitForSeconds(animTime);

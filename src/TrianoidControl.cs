@@ -577,6 +577,10 @@ public class TrianoidControl : MonoBehaviour
             yield return new WaitForEndOfFrame();
             _colourMask = _body.GetComponent<_2dxFX_Color>();
         }
+        if (_colourMask == null)
+        {
+            yield break;
+        }
 
         //Animate hit
         _colourMask.enabled = true;

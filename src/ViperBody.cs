@@ -202,8 +202,13 @@ public class ViperBody : MonoBehaviour
 
     System.Collections.IEnumerator AnimateHit(float animTime)
     {
-        // With no colour mask this only waits a frame; the mask is still used after it.
-        if (_colourMask == null) yield return new WaitForEndOfFrame();
+        // With no colour mask this waits a frame and fetches it again; with none the flash is skipped.
+        if (_colourMask == null)
+        {
+            yield return new WaitForEndOfFrame();
+            _colourMask = GetComponent<_2dxFX_Color>();
+        }
+        if (_colourMask == null) yield break;
         _colourMask.enabled = true;
         yield return new WaitForSeconds(animTime);
         _colourMask.enabled = false;

@@ -139,6 +139,7 @@ public class ViperShell : MonoBehaviour
             yield return new WaitForEndOfFrame();
             _colourMask = GetComponent<_2dxFX_Color>();
         }
+        if (_colourMask == null) yield break;
         _colourMask.enabled = true;
         yield return new WaitForSeconds(animTime);
         _colourMask.enabled = false;
