@@ -14,17 +14,8 @@ public class EarlyBossTests
     static HashSet<string> Fight(string level, string script, int frames, params string[] inOrder)
     {
         var seen = new HashSet<string>();
-        Action look = () => seen.UnionWith(UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.name));
-        List<string> log;
-        EngineHost.FrameStarted += look;
-        try
-        {
-            log = TestGame.Run(level, script, frames, player => player.SetGameMode(GameGlobals.GameMode.BossRun));
-        }
-        finally
-        {
-            EngineHost.FrameStarted -= look;
-        }
+        var log = TestGame.Run(level, script, frames, player => player.SetGameMode(GameGlobals.GameMode.BossRun),
+            look: () => seen.UnionWith(UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.name)));
         TestGame.InOrder(log, inOrder.Append("Boss Destroyed").ToArray());
         Assert.Equal(0, UnityEngine.Object.FindObjectOfType<TargetHandler>().TargetsRemaining);
         Assert.Contains("EnemyGauge", seen);
@@ -85,15 +76,7 @@ public class EarlyBossTests
     {
         // Once the scene is built the curtains lose their tag, so the orbs find none.
         Action untag = () => { GameObject curtains = GameObject.FindGameObjectWithTag(GameGlobals.GameObjectTags.Curtains); if (curtains != null) curtains.tag = "Untagged"; };
-        EngineHost.FrameStarted += untag;
-        try
-        {
-            TestGame.Run("Level06", "600-1150:Space", 1250, player => player.SetGameMode(GameGlobals.GameMode.BossRun));
-        }
-        finally
-        {
-            EngineHost.FrameStarted -= untag;
-        }
+        TestGame.Run("Level06", "600-1150:Space", 1250, player => player.SetGameMode(GameGlobals.GameMode.BossRun), look: untag);
         Assert.Empty(UnityEngine.Object.FindObjectsOfType<BattleOrb>());
     }
 }

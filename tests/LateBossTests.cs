@@ -30,15 +30,7 @@ public class LateBossTests
             }
             look?.Invoke();
         };
-        EngineHost.FrameStarted += watch;
-        try
-        {
-            return Run($"Level{level:00}", script, frames, p => p.SetGameMode(GameGlobals.GameMode.BossRun));
-        }
-        finally
-        {
-            EngineHost.FrameStarted -= watch;
-        }
+        return Run($"Level{level:00}", script, frames, p => p.SetGameMode(GameGlobals.GameMode.BossRun), look: watch);
     }
 
     // The battle ends with the boss's last target counted down, bonuses dropped on the way.
@@ -111,42 +103,42 @@ public class LateBossTests
     {
         // Sweeps up and down through the spiders' heights.
         string sweeps = string.Concat(Enumerable.Range(0, 29).Select(i => $" {342 + 72 * i}-{413 + 72 * i}:{(i % 2 == 0 ? "DownArrow" : "UpArrow")}"));
-        var lastX = new Dictionary<Spider, float>();
-        float fastest = 0f, leftmost = 0f;
-        var log = Fight(11, "370-2400:Space 330-341:UpArrow" + sweeps, 2400, () =>
-        {
-            foreach (Spider spider in Object.FindObjectsOfType<Spider>())
-            {
-                float x = spider.transform.position.x;
-                fastest = Mathf.Max(fastest, lastX.TryGetValue(spider, out float was) ? Mathf.Abs(x - was) : 0f);
-                leftmost = Mathf.Min(leftmost, lastX[spider] = x);
-            }
-        });
+        var steps = new SpiderSteps();
+        var log = Fight(11, "370-2400:Space 330-341:UpArrow" + sweeps, 2400, steps.Look);
 
         Destroyed(log, "Spider(Clone) hit, 50% damage, flashing", "Spider(Clone) destroyed", "GameEvent: EnemyDestroyed Spider");
         Assert.Equal(6, log.Count(l => l.Contains("EnemyDestroyed Spider")));
         Assert.All(GameObject.FindGameObjectsWithTag(GameGlobals.GameObjectTags.SpiderDoors), d => Assert.Equal(d.GetComponent<SpiderDoor>().OpenSprite, d.GetComponent<SpriteRenderer>().sprite));
         // From doors right of the centre, spiders cross it, walking (no jumps).
-        Assert.True(leftmost < -100f);
-        Assert.InRange(fastest, 0.1f, 5f);
+        Assert.True(steps.Leftmost < -100f);
+        Assert.InRange(steps.Fastest, 0.1f, 5f);
     }
 
     [Fact]
     public void SpidersWalkBackTowardTheCentre()
     {
         // A spider left of the centre turns to a target nearer to it.
-        var lastX = new Dictionary<Spider, float>();
-        float fastest = 0f;
-        Fight(11, "370-900:Space", 1200, () =>
+        var steps = new SpiderSteps();
+        Fight(11, "370-900:Space", 1200, steps.Look);
+
+        Assert.InRange(steps.Fastest, 0.1f, 5f);
+    }
+
+    // The spiders' largest step in x from one frame to the next, and the leftmost x they reach.
+    class SpiderSteps
+    {
+        readonly Dictionary<Spider, float> _lastX = new Dictionary<Spider, float>();
+        public float Fastest, Leftmost;
+
+        public void Look()
         {
             foreach (Spider spider in Object.FindObjectsOfType<Spider>())
             {
-                fastest = Mathf.Max(fastest, lastX.TryGetValue(spider, out float was) ? Mathf.Abs(spider.transform.position.x - was) : 0f);
-                lastX[spider] = spider.transform.position.x;
+                float x = spider.transform.position.x;
+                Fastest = Mathf.Max(Fastest, _lastX.TryGetValue(spider, out float was) ? Mathf.Abs(x - was) : 0f);
+                Leftmost = Mathf.Min(Leftmost, _lastX[spider] = x);
             }
-        });
-
-        Assert.InRange(fastest, 0.1f, 5f);
+        }
     }
 
     [Fact]

@@ -119,10 +119,8 @@ public class MenuTests
     {
         float widest = 0f;
         Action zoom = () => widest = Math.Max(widest, Camera.main == null ? 0f : Camera.main.orthographicSize);
-        EngineHost.FrameStarted += zoom;
         var log = Run("Title", "5:Space 100:Space 130:RightArrow 140:UpArrow 150:UpArrow 160:Space 170:DownArrow 180:DownArrow 190:LeftArrow "
-            + "200:DownArrow 210:RightArrow 220:DownArrow 230:RightArrow 240:DownArrow 250:Space", 330);
-        EngineHost.FrameStarted -= zoom;
+            + "200:DownArrow 210:RightArrow 220:DownArrow 230:RightArrow 240:DownArrow 250:Space", 330, look: zoom);
 
         InOrder(log, "drew Text: <1B>", "drew Text: PLAY (disabled)", "Sound: OptionReject", "drew Text: <1A>", "drew Text: <SURVIVAL>",
             "drew Text: <HARD>", "Sound: PlayGame", "Rumble", "Music fades to 0", "Level01");

@@ -11,8 +11,9 @@ public static class TestGame
     public static PlayerSettings Player => PlayerSettingManager.Instance.Player(GameGlobals.PlayerNumber);
 
     // A new settings folder each run, unless relaunch keeps the last one (a restart of the game);
-    // setUp changes the loaded settings before the scene starts.
-    public static List<string> Run(string scene, string script, int frames, Action<PlayerSettings> setUp = null, bool relaunch = false)
+    // setUp changes the loaded settings before the scene starts, and look is called at the start of
+    // each frame.
+    public static List<string> Run(string scene, string script, int frames, Action<PlayerSettings> setUp = null, bool relaunch = false, Action look = null)
     {
         var log = new List<string>();
         EngineHost.Reset();
@@ -27,6 +28,7 @@ public static class TestGame
         setUp?.Invoke(Player);
         Action<string> hostLog = EngineHost.Log;
         EngineHost.Log = log.Add;
+        EngineHost.FrameStarted += look;
         try
         {
             new Host(script).Run(scene, frames);
@@ -34,6 +36,7 @@ public static class TestGame
         finally
         {
             EngineHost.Log = hostLog;
+            EngineHost.FrameStarted -= look;
         }
         return log;
     }

@@ -51,17 +51,9 @@ public class WaveTests
         // Shoots the first target's dual cannon, then turns back and forth in the guns' way.
         bool burnsOnTitle = false;
         System.Action look = () => burnsOnTitle |= Object.FindObjectOfType<GameplayManager>() == null && Object.FindObjectOfType<GroundExplosion>() != null;
-        EngineHost.FrameStarted += look;
-        try
-        {
-            var log = Run("Level04", "330-400:Space 380-395:LeftArrow 500-515:RightArrow 620-635:LeftArrow 740-755:RightArrow 860-875:LeftArrow 980-995:RightArrow 1100-1115:LeftArrow", 1900);
+        var log = Run("Level04", "330-400:Space 380-395:LeftArrow 500-515:RightArrow 620-635:LeftArrow 740-755:RightArrow 860-875:LeftArrow 980-995:RightArrow 1100-1115:LeftArrow", 1900, look: look);
 
-            InOrder(log, "EnemyDestroyed DualCannon at (250, 0)", "Play state: GameOver", "Scene loaded: Title");
-        }
-        finally
-        {
-            EngineHost.FrameStarted -= look;
-        }
+        InOrder(log, "EnemyDestroyed DualCannon at (250, 0)", "Play state: GameOver", "Scene loaded: Title");
         Assert.False(burnsOnTitle);
     }
 
