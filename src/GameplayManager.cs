@@ -972,6 +972,13 @@ public class GameplayManager : MonoBehaviour
 		}
 	}
 		
+	// Each boss entrance's camera fly-by ends here: the battle starts, unless the boss already fell
+	// during the fly-by.
+	private void BossFlyByEnded()
+	{
+		if (CurrentState == GameplayState.BossIntro) CurrentState = GameplayState.BossBattle;
+	}
+
 	/// <summary>
 	/// This is the shared boss-entrance pattern. Each boss spawns hidden, is registered through
 	/// AddToBossList, then ground targets are built per boss, and a camera fly-by ends in
@@ -1011,9 +1018,7 @@ public class GameplayManager : MonoBehaviour
 		};
 		// The camera visits the boss and returns to the sentinel. Control stays with the camera
 		// until the last point is reached.
-		_gameCamera.MoveThroughLocationSet(locations, 0.5f, 1f, 2f, delegate {
-				if (CurrentState == GameplayState.BossIntro) CurrentState = GameplayState.BossBattle;
-			});
+		_gameCamera.MoveThroughLocationSet(locations, 0.5f, 1f, 2f, BossFlyByEnded);
 
 		StartCoroutine(AnimateBossTransformFadeIn(bossRenderer, 1.5f));
 	}
@@ -1047,9 +1052,7 @@ public class GameplayManager : MonoBehaviour
 				new Vector3(0f, 0f, zPos),
 				new Vector3(_sentinelRender.transform.position.x, 0f, zPos)
 			};
-		_gameCamera.MoveThroughLocationSet(locations, 0.5f, 1f, 2f, delegate {
-				if (CurrentState == GameplayState.BossIntro) CurrentState = GameplayState.BossBattle;
-			});
+		_gameCamera.MoveThroughLocationSet(locations, 0.5f, 1f, 2f, BossFlyByEnded);
 
 		// This uses the parent's renderer because the list holds Armour components, which may sit
 		// on child objects.
@@ -1083,9 +1086,7 @@ public class GameplayManager : MonoBehaviour
 			new Vector3(0f, 0f, zPos),
 			new Vector3(_sentinelRender.transform.position.x, 0f, zPos)
 		};
-		_gameCamera.MoveThroughLocationSet(locations, 0.5f, 1f, 2f, delegate {
-				if (CurrentState == GameplayState.BossIntro) CurrentState = GameplayState.BossBattle;
-			});
+		_gameCamera.MoveThroughLocationSet(locations, 0.5f, 1f, 2f, BossFlyByEnded);
 	}
 
 	private IEnumerator AnimateBossEntranceLevel4(float delay, BossDoorLarge[] bossDoors)
@@ -1121,9 +1122,7 @@ public class GameplayManager : MonoBehaviour
 			locations.Add(new Vector3(bossObject.transform.position.x, 0f, _gameCamera.transform.position.z));
 		}
 		locations.Add(new Vector3(_sentinelRender.transform.position.x, 0f, _gameCamera.transform.position.z));
-		_gameCamera.MoveThroughLocationSet(locations, 0.5f, 1f, 2f, delegate {
-				if (CurrentState == GameplayState.BossIntro) CurrentState = GameplayState.BossBattle;
-			});
+		_gameCamera.MoveThroughLocationSet(locations, 0.5f, 1f, 2f, BossFlyByEnded);
 	}
 
 	private IEnumerator AnimateBossEntranceLevel5(float delay, SaucerDoors[] bossDoors)
@@ -1167,9 +1166,7 @@ public class GameplayManager : MonoBehaviour
 			new Vector3(_gameWorld.maxBounds.x - 150f, 0f, zPos), //dummy location for viper
 			new Vector3(_sentinelRender.transform.position.x, 0f, zPos)
 		};
-		_gameCamera.MoveThroughLocationSet(locations, 0.5f, 1f, 2f, delegate {
-				if (CurrentState == GameplayState.BossIntro) CurrentState = GameplayState.BossBattle;
-			});
+		_gameCamera.MoveThroughLocationSet(locations, 0.5f, 1f, 2f, BossFlyByEnded);
 
 		foreach (Armour bossObject in _bossObjects)
 		{
@@ -1213,9 +1210,7 @@ public class GameplayManager : MonoBehaviour
 			new Vector3(rightBattleOrb.transform.position.x, 0f, zPos),
 			new Vector3(_sentinelRender.transform.position.x, 0f, zPos)
 		};
-		_gameCamera.MoveThroughLocationSet(locations, 0.25f, 1f, 2f, delegate {
-				if (CurrentState == GameplayState.BossIntro) CurrentState = GameplayState.BossBattle;
-			});
+		_gameCamera.MoveThroughLocationSet(locations, 0.25f, 1f, 2f, BossFlyByEnded);
 	}
 
 	private IEnumerator AnimateBossEntranceLevel7(float delay)
@@ -1241,9 +1236,7 @@ public class GameplayManager : MonoBehaviour
 			new Vector3(0f, 0f, zPos),
 			new Vector3(_sentinelRender.transform.position.x, 0f, zPos)
 		};
-		_gameCamera.MoveThroughLocationSet(locations, 0.5f, 1f, 2f, delegate {
-				if (CurrentState == GameplayState.BossIntro) CurrentState = GameplayState.BossBattle;
-			});
+		_gameCamera.MoveThroughLocationSet(locations, 0.5f, 1f, 2f, BossFlyByEnded);
 	}
 
 	private IEnumerator AnimateBossEntranceLevel8(float delay)
@@ -1272,9 +1265,7 @@ public class GameplayManager : MonoBehaviour
 			new Vector3(_gameWorld.maxBounds.x - 150f, 0f, zPos),
 			new Vector3(_sentinelRender.transform.position.x, 0f, zPos)
 		};
-		_gameCamera.MoveThroughLocationSet(locations, 0.5f, 1f, 2f, delegate {
-				if (CurrentState == GameplayState.BossIntro) CurrentState = GameplayState.BossBattle;
-			});
+		_gameCamera.MoveThroughLocationSet(locations, 0.5f, 1f, 2f, BossFlyByEnded);
 	}
 
 	private IEnumerator AnimateBossEntranceLevel9(float delay)
@@ -1300,9 +1291,7 @@ public class GameplayManager : MonoBehaviour
 			new Vector3(0f, 0f, zPos),
 			new Vector3(_sentinelRender.transform.position.x, 0f, zPos)
 		};
-		_gameCamera.MoveThroughLocationSet(locations, 0.5f, 1f, 2f, delegate {
-				if (CurrentState == GameplayState.BossIntro) CurrentState = GameplayState.BossBattle;
-			});
+		_gameCamera.MoveThroughLocationSet(locations, 0.5f, 1f, 2f, BossFlyByEnded);
 	}
 
 	private IEnumerator AnimateBossEntranceLevel10(float delay)
@@ -1328,9 +1317,7 @@ public class GameplayManager : MonoBehaviour
 			new Vector3(0f, 0f, zPos),
 			new Vector3(_sentinelRender.transform.position.x, 0f, zPos)
 		};
-		_gameCamera.MoveThroughLocationSet(locations, 0.5f, 1f, 2f, delegate {
-				if (CurrentState == GameplayState.BossIntro) CurrentState = GameplayState.BossBattle;
-			});
+		_gameCamera.MoveThroughLocationSet(locations, 0.5f, 1f, 2f, BossFlyByEnded);
 	}
 
 	private IEnumerator AnimateBossEntranceLevel11(float delay)
@@ -1359,9 +1346,7 @@ public class GameplayManager : MonoBehaviour
 
 		// Spawning starts one second into the fly-by and runs alongside it.
 		StartCoroutine(spiderManager.StartSpawning(1f));
-		_gameCamera.MoveThroughLocationSet(locations, 0.5f, 1f, 2f, delegate {
-				if (CurrentState == GameplayState.BossIntro) CurrentState = GameplayState.BossBattle;
-			});
+		_gameCamera.MoveThroughLocationSet(locations, 0.5f, 1f, 2f, BossFlyByEnded);
 	}
 
 	private IEnumerator AnimateBossEntranceLevel12(float delay)
@@ -1387,9 +1372,7 @@ public class GameplayManager : MonoBehaviour
 			new Vector3(0f, 0f, zPos),
 			new Vector3(_sentinelRender.transform.position.x, 0f, zPos)
 		};
-		_gameCamera.MoveThroughLocationSet(locations, 0.5f, 1f, 2f, delegate {
-				if (CurrentState == GameplayState.BossIntro) CurrentState = GameplayState.BossBattle;
-			});
+		_gameCamera.MoveThroughLocationSet(locations, 0.5f, 1f, 2f, BossFlyByEnded);
 	}
 
 	/// <summary>
