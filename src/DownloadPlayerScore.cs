@@ -33,7 +33,7 @@ internal class DownloadPlayerScore {
 		// On this failure the delegate is called with a zeroed item, so callers are not left waiting.
 		if ((pCallback.m_bLeaderboardFound != 1 || bIOFailure)) {
 			this.errorCondition = Errors.LeaderboardNotFound;
-			m_resultsDelegate(this, new ScoreItem() { Position = 0, Score = 0, PlayerName = string.Empty });
+			m_resultsDelegate(this, NoScore());
 			Debug.LogError ("LBERR: Leaderboard was not found");
 
 			return;
@@ -56,7 +56,7 @@ internal class DownloadPlayerScore {
 	{
 		if (bIOFailure) {
 			errorCondition = Errors.IOFailure;
-			m_resultsDelegate(this, new ScoreItem() { Position = 0, Score = 0, PlayerName = string.Empty });
+			m_resultsDelegate(this, NoScore());
 			Debug.LogError ("LBERR: Failed to retrieve leaderboard user results.");
 			return;
 		}
@@ -67,11 +67,14 @@ internal class DownloadPlayerScore {
 		bool success = SteamUserStats.GetDownloadedLeaderboardEntry (pCallback.m_hSteamLeaderboardEntries, 0, out lbE, null, 0);
 
 		// Note if the user is not in the table, you always get a Global Rank of 0 ( You should have a global rank at least )
-	    ScoreItem item = success ? new ScoreItem() { Position = lbE.m_nGlobalRank, Score = lbE.m_nScore, PlayerName = SteamFriends.GetPersonaName() } : new ScoreItem() { Position = 0, Score = 0, PlayerName = string.Empty };
+	    ScoreItem item = success ? new ScoreItem() { Position = lbE.m_nGlobalRank, Score = lbE.m_nScore, PlayerName = SteamFriends.GetPersonaName() } : NoScore();
         // The caller is called with a result, even a zeroed one; a failed step above sends a
         // zeroed one too.
         m_resultsDelegate( this, item );
 	}
+
+    // The zeroed item of a user with no score, or of a failed download.
+    static ScoreItem NoScore() => new ScoreItem() { Position = 0, Score = 0, PlayerName = string.Empty };
 
     public delegate void PlayerScoreResultDelegate(DownloadPlayerScore thing, ScoreItem result);
 }
