@@ -117,8 +117,6 @@ public class MixerOptionsRun : MonoBehaviour
 
         _gameStarting = true;
 
-        PlayerSettings playerData = PlayerSettingManager.Instance.Player(GameGlobals.PlayerNumber);
-
         PlayerSettingManager.Instance.Save(GameGlobals.PlayerNumber);
         m_SoundPlayer.Play("PlayGame");
 
