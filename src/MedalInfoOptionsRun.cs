@@ -144,7 +144,7 @@ public class MedalInfoOptionsRun : MonoBehaviour {
         }
         // Any level below 1 wraps to 12.
         if(level < 1) {
-            level = 12;
+            level = PlayerSettings.LevelCount;
         }
 
         PlayerSettingManager.Instance.Player(GameGlobals.PlayerNumber).MedalInfoCurrentLevel = level;
@@ -173,7 +173,7 @@ public class MedalInfoOptionsRun : MonoBehaviour {
 
         
         // Any level above 12 wraps to 1.
-        if(level > 12) {
+        if(level > PlayerSettings.LevelCount) {
             level = 1;
         }
 
