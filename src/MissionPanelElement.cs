@@ -222,7 +222,7 @@ public class MissionPanelElement : MonoBehaviour
     {
         float currentMedalStarX = 0.0f;
 
-        for (int medalIndex = 0; medalIndex < 5; ++medalIndex)
+        for (int medalIndex = 0; medalIndex < PlayerSettings.MedalsPerLevel; ++medalIndex)
         {
             GameObject medalStar = GameObject.Instantiate(MissionElementMedalPrefab);
             medalStar.transform.parent = _medalPanel.transform;
