@@ -391,11 +391,9 @@ public class SentinelMotion : MonoBehaviour {
         spriteRenderer.transform.localPosition = new Vector3(0, 0, 0);
         
         const float swirlSeconds = 0.5f;
-        // Set the correct swirl direction
-        float rotationDirection = 360;
         // The swirl spins clockwise (-360) when facing right and counterclockwise when facing
-        // left. The first assignment is always overwritten.
-        rotationDirection = (CurrentDirection == Direction.Right) ? -360 : 360;
+        // left.
+        float rotationDirection = (CurrentDirection == Direction.Right) ? -360 : 360;
 
         var swirlSequence = DOTween.Sequence();
         swirlSequence.Append(spriteRenderer.DOFade(0.0f, swirlSeconds));
