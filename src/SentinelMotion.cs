@@ -582,20 +582,20 @@ public class SentinelMotion : MonoBehaviour {
         float deltaTime
     )
     {
-        float d = _targetSpeed - speed;
-        float a = 0;
+        float speedGap = _targetSpeed - speed;
+        float acceleration;
         // Speeding up adds at most _Acceleration per second, but never more than the remaining
         // gap: with speed 150 and target 550, the rate is min(400, 1250) = 400 per second. Slowing
         // down always uses the full deceleration rate.
-        if (d > 0)
+        if (speedGap > 0)
         {
-            a = Mathf.Clamp(d, -_Acceleration, _Acceleration);
+            acceleration = Mathf.Clamp(speedGap, -_Acceleration, _Acceleration);
         }
         else
         {
-            a = IsFlipping == true ? -_FlipDeceleration : -_Deceleration;
+            acceleration = IsFlipping == true ? -_FlipDeceleration : -_Deceleration;
         }
-        speed += a * deltaTime;
+        speed += acceleration * deltaTime;
 
         if (this.Stop == true)
         {
