@@ -84,10 +84,10 @@ public class SentinelInput : MonoBehaviour
     void Awake()
     {
         // Get our Game Object game component instance
-        var gameObject = GameObject.FindGameObjectWithTag(HSGlobals.GameGlobals.GameObjectTags.Game);
-        if (gameObject != null)
+        var game = GameObject.FindGameObjectWithTag(HSGlobals.GameGlobals.GameObjectTags.Game);
+        if (game != null)
         {
-            _gameplayManager = gameObject.GetComponent<GameplayManager>();
+            _gameplayManager = game.GetComponent<GameplayManager>();
         }
 
         _sentinelActions = this.GetComponent<SentinelActions>();

@@ -282,20 +282,20 @@ public class SentinelMotion : MonoBehaviour {
         _weaponControl = this.GetComponent<WeaponControl>();
 
         // Get our Thruster's SpriteRenderer Component to allow us to toggle it when flipping..
-        var transform = this.transform.Find("Thruster");
+        var thrusterTransform = this.transform.Find("Thruster");
         // Find returns null when a child is missing, so the ship prefab must have children named
         // "Thruster" and "ThrustPooler" or these lines throw.
-        _thrusterRenderer = transform.GetComponent<SpriteRenderer>();
+        _thrusterRenderer = thrusterTransform.GetComponent<SpriteRenderer>();
 
         // Get our thruster boost trail pooler
         var thrustFXTransform = this.transform.Find("ThrustPooler");
         _thrustPooler = thrustFXTransform.GetComponent<PoolBuilder>();
 
         // Get our Game Object game component instance
-        var gameObject = GameObject.FindGameObjectWithTag(HSGlobals.GameGlobals.GameObjectTags.Game);
-        if (gameObject != null)
+        var game = GameObject.FindGameObjectWithTag(HSGlobals.GameGlobals.GameObjectTags.Game);
+        if (game != null)
         {
-            _gameplayManager = gameObject.GetComponent<GameplayManager>();
+            _gameplayManager = game.GetComponent<GameplayManager>();
         }
         
         var lboundGO = GameObject.Find("LevelBoundaryLeft");
