@@ -722,10 +722,10 @@ public class SentinelMotion : MonoBehaviour {
 
         // A value of 0 out of {0,1,2} happens on about one frame in three, which thins out the
         // trail spawns.
-        var direction = Random.Range(0, 3);
+        var chance = Random.Range(0, 3);
 
         // skip this update randomly.
-        if ( 0 != direction )
+        if ( 0 != chance )
         {
             return;
         }
