@@ -47,10 +47,10 @@ public class SceneLight : MonoBehaviour
 		// Captured before the flash so the sequence fades back to the intensity in place when it
 		// started.
 		float originalIntensity = m_Light.intensity;
-		var _sequence = DOTween.Sequence();
+		var sequence = DOTween.Sequence();
 
-		_sequence.Append(m_Light.DOIntensity(WhiteOutIntensity, 0.1f));
-		_sequence.AppendInterval(0.5f);
-		_sequence.Append(m_Light.DOIntensity(originalIntensity, 1f));
+		sequence.Append(m_Light.DOIntensity(WhiteOutIntensity, 0.1f));
+		sequence.AppendInterval(0.5f);
+		sequence.Append(m_Light.DOIntensity(originalIntensity, 1f));
 	}
 }

@@ -425,7 +425,7 @@ public class SentinelMotion : MonoBehaviour {
         }
 
         // If we are flipping or rolling, we will disable our thruster graphic as well as ignore up/down (zero speed)
-        bool _bEnableThruster = true;
+        bool enableThruster = true;
 
         if ( _sentinelActions.isFiring == true )
         {
@@ -473,15 +473,15 @@ public class SentinelMotion : MonoBehaviour {
 
         if ( true == IsFlipping )
         {
-            _bEnableThruster = false;
+            enableThruster = false;
         }
 
         if ( true == IsRolling )
         {
-            _bEnableThruster = false;
+            enableThruster = false;
         }
 
-        ThrusterEnable( _bEnableThruster );
+        ThrusterEnable( enableThruster );
     }
 
     private void UpdateTargetSpeed()
