@@ -249,10 +249,10 @@ public class SideCannon : MonoBehaviour {
             if (enemyFire != null)
             {
                 // Override the spawning location.
-                var x = transform.position.y;
-                var y = transform.position.x - (_spriteRenderer.bounds.extents.x + 2);
+                var y = transform.position.y;
+                var x = transform.position.x - (_spriteRenderer.bounds.extents.x + 2);
                 var z = transform.position.z;
-                lazer.transform.position = new Vector3(y, x, z);
+                lazer.transform.position = new Vector3(x, y, z);
 
                 // Play a lazer noise for this task 
                 _soundPlayer.Play("Lazer2");
