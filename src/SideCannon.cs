@@ -165,8 +165,8 @@ public class SideCannon : MonoBehaviour {
         var hit = _spriteRenderer;
 
         // Anim target focus on cannon
-         var a = Random.Range(1, 3);
-        for (int target = 0; target <  a; target++)
+         var explosionCount = Random.Range(1, 3);
+        for (int target = 0; target <  explosionCount; target++)
         {
             switch (Random.Range(0, 3))
             {
