@@ -196,7 +196,7 @@ public class SideCannon : MonoBehaviour {
             Vector3 randomPosition = new Vector3(randomX, randomY, _spriteRenderer.transform.position.z);
 
             // Create a single burst.
-            var go = Instantiate(_destroyedExplosionPrefab) as GameObject;
+            var go = Instantiate(_destroyedExplosionPrefab);
             go.transform.position = randomPosition;
 
             var explosion = go.GetComponent<ExplosionParticles>();

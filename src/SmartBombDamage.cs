@@ -55,7 +55,7 @@ public class SmartBombDamage : MonoBehaviour
             return;
         }
 
-        GameObject explosionObject = Instantiate(_DestroyedExplosionPrefab) as GameObject;
+        GameObject explosionObject = Instantiate(_DestroyedExplosionPrefab);
         explosionObject.transform.position = transform.position;
         ExplosionCircleBlastAnimator circleAnimator = explosionObject.GetComponent<ExplosionCircleBlastAnimator>();
         circleAnimator.CircleColour = ColourHelper.RedColour;
@@ -70,7 +70,7 @@ public class SmartBombDamage : MonoBehaviour
             var y = Random.Range(transform.position.y - spriteRenderer.bounds.extents.y, transform.position.y + spriteRenderer.bounds.extents.y);
             Vector3 randomPosition = new Vector3(x, y, transform.position.z);
 
-            GameObject explosionStarRedObject = Instantiate(_ExplosionStar4Prefab) as GameObject;
+            GameObject explosionStarRedObject = Instantiate(_ExplosionStar4Prefab);
             explosionStarRedObject.transform.position = randomPosition;
             ExplosionParticles explosionParticles = explosionStarRedObject.GetComponent<ExplosionParticles>();
             if (explosionParticles != null)
