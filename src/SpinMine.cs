@@ -44,14 +44,14 @@ public class SpinMine : MonoBehaviour
         int movements = 3;
         // With the default 1.5 seconds and 3 movements, each full turn takes 0.5 seconds, so the
         // looped spin lasts 1.5 seconds in total.
-        var speed = MoveDuration / movements;
+        var turnDuration = MoveDuration / movements;
 
         _rotateSequence = DOTween.Sequence();
 
         // Body and shadow are tweened by the same amount and joined so the shadow stays aligned
         // with the body through every turn.
-        _rotateSequence.Append(_bodyRenderer.transform.DOBlendableRotateBy(new Vector3(0, 0, 360), speed, RotateMode.FastBeyond360).SetEase(Ease.Linear).SetLoops(movements)); 
-        _rotateSequence.Join(_shadowRenderer.transform.DOBlendableRotateBy(new Vector3(0, 0, 360), speed, RotateMode.FastBeyond360).SetEase(Ease.Linear).SetLoops(movements)); 
+        _rotateSequence.Append(_bodyRenderer.transform.DOBlendableRotateBy(new Vector3(0, 0, 360), turnDuration, RotateMode.FastBeyond360).SetEase(Ease.Linear).SetLoops(movements)); 
+        _rotateSequence.Join(_shadowRenderer.transform.DOBlendableRotateBy(new Vector3(0, 0, 360), turnDuration, RotateMode.FastBeyond360).SetEase(Ease.Linear).SetLoops(movements)); 
 
         // A slower fourth turn of a fixed 1.5 seconds follows the fast spins before the callback
         // runs.
