@@ -282,20 +282,20 @@ public class SentinelMotion : MonoBehaviour {
         _weaponControl = this.GetComponent<WeaponControl>();
 
         // Get our Thruster's SpriteRenderer Component to allow us to toggle it when flipping..
-        var transform = this.transform.Find("Thruster");
+        var thrusterTransform = this.transform.Find("Thruster");
         // Find returns null when a child is missing, so the ship prefab must have children named
         // "Thruster" and "ThrustPooler" or these lines throw.
-        _thrusterRenderer = transform.GetComponent<SpriteRenderer>();
+        _thrusterRenderer = thrusterTransform.GetComponent<SpriteRenderer>();
 
         // Get our thruster boost trail pooler
         var thrustFXTransform = this.transform.Find("ThrustPooler");
         _thrustPooler = thrustFXTransform.GetComponent<PoolBuilder>();
 
         // Get our Game Object game component instance
-        var gameObject = GameObject.FindGameObjectWithTag(HSGlobals.GameGlobals.GameObjectTags.Game);
-        if (gameObject != null)
+        var game = GameObject.FindGameObjectWithTag(HSGlobals.GameGlobals.GameObjectTags.Game);
+        if (game != null)
         {
-            _gameplayManager = gameObject.GetComponent<GameplayManager>();
+            _gameplayManager = game.GetComponent<GameplayManager>();
         }
         
         var lboundGO = GameObject.Find("LevelBoundaryLeft");
@@ -391,11 +391,9 @@ public class SentinelMotion : MonoBehaviour {
         spriteRenderer.transform.localPosition = new Vector3(0, 0, 0);
         
         const float swirlSeconds = 0.5f;
-        // Set the correct swirl direction
-        float rotationDirection = 360;
         // The swirl spins clockwise (-360) when facing right and counterclockwise when facing
-        // left. The first assignment is always overwritten.
-        rotationDirection = (CurrentDirection == Direction.Right) ? -360 : 360;
+        // left.
+        float rotationDirection = (CurrentDirection == Direction.Right) ? -360 : 360;
 
         var swirlSequence = DOTween.Sequence();
         swirlSequence.Append(spriteRenderer.DOFade(0.0f, swirlSeconds));
@@ -427,7 +425,7 @@ public class SentinelMotion : MonoBehaviour {
         }
 
         // If we are flipping or rolling, we will disable our thruster graphic as well as ignore up/down (zero speed)
-        bool _bEnableThruster = true;
+        bool enableThruster = true;
 
         if ( _sentinelActions.isFiring == true )
         {
@@ -475,15 +473,15 @@ public class SentinelMotion : MonoBehaviour {
 
         if ( true == IsFlipping )
         {
-            _bEnableThruster = false;
+            enableThruster = false;
         }
 
         if ( true == IsRolling )
         {
-            _bEnableThruster = false;
+            enableThruster = false;
         }
 
-        ThrusterEnable( _bEnableThruster );
+        ThrusterEnable( enableThruster );
     }
 
     private void UpdateTargetSpeed()
@@ -584,20 +582,20 @@ public class SentinelMotion : MonoBehaviour {
         float deltaTime
     )
     {
-        float d = _targetSpeed - speed;
-        float a = 0;
+        float speedGap = _targetSpeed - speed;
+        float acceleration;
         // Speeding up adds at most _Acceleration per second, but never more than the remaining
         // gap: with speed 150 and target 550, the rate is min(400, 1250) = 400 per second. Slowing
         // down always uses the full deceleration rate.
-        if (d > 0)
+        if (speedGap > 0)
         {
-            a = Mathf.Clamp(d, -_Acceleration, _Acceleration);
+            acceleration = Mathf.Clamp(speedGap, -_Acceleration, _Acceleration);
         }
         else
         {
-            a = IsFlipping == true ? -_FlipDeceleration : -_Deceleration;
+            acceleration = IsFlipping == true ? -_FlipDeceleration : -_Deceleration;
         }
-        speed += a * deltaTime;
+        speed += acceleration * deltaTime;
 
         if (this.Stop == true)
         {
@@ -724,10 +722,10 @@ public class SentinelMotion : MonoBehaviour {
 
         // A value of 0 out of {0,1,2} happens on about one frame in three, which thins out the
         // trail spawns.
-        var direction = Random.Range(0, 3);
+        var chance = Random.Range(0, 3);
 
         // skip this update randomly.
-        if ( 0 != direction )
+        if ( 0 != chance )
         {
             return;
         }

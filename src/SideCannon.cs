@@ -165,8 +165,8 @@ public class SideCannon : MonoBehaviour {
         var hit = _spriteRenderer;
 
         // Anim target focus on cannon
-         var a = Random.Range(1, 3);
-        for (int target = 0; target <  a; target++)
+         var explosionCount = Random.Range(1, 3);
+        for (int target = 0; target <  explosionCount; target++)
         {
             switch (Random.Range(0, 3))
             {
@@ -196,7 +196,7 @@ public class SideCannon : MonoBehaviour {
             Vector3 randomPosition = new Vector3(randomX, randomY, _spriteRenderer.transform.position.z);
 
             // Create a single burst.
-            var go = Instantiate(_destroyedExplosionPrefab) as GameObject;
+            var go = Instantiate(_destroyedExplosionPrefab);
             go.transform.position = randomPosition;
 
             var explosion = go.GetComponent<ExplosionParticles>();
@@ -249,10 +249,10 @@ public class SideCannon : MonoBehaviour {
             if (enemyFire != null)
             {
                 // Override the spawning location.
-                var x = transform.position.y;
-                var y = transform.position.x - (_spriteRenderer.bounds.extents.x + 2);
+                var y = transform.position.y;
+                var x = transform.position.x - (_spriteRenderer.bounds.extents.x + 2);
                 var z = transform.position.z;
-                lazer.transform.position = new Vector3(y, x, z);
+                lazer.transform.position = new Vector3(x, y, z);
 
                 // Play a lazer noise for this task 
                 _soundPlayer.Play("Lazer2");
