@@ -142,7 +142,7 @@ public class TargetHandler : MonoBehaviour
         }
         float posX = _ScreenBounds.extents.x * 0.75F;
         SpriteRenderer spriteRenderer = _TargetImageSprite.GetComponent<SpriteRenderer>();
-        _TargetImageSprite.layer = 15;
+        _TargetImageSprite.layer = GameLayers.HUD;
         _TargetImageSprite.transform.parent = transform;
         _TargetImageSprite.transform.localPosition = new Vector3(posX, _ScreenBounds.extents.y - SafeAreaPaddingY, 1F);
         spriteRenderer.sortingLayerName = SortingLayers.Foreground;
@@ -178,7 +178,7 @@ public class TargetHandler : MonoBehaviour
         int numChars = 2; // Using "00" to refer to each target.
         GameObject characters = Charset.Instance.GetIntAsSprite(_TargetCount, out spriteDimensions, numChars, SortingLayers.Foreground, GameLayers.HUD);
         Charset.ColourCharSetSprite(characters, TargetCountColour);
-        characters.layer = 15;
+        characters.layer = GameLayers.HUD;
         characters.transform.parent = transform;
         // The count sits one sprite width to the right of the image's x, which is three quarters
         // of the half-width.

@@ -134,7 +134,7 @@ public class TimeHandler : MonoBehaviour
 		var _seperatorRenderer = _seperatorSprite.GetComponent<SpriteRenderer>();
 		float scale = (_gameplayManager.IsSurgeMode) ? 1.5f : 1f;
 
-		_seperatorSprite.layer = 15;
+		_seperatorSprite.layer = HSGlobals.GameGlobals.GameLayers.HUD;
 		_seperatorSprite.transform.parent = transform;
 		_seperatorSprite.transform.localPosition = new Vector3(pos_x, _ScreenBounds.extents.y - SafeAreaPaddingY, 1f);
 		_seperatorSprite.transform.localScale = new Vector3(scale, scale, scale);
@@ -164,7 +164,7 @@ public class TimeHandler : MonoBehaviour
 
 		var mins_gameObject = Charset.Instance.GetIntAsSprite(mins, out rect, 2, HSGlobals.GameGlobals.SortingLayers.Foreground, HSGlobals.GameGlobals.GameLayers.HUD);
 		Charset.ColourCharSetSprite(mins_gameObject, TimerColour);
-		mins_gameObject.layer = 15;
+		mins_gameObject.layer = HSGlobals.GameGlobals.GameLayers.HUD;
 		mins_gameObject.transform.parent = transform;
 		// Minutes sit left of the separator, offset by half the scaled digit width plus a 3-unit
 		// gap, e.g. 1.5 scale with a 10-wide rect gives 7.5 + 4.5 = 12 units.
@@ -174,7 +174,7 @@ public class TimeHandler : MonoBehaviour
 
 		var secs_gameObject = Charset.Instance.GetIntAsSprite(secs, out rect, 2, HSGlobals.GameGlobals.SortingLayers.Foreground, HSGlobals.GameGlobals.GameLayers.HUD);
 		Charset.ColourCharSetSprite(secs_gameObject, TimerColour);
-		secs_gameObject.layer = 15;
+		secs_gameObject.layer = HSGlobals.GameGlobals.GameLayers.HUD;
 		secs_gameObject.transform.parent = transform;
 		secs_gameObject.transform.localPosition = new Vector3(_seperatorSprite.transform.localPosition.x + rect.width * 0.5f * scale + 3 * scale, _ScreenBounds.extents.y - SafeAreaPaddingY, 1f);
 		secs_gameObject.transform.localScale = new Vector3(scale, scale, scale);
@@ -192,7 +192,7 @@ public class TimeHandler : MonoBehaviour
 
 		var mins_gameObject = Charset.Instance.GetIntAsSprite(mins, out rect, 1, HSGlobals.GameGlobals.SortingLayers.Foreground, HSGlobals.GameGlobals.GameLayers.HUD);
 		Charset.ColourCharSetSprite(mins_gameObject, SurgeMinuteCountColour);
-		mins_gameObject.layer = 15;
+		mins_gameObject.layer = HSGlobals.GameGlobals.GameLayers.HUD;
 		mins_gameObject.transform.parent = transform;
 		// Scale starts at zero on z; the tweens below bring it to a uniform 3.5 then 1.75.
 		mins_gameObject.transform.localScale = new Vector3(1f, 1f, 0f);
