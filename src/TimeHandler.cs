@@ -39,12 +39,12 @@ public class TimeHandler : MonoBehaviour
 	void Awake()
 	{
 		// Find the GameplayController
-		var _gameManagerSingleton = GameObject.FindGameObjectWithTag(HSGlobals.GameGlobals.GameObjectTags.Game);
+		var game = GameObject.FindGameObjectWithTag(HSGlobals.GameGlobals.GameObjectTags.Game);
 
-		if (_gameManagerSingleton != null)
+		if (game != null)
 		{
-			_gameplayManager = _gameManagerSingleton.GetComponent<GameplayManager>();
-			_surgeManager = _gameManagerSingleton.GetComponent<SurgeManager>();
+			_gameplayManager = game.GetComponent<GameplayManager>();
+			_surgeManager = game.GetComponent<SurgeManager>();
 		}
 
 		_HUDCamera = GetComponent<Camera>();
@@ -131,16 +131,16 @@ public class TimeHandler : MonoBehaviour
 		// Special case
 		float pos_x = (_gameplayManager.IsSurgeMode) ? 0 : _ScreenBounds.extents.x * 0.5F;
 
-		var _seperatorRenderer = _seperatorSprite.GetComponent<SpriteRenderer>();
+		var seperatorRenderer = _seperatorSprite.GetComponent<SpriteRenderer>();
 		float scale = (_gameplayManager.IsSurgeMode) ? 1.5f : 1f;
 
 		_seperatorSprite.layer = HSGlobals.GameGlobals.GameLayers.HUD;
 		_seperatorSprite.transform.parent = transform;
 		_seperatorSprite.transform.localPosition = new Vector3(pos_x, _ScreenBounds.extents.y - SafeAreaPaddingY, 1f);
 		_seperatorSprite.transform.localScale = new Vector3(scale, scale, scale);
-		_seperatorRenderer.color = TimerColour;
-		SpriteHelper.SetAlpha(_seperatorRenderer, 0.75f, true);
-		_seperatorRenderer.sortingLayerName = HSGlobals.GameGlobals.SortingLayers.Foreground;
+		seperatorRenderer.color = TimerColour;
+		SpriteHelper.SetAlpha(seperatorRenderer, 0.75f, true);
+		seperatorRenderer.sortingLayerName = HSGlobals.GameGlobals.SortingLayers.Foreground;
 	}
 
 	private void DrawTime(int mins, int secs)
@@ -200,16 +200,16 @@ public class TimeHandler : MonoBehaviour
 
 		_SurgeMinsSprite = mins_gameObject;
 
-		var _tweenSequence = DOTween.Sequence();
+		var tweenSequence = DOTween.Sequence();
 
 		// Two pulses 3.5 to 1.75 with a 0.1 s pause, about 0.9 s in all.
-		_tweenSequence.Append(mins_gameObject.transform.DOScale(3.5f, 0.2f));
-		_tweenSequence.Append(mins_gameObject.transform.DOScale(1.75f, 0.2f));
-		_tweenSequence.AppendInterval(0.1f);
-		_tweenSequence.Append(mins_gameObject.transform.DOScale(3.5f, 0.2f));
-		_tweenSequence.Append(mins_gameObject.transform.DOScale(1.75f, 0.2f));
+		tweenSequence.Append(mins_gameObject.transform.DOScale(3.5f, 0.2f));
+		tweenSequence.Append(mins_gameObject.transform.DOScale(1.75f, 0.2f));
+		tweenSequence.AppendInterval(0.1f);
+		tweenSequence.Append(mins_gameObject.transform.DOScale(3.5f, 0.2f));
+		tweenSequence.Append(mins_gameObject.transform.DOScale(1.75f, 0.2f));
 
-		_tweenSequence.SetEase(Ease.Linear);
+		tweenSequence.SetEase(Ease.Linear);
 	}
 
 	#endregion
