@@ -83,9 +83,9 @@ public class SurgeManager : MonoBehaviour {
 
         _gameWorld = FindObjectOfType<GameWorld>();
         _soundPlayer = AudioUtils.GetSoundFxPlayer();
-        GameObject gameObject = GameObject.FindGameObjectWithTag(HSGlobals.GameGlobals.GameObjectTags.Game);
-        if(gameObject != null) {
-            _gameplayManager = gameObject.GetComponent<GameplayManager>();
+        GameObject game = GameObject.FindGameObjectWithTag(HSGlobals.GameGlobals.GameObjectTags.Game);
+        if(game != null) {
+            _gameplayManager = game.GetComponent<GameplayManager>();
         }
         
 

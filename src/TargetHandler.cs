@@ -73,10 +73,10 @@ public class TargetHandler : MonoBehaviour
         _HUDCamera = GetComponent<Camera>();
         _ScreenBounds = _HUDCamera.OrthographicBounds();
         _SurgeManager = UnityEngine.Object.FindObjectOfType<SurgeManager>();
-        GameObject gameObject = GameObject.FindGameObjectWithTag(GameObjectTags.Game);
-        if (gameObject != null)
+        GameObject game = GameObject.FindGameObjectWithTag(GameObjectTags.Game);
+        if (game != null)
         {
-            _gameplayManager = gameObject.GetComponent<GameplayManager>();
+            _gameplayManager = game.GetComponent<GameplayManager>();
         }
     }
 
