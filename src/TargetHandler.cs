@@ -117,13 +117,13 @@ public class TargetHandler : MonoBehaviour
         // Build the target count from the number of targets remaining
         _TargetCount = 0;
         // Find number of active target in the scene
-        GameObject go = GameObject.FindGameObjectWithTag(GameObjectTags.Destroyer);
-        if (go != null)
+        GameObject destroyer = GameObject.FindGameObjectWithTag(GameObjectTags.Destroyer);
+        if (destroyer != null)
         {
-            TargetDisplay[] td = go.GetComponentsInChildren<TargetDisplay>();
-            if (td != null)
+            TargetDisplay[] targets = destroyer.GetComponentsInChildren<TargetDisplay>();
+            if (targets != null)
             {
-                List<TargetDisplay> targetList = new List<TargetDisplay>(td);
+                List<TargetDisplay> targetList = new List<TargetDisplay>(targets);
                 _TargetCount = targetList.Count;
             }
         }
