@@ -75,8 +75,8 @@ public class SurgeManager : MonoBehaviour {
 
         // Pools are matched by the name of their pooled prefab. Renaming the "Horde" or
         // "AlienoidSurge" prefab leaves that pool unassigned.
-        var _poolers = transform.Find("SurgePooler").GetComponents<PoolBuilder>();
-        foreach(var pooler in _poolers) {
+        var poolers = transform.Find("SurgePooler").GetComponents<PoolBuilder>();
+        foreach(var pooler in poolers) {
             if(pooler._poolabeGameObject.name == "Horde") { _hordePooler = pooler; }
             if(pooler._poolabeGameObject.name == "AlienoidSurge") {_alienoidPooler = pooler; }
         }
