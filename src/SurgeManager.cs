@@ -450,7 +450,7 @@ public class SurgeManager : MonoBehaviour {
 		if(gen is IMixerTaggable)
 			(gen as IMixerTaggable).PlayerStat = mixerPlayer;
 
-        float xPosition = 0.0f;
+        float xPosition;
 
         if (_sentinel.CurrentDirection == SentinelMotion.Direction.Left) {
             // Special enemies appear up to a full camera width ahead of the sentinel, unclamped,
@@ -491,7 +491,7 @@ public class SurgeManager : MonoBehaviour {
                 (armour as IMixerTaggable).PlayerStat = mixerPlayer;
         }	
 
-        float xPosition = 0.0f;
+        float xPosition;
 
         if (_sentinel.CurrentDirection == SentinelMotion.Direction.Left) {
             xPosition = _sentinel.transform.position.x - Random.Range(0, _cameraBounds.extents.x * 2.0f);
@@ -524,7 +524,7 @@ public class SurgeManager : MonoBehaviour {
                 (armour as IMixerTaggable).PlayerStat = mixerPlayer;
         }	
 
-        float xPosition = 0.0f;
+        float xPosition;
 
         if (_sentinel.CurrentDirection == SentinelMotion.Direction.Left) {
             xPosition = _sentinel.transform.position.x - Random.Range(0, _cameraBounds.extents.x * 2.0f);
@@ -555,7 +555,7 @@ public class SurgeManager : MonoBehaviour {
                 (armour as IMixerTaggable).PlayerStat = mixerPlayer;
         }	
 
-        float xPosition = 0.0f;
+        float xPosition;
 
         if (_sentinel.CurrentDirection == SentinelMotion.Direction.Left)
             xPosition = _sentinel.transform.position.x - Random.Range(0, _cameraBounds.extents.x * 0.75f);
@@ -646,7 +646,7 @@ public class SurgeManager : MonoBehaviour {
         // slow-down.
         yield return new WaitForSeconds(delay);
 
-        GameObject parentScaleObject = null;
+        GameObject parentScaleObject;
 
         GroundExplosion explosionObject = GroundExplosion.CreateExplosion(enemyRenderer, GroundExplosion.ParticleAnimationType.Circle, false, 1.0f);
 
