@@ -620,7 +620,6 @@ public class SurgeManager : MonoBehaviour {
     }
 
     float GetNextSurgeModeTimer() {
-        float nextSurge = 0.5f;
         float levelTimer = PlayerSettingManager.Instance.Player(HSGlobals.GameGlobals.PlayerNumber).CurrentTimer - _waveCompletionAdjustTime;
 
         float maxValue = 2.0f;
@@ -636,9 +635,7 @@ public class SurgeManager : MonoBehaviour {
         }
 
         // With the 0.2 floor and the 0.1 minimum, the range never inverts.
-        nextSurge = UnityEngine.Random.Range(0.1f, maxValue);
-
-        return nextSurge;
+        return UnityEngine.Random.Range(0.1f, maxValue);
     }
 
     IEnumerator AnimateSpecialEnemyEntry(SpriteRenderer enemyRenderer, float scale, float delay) {
