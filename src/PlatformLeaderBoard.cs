@@ -196,9 +196,9 @@ public class PlatformLeaderBoard : ILeaderboard {
         }
 		// Cleared after the Steam check here, unlike the scoreboard requests.
 		_bCancel = false;
-        DownloadPlayerScore.PlayerScoreResultDelegate callback = delegate( DownloadPlayerScore thing, ScoreItem result )
+        DownloadPlayerScore.PlayerScoreResultDelegate callback = delegate( DownloadPlayerScore instance, ScoreItem result )
         {
-            if ( _latestDownloadPlayerScore == thing && _bCancel == false ) {
+            if ( _latestDownloadPlayerScore == instance && _bCancel == false ) {
 
                 onRequestComplete.Invoke( result );
             }
@@ -215,11 +215,11 @@ public class PlatformLeaderBoard : ILeaderboard {
             return;
         }
 		_bCancel = false;
-        DownloadPlayerScore.PlayerScoreResultDelegate callback = delegate( DownloadPlayerScore thing, ScoreItem result )
+        DownloadPlayerScore.PlayerScoreResultDelegate callback = delegate( DownloadPlayerScore instance, ScoreItem result )
         {
             // Shares _latestDownloadPlayerScore with the per-level request, so only the newer of
             // the two reports back.
-            if ( _latestDownloadPlayerScore == thing && _bCancel == false ) {
+            if ( _latestDownloadPlayerScore == instance && _bCancel == false ) {
 
                 onRequestComplete.Invoke( result );
             }
