@@ -45,7 +45,7 @@ public class ScoreBar : MonoBehaviour
 		if (bDisplayAsTime && score > 0)
 		{			
 			var time = System.TimeSpan.FromSeconds(score);
-			string timeValue = string.Empty;
+			string timeValue;
 
 			if (time.Hours > 0)
 			{
