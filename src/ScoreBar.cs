@@ -79,12 +79,12 @@ public class ScoreBar : MonoBehaviour
 
 	private void SetUIText(string gameObjectName, string value)
 	{
-		var go = transform.Find(gameObjectName);
+		var child = transform.Find(gameObjectName);
 
 		// Missing child objects are skipped, so a prefab without a column still works.
-		if (go != null)
+		if (child != null)
 		{
-			var txt = go.GetComponent<Text>();
+			var txt = child.GetComponent<Text>();
 			txt.text = value;
 		}
 	}
