@@ -247,7 +247,7 @@ public class SettingsOptionsRun : MonoBehaviour
     {
       var sfxPlayer = AudioUtils.GetSoundFxPlayer();
       if (sfxPlayer != null)
-        AudioListener.volume = sfxPlayer.VolumeLevelForPlayer * 1.0f;
+        AudioListener.volume = sfxPlayer.VolumeLevelForPlayer;
     }
 
     // Update Setting display
