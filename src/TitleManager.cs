@@ -155,9 +155,9 @@ public class TitleManager : MonoBehaviour
     Rect rect;
 
     // Zero drawn with as many digits as the "hi" text has letters estimates the label width.
-    var hiLabelValueWidth = Charset.Instance.GetIntAsSprite(0, out rect, hiLabelDigits, string.Empty, GameLayers.Default);
+    var hiLabelValue = Charset.Instance.GetIntAsSprite(0, out rect, hiLabelDigits, string.Empty, GameLayers.Default);
     var hiLabelWidth = rect.width;
-    GameObject.Destroy(hiLabelValueWidth);
+    GameObject.Destroy(hiLabelValue);
 
     var scoreValue = Charset.Instance.GetIntAsSprite(hiScore, out rect, _scoreDigitSize, SortingLayers.Foreground, GameLayers.Default);
     Charset.ColourCharSetSprite(scoreValue, ColourHelper.WhiteColour);
@@ -186,9 +186,9 @@ public class TitleManager : MonoBehaviour
       GameObject.Destroy(_rankText);
 
     Rect rect;
-    var rankWidth = Charset.Instance.GetStringAsSprite(LocalizationManager.Instance.Value("rank"), out rect, SortingLayers.Foreground, GameLayers.Default);
+    var rankValue = Charset.Instance.GetStringAsSprite(LocalizationManager.Instance.Value("rank"), out rect, SortingLayers.Foreground, GameLayers.Default);
     var width = rect.width;
-    GameObject.Destroy(rankWidth);
+    GameObject.Destroy(rankValue);
 
     if (currentRank == 0)
       _rankText = Charset.Instance.GetStringAsSprite("----", out rect, SortingLayers.Foreground, GameLayers.Default);
