@@ -137,7 +137,6 @@ public class TitleManager : MonoBehaviour
 
     // Hi label
     var hiText = Charset.Instance.GetStringAsSprite(LocalizationManager.Instance.Value("hi"), out rect, SortingLayers.Foreground, GameLayers.Default);
-    var hiWidth = rect.width;
     Charset.ColourCharSetSprite(hiText, ColourHelper.CyanColour);
 
     // Label sits left of centre by half the score width, as the score is moved right.
