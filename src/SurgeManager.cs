@@ -75,17 +75,17 @@ public class SurgeManager : MonoBehaviour {
 
         // Pools are matched by the name of their pooled prefab. Renaming the "Horde" or
         // "AlienoidSurge" prefab leaves that pool unassigned.
-        var _poolers = transform.Find("SurgePooler").GetComponents<PoolBuilder>();
-        foreach(var pooler in _poolers) {
+        var poolers = transform.Find("SurgePooler").GetComponents<PoolBuilder>();
+        foreach(var pooler in poolers) {
             if(pooler._poolabeGameObject.name == "Horde") { _hordePooler = pooler; }
             if(pooler._poolabeGameObject.name == "AlienoidSurge") {_alienoidPooler = pooler; }
         }
 
         _gameWorld = FindObjectOfType<GameWorld>();
         _soundPlayer = AudioUtils.GetSoundFxPlayer();
-        GameObject gameObject = GameObject.FindGameObjectWithTag(HSGlobals.GameGlobals.GameObjectTags.Game);
-        if(gameObject != null) {
-            _gameplayManager = gameObject.GetComponent<GameplayManager>();
+        GameObject game = GameObject.FindGameObjectWithTag(HSGlobals.GameGlobals.GameObjectTags.Game);
+        if(game != null) {
+            _gameplayManager = game.GetComponent<GameplayManager>();
         }
         
 
@@ -450,7 +450,7 @@ public class SurgeManager : MonoBehaviour {
 		if(gen is IMixerTaggable)
 			(gen as IMixerTaggable).PlayerStat = mixerPlayer;
 
-        float xPosition = 0.0f;
+        float xPosition;
 
         if (_sentinel.CurrentDirection == SentinelMotion.Direction.Left) {
             // Special enemies appear up to a full camera width ahead of the sentinel, unclamped,
@@ -491,7 +491,7 @@ public class SurgeManager : MonoBehaviour {
                 (armour as IMixerTaggable).PlayerStat = mixerPlayer;
         }	
 
-        float xPosition = 0.0f;
+        float xPosition;
 
         if (_sentinel.CurrentDirection == SentinelMotion.Direction.Left) {
             xPosition = _sentinel.transform.position.x - Random.Range(0, _cameraBounds.extents.x * 2.0f);
@@ -524,7 +524,7 @@ public class SurgeManager : MonoBehaviour {
                 (armour as IMixerTaggable).PlayerStat = mixerPlayer;
         }	
 
-        float xPosition = 0.0f;
+        float xPosition;
 
         if (_sentinel.CurrentDirection == SentinelMotion.Direction.Left) {
             xPosition = _sentinel.transform.position.x - Random.Range(0, _cameraBounds.extents.x * 2.0f);
@@ -555,7 +555,7 @@ public class SurgeManager : MonoBehaviour {
                 (armour as IMixerTaggable).PlayerStat = mixerPlayer;
         }	
 
-        float xPosition = 0.0f;
+        float xPosition;
 
         if (_sentinel.CurrentDirection == SentinelMotion.Direction.Left)
             xPosition = _sentinel.transform.position.x - Random.Range(0, _cameraBounds.extents.x * 0.75f);
@@ -620,7 +620,6 @@ public class SurgeManager : MonoBehaviour {
     }
 
     float GetNextSurgeModeTimer() {
-        float nextSurge = 0.5f;
         float levelTimer = PlayerSettingManager.Instance.Player(HSGlobals.GameGlobals.PlayerNumber).CurrentTimer - _waveCompletionAdjustTime;
 
         float maxValue = 2.0f;
@@ -636,9 +635,7 @@ public class SurgeManager : MonoBehaviour {
         }
 
         // With the 0.2 floor and the 0.1 minimum, the range never inverts.
-        nextSurge = UnityEngine.Random.Range(0.1f, maxValue);
-
-        return nextSurge;
+        return UnityEngine.Random.Range(0.1f, maxValue);
     }
 
     IEnumerator AnimateSpecialEnemyEntry(SpriteRenderer enemyRenderer, float scale, float delay) {
@@ -646,7 +643,7 @@ public class SurgeManager : MonoBehaviour {
         // slow-down.
         yield return new WaitForSeconds(delay);
 
-        GameObject parentScaleObject = null;
+        GameObject parentScaleObject;
 
         GroundExplosion explosionObject = GroundExplosion.CreateExplosion(enemyRenderer, GroundExplosion.ParticleAnimationType.Circle, false, 1.0f);
 

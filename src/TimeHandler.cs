@@ -39,12 +39,12 @@ public class TimeHandler : MonoBehaviour
 	void Awake()
 	{
 		// Find the GameplayController
-		var _gameManagerSingleton = GameObject.FindGameObjectWithTag(HSGlobals.GameGlobals.GameObjectTags.Game);
+		var game = GameObject.FindGameObjectWithTag(HSGlobals.GameGlobals.GameObjectTags.Game);
 
-		if (_gameManagerSingleton != null)
+		if (game != null)
 		{
-			_gameplayManager = _gameManagerSingleton.GetComponent<GameplayManager>();
-			_surgeManager = _gameManagerSingleton.GetComponent<SurgeManager>();
+			_gameplayManager = game.GetComponent<GameplayManager>();
+			_surgeManager = game.GetComponent<SurgeManager>();
 		}
 
 		_HUDCamera = GetComponent<Camera>();
@@ -131,16 +131,16 @@ public class TimeHandler : MonoBehaviour
 		// Special case
 		float pos_x = (_gameplayManager.IsSurgeMode) ? 0 : _ScreenBounds.extents.x * 0.5F;
 
-		var _seperatorRenderer = _seperatorSprite.GetComponent<SpriteRenderer>();
+		var seperatorRenderer = _seperatorSprite.GetComponent<SpriteRenderer>();
 		float scale = (_gameplayManager.IsSurgeMode) ? 1.5f : 1f;
 
-		_seperatorSprite.layer = 15;
+		_seperatorSprite.layer = HSGlobals.GameGlobals.GameLayers.HUD;
 		_seperatorSprite.transform.parent = transform;
 		_seperatorSprite.transform.localPosition = new Vector3(pos_x, _ScreenBounds.extents.y - SafeAreaPaddingY, 1f);
 		_seperatorSprite.transform.localScale = new Vector3(scale, scale, scale);
-		_seperatorRenderer.color = TimerColour;
-		SpriteHelper.SetAlpha(_seperatorRenderer, 0.75f, true);
-		_seperatorRenderer.sortingLayerName = HSGlobals.GameGlobals.SortingLayers.Foreground;
+		seperatorRenderer.color = TimerColour;
+		SpriteHelper.SetAlpha(seperatorRenderer, 0.75f, true);
+		seperatorRenderer.sortingLayerName = HSGlobals.GameGlobals.SortingLayers.Foreground;
 	}
 
 	private void DrawTime(int mins, int secs)
@@ -164,7 +164,7 @@ public class TimeHandler : MonoBehaviour
 
 		var mins_gameObject = Charset.Instance.GetIntAsSprite(mins, out rect, 2, HSGlobals.GameGlobals.SortingLayers.Foreground, HSGlobals.GameGlobals.GameLayers.HUD);
 		Charset.ColourCharSetSprite(mins_gameObject, TimerColour);
-		mins_gameObject.layer = 15;
+		mins_gameObject.layer = HSGlobals.GameGlobals.GameLayers.HUD;
 		mins_gameObject.transform.parent = transform;
 		// Minutes sit left of the separator, offset by half the scaled digit width plus a 3-unit
 		// gap, e.g. 1.5 scale with a 10-wide rect gives 7.5 + 4.5 = 12 units.
@@ -174,7 +174,7 @@ public class TimeHandler : MonoBehaviour
 
 		var secs_gameObject = Charset.Instance.GetIntAsSprite(secs, out rect, 2, HSGlobals.GameGlobals.SortingLayers.Foreground, HSGlobals.GameGlobals.GameLayers.HUD);
 		Charset.ColourCharSetSprite(secs_gameObject, TimerColour);
-		secs_gameObject.layer = 15;
+		secs_gameObject.layer = HSGlobals.GameGlobals.GameLayers.HUD;
 		secs_gameObject.transform.parent = transform;
 		secs_gameObject.transform.localPosition = new Vector3(_seperatorSprite.transform.localPosition.x + rect.width * 0.5f * scale + 3 * scale, _ScreenBounds.extents.y - SafeAreaPaddingY, 1f);
 		secs_gameObject.transform.localScale = new Vector3(scale, scale, scale);
@@ -192,7 +192,7 @@ public class TimeHandler : MonoBehaviour
 
 		var mins_gameObject = Charset.Instance.GetIntAsSprite(mins, out rect, 1, HSGlobals.GameGlobals.SortingLayers.Foreground, HSGlobals.GameGlobals.GameLayers.HUD);
 		Charset.ColourCharSetSprite(mins_gameObject, SurgeMinuteCountColour);
-		mins_gameObject.layer = 15;
+		mins_gameObject.layer = HSGlobals.GameGlobals.GameLayers.HUD;
 		mins_gameObject.transform.parent = transform;
 		// Scale starts at zero on z; the tweens below bring it to a uniform 3.5 then 1.75.
 		mins_gameObject.transform.localScale = new Vector3(1f, 1f, 0f);
@@ -200,16 +200,16 @@ public class TimeHandler : MonoBehaviour
 
 		_SurgeMinsSprite = mins_gameObject;
 
-		var _tweenSequence = DOTween.Sequence();
+		var tweenSequence = DOTween.Sequence();
 
 		// Two pulses 3.5 to 1.75 with a 0.1 s pause, about 0.9 s in all.
-		_tweenSequence.Append(mins_gameObject.transform.DOScale(3.5f, 0.2f));
-		_tweenSequence.Append(mins_gameObject.transform.DOScale(1.75f, 0.2f));
-		_tweenSequence.AppendInterval(0.1f);
-		_tweenSequence.Append(mins_gameObject.transform.DOScale(3.5f, 0.2f));
-		_tweenSequence.Append(mins_gameObject.transform.DOScale(1.75f, 0.2f));
+		tweenSequence.Append(mins_gameObject.transform.DOScale(3.5f, 0.2f));
+		tweenSequence.Append(mins_gameObject.transform.DOScale(1.75f, 0.2f));
+		tweenSequence.AppendInterval(0.1f);
+		tweenSequence.Append(mins_gameObject.transform.DOScale(3.5f, 0.2f));
+		tweenSequence.Append(mins_gameObject.transform.DOScale(1.75f, 0.2f));
 
-		_tweenSequence.SetEase(Ease.Linear);
+		tweenSequence.SetEase(Ease.Linear);
 	}
 
 	#endregion
