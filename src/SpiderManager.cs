@@ -21,9 +21,7 @@ public class SpiderManager : MonoBehaviour
 
     private float GetNextSpawnTime()
     {
-        // The 10 is always overwritten by the random range.
-        float nextSpawnTime = 10;
-        nextSpawnTime = Random.Range(MinSpawnTime, MaxSpawnTime);
+        float nextSpawnTime = Random.Range(MinSpawnTime, MaxSpawnTime);
         _nextSpawnTime = Time.time + nextSpawnTime;
 
         return _nextSpawnTime;
