@@ -152,23 +152,21 @@ public class PythargTailLazer : MonoBehaviour
                     spriteRenderer.flipX= _renderer.flipX;
                 }
 
-                // The names localx and localy are swapped: localy holds x and localx holds y, and
-                // line 155 swaps them back, so the shot keeps the segment's own y and z.
-                var localx              = transform.position.y;
-                var localy              = transform.position.x;
+                var localy              = transform.position.y;
+                var localx              = transform.position.x;
                 var localz              = transform.position.z;
                 if (_renderer.flipX)
                 {
                     // The shot spawns 5 units beyond the sprite's half width on the facing side,
                     // e.g. 40 units to the left of centre for a half width of 35.
-                    localy             -= _renderer.bounds.extents.x + 5;
+                    localx             -= _renderer.bounds.extents.x + 5;
                 }
                 else
                 {
-                    localy             += _renderer.bounds.extents.x + 5;
+                    localx             += _renderer.bounds.extents.x + 5;
                 }
 
-                var local               = new Vector3(localy, localx, localz);
+                var local               = new Vector3(localx, localy, localz);
                 fire.transform.position = local;
 
                 var direction           = _renderer.flipX ? new Vector3(-1, 0) : new Vector3(1, 0);
