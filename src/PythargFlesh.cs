@@ -89,12 +89,7 @@ public class PythargFlesh : MonoBehaviour
             EnemyFire enemyFire = firedFleshObject.GetComponent<EnemyFire>();
             if (enemyFire != null)
             {
-                float yPos = transform.position.y;
-                float xPos = transform.position.x;
-                float zPos = transform.position.z;
-
-                Vector3 position = new Vector3(xPos, yPos, zPos);
-                enemyFire.transform.position = position;
+                enemyFire.transform.position = transform.position;
                 // Each component is random in -1..1 and not normalised, so shot directions fill a
                 // square and their lengths range from about 0 to 1.41.
                 enemyFire.Fire(new Vector3(Random.Range(-1f, 1f), Random.Range(-1f, 1f)));
