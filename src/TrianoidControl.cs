@@ -603,7 +603,7 @@ public class TrianoidControl : MonoBehaviour
         // appears.
         yield return new WaitForSeconds(spinDuration * loops);
 
-        ExplosionEffect explosionObject = (ExplosionEffect)Instantiate(DestroyedExplosionEffect);
+        ExplosionEffect explosionObject = Instantiate(DestroyedExplosionEffect);
         explosionObject.transform.position = this.transform.position;
 
         ExplosionCircleBlastAnimator animator = explosionObject.GetComponent<ExplosionCircleBlastAnimator>();
@@ -618,7 +618,7 @@ public class TrianoidControl : MonoBehaviour
             float y = UnityEngine.Random.Range(_body.transform.position.y - _renderer.bounds.extents.y, _body.transform.position.y + _renderer.bounds.extents.y);
             Vector3 position = new Vector3(x, y,_body.transform.position.z);
 
-            GameObject explodeObject = (GameObject)Instantiate(ExplosionStar4);
+            GameObject explodeObject = Instantiate(ExplosionStar4);
             explodeObject.transform.position = position;
 
             ExplosionParticles explodeParticles = explodeObject.GetComponent<ExplosionParticles>();
