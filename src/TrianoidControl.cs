@@ -413,8 +413,8 @@ public class TrianoidControl : MonoBehaviour
 
     void TrailEnable(bool enabled)
     {
-        TrailRenderer r = _body.GetComponentInChildren<TrailRenderer>();
-        if (r != null) r.enabled = enabled;
+        TrailRenderer trail = _body.GetComponentInChildren<TrailRenderer>();
+        if (trail != null) trail.enabled = enabled;
     }
 
     void MoveToLocationY(float yLocation, float duration)
@@ -659,11 +659,11 @@ public class TrianoidControl : MonoBehaviour
         });
     }
 
-    void ExplodeSpin(int loops, float spinSpeed)
+    void ExplodeSpin(int loops, float spinDuration)
     {
         // LocalAxisAdd adds a full 360 degree turn on each loop instead of rotating to an absolute
         // angle.
-        _body.transform.DOLocalRotate(new Vector3(0f, 0f, 360f), spinSpeed, RotateMode.LocalAxisAdd).SetEase(Ease.Linear).SetLoops(loops);
+        _body.transform.DOLocalRotate(new Vector3(0f, 0f, 360f), spinDuration, RotateMode.LocalAxisAdd).SetEase(Ease.Linear).SetLoops(loops);
     }
 
 
