@@ -77,11 +77,11 @@ public class ViperBody : MonoBehaviour
     void Awake()
     {
         // Takes the first SentinelRender in the scene as the player to track.
-        _sentinel = FindObjectOfType<SentinelRender>() as SentinelRender;
+        _sentinel = FindObjectOfType<SentinelRender>();
         // The body must sit under a ViperControl parent; it reads direction from it and reports
         // its death to it.
         _viperControl = transform.parent.GetComponent<ViperControl>();
-        _scoreHandler = FindObjectOfType<ScoreHandler>() as ScoreHandler;
+        _scoreHandler = FindObjectOfType<ScoreHandler>();
         _armour = GetComponent<Armour>();
         _enemyGauge = GetComponent<EnemyGauge>();
         _soundPlayer = AudioUtils.GetSoundFxPlayer();

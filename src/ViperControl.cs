@@ -45,7 +45,7 @@ public class ViperControl : MonoBehaviour
 
         _armour = GetComponent<Armour>();
 
-        _targetHandler = FindObjectOfType<TargetHandler>() as TargetHandler;
+        _targetHandler = FindObjectOfType<TargetHandler>();
     }
 
     void Start()
@@ -57,9 +57,9 @@ public class ViperControl : MonoBehaviour
     public void StartMove()
     {
         var waypoints = new List<Vector3>();
-        var x = (float)transform.position.x;
-        var y = (float)transform.position.y;
-        var z = (float)transform.position.z;
+        var x = transform.position.x;
+        var y = transform.position.y;
+        var z = transform.position.z;
 
         var xd = _xCurveDistance;
         var yd = _yCurveDistance;

@@ -30,7 +30,7 @@ public class ViperShell : MonoBehaviour
     void Awake()
     {
         _viperControl = transform.parent.GetComponent<ViperControl>();
-        _scoreHandler = FindObjectOfType<ScoreHandler>() as ScoreHandler;
+        _scoreHandler = FindObjectOfType<ScoreHandler>();
         _armour = GetComponent<Armour>();
         _enemyGauge = GetComponent<EnemyGauge>();
         _soundPlayer = AudioUtils.GetSoundFxPlayer();
