@@ -171,10 +171,9 @@ public class ViperBody : MonoBehaviour
             powerUp.SetTimeout(7);
         }
 
-        // exaVal is the adjustable chance to generate a bonus
-        var exaVal = 3;
-        // Only levels above 5 can drop a mega bonus, with a one in exaVal chance (1 in 3).
-        if (valueLevel > 5 && (Random.Range(0, exaVal) == 0))
+        var megaBonusOdds = 3;
+        // Only levels above 5 can drop a mega bonus, with a one in megaBonusOdds chance (1 in 3).
+        if (valueLevel > 5 && (Random.Range(0, megaBonusOdds) == 0))
         {
             GenerateMegaBonus();
         }
@@ -319,7 +318,7 @@ public class ViperBody : MonoBehaviour
                 if (enemyFire != null)
                 {
                     // Two shots, 5 units above and below the body's centre.
-                    var whichSidewsaysSide = i == 0 ? transform.position.y + 5 : transform.position.y - 5;
+                    var y = i == 0 ? transform.position.y + 5 : transform.position.y - 5;
                     float x = transform.position.x;
                     var z = transform.position.z;
                     // Shots start at the sprite's front edge: left edge when flipped, right edge
@@ -332,7 +331,7 @@ public class ViperBody : MonoBehaviour
                     {
                         x += _spriteRenderer.bounds.extents.x;
                     }
-                    var startPosition = new Vector3(x, whichSidewsaysSide, z);
+                    var startPosition = new Vector3(x, y, z);
 
                     lazer.transform.position = startPosition;
                     _soundPlayer.Play("Lazer3");
