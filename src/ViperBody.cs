@@ -62,11 +62,11 @@ public class ViperBody : MonoBehaviour
                 // to its left.
                 if (_spriteRenderer.flipX)
                 {
-                    isInDetectionDirection = _sentinel.transform.position.x < _spriteRenderer.transform.position.x ? true : false;
+                    isInDetectionDirection = _sentinel.transform.position.x < _spriteRenderer.transform.position.x;
                 }
                 else
                 {
-                    isInDetectionDirection = _sentinel.transform.position.x > _spriteRenderer.transform.position.x ? true : false;
+                    isInDetectionDirection = _sentinel.transform.position.x > _spriteRenderer.transform.position.x;
                 }
             }
 
