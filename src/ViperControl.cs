@@ -66,8 +66,7 @@ public class ViperControl : MonoBehaviour
         
         // The start point is added here and again as the first loop point, so the path begins with
         // a duplicate.
-        var wayPointPosition = new Vector3(x, y, z);
-        waypoints.Add(wayPointPosition);
+        waypoints.Add(new Vector3(x, y, z));
 
         // Loops
         for (var i = 0; i < _loops; i++)
