@@ -413,8 +413,8 @@ public class TrianoidControl : MonoBehaviour
 
     void TrailEnable(bool enabled)
     {
-        TrailRenderer r = _body.GetComponentInChildren<TrailRenderer>();
-        if (r != null) r.enabled = enabled;
+        TrailRenderer trail = _body.GetComponentInChildren<TrailRenderer>();
+        if (trail != null) trail.enabled = enabled;
     }
 
     void MoveToLocationY(float yLocation, float duration)
@@ -603,7 +603,7 @@ public class TrianoidControl : MonoBehaviour
         // appears.
         yield return new WaitForSeconds(spinDuration * loops);
 
-        ExplosionEffect explosionObject = (ExplosionEffect)Instantiate(DestroyedExplosionEffect);
+        ExplosionEffect explosionObject = Instantiate(DestroyedExplosionEffect);
         explosionObject.transform.position = this.transform.position;
 
         ExplosionCircleBlastAnimator animator = explosionObject.GetComponent<ExplosionCircleBlastAnimator>();
@@ -618,7 +618,7 @@ public class TrianoidControl : MonoBehaviour
             float y = UnityEngine.Random.Range(_body.transform.position.y - _renderer.bounds.extents.y, _body.transform.position.y + _renderer.bounds.extents.y);
             Vector3 position = new Vector3(x, y,_body.transform.position.z);
 
-            GameObject explodeObject = (GameObject)Instantiate(ExplosionStar4);
+            GameObject explodeObject = Instantiate(ExplosionStar4);
             explodeObject.transform.position = position;
 
             ExplosionParticles explodeParticles = explodeObject.GetComponent<ExplosionParticles>();
@@ -659,11 +659,11 @@ public class TrianoidControl : MonoBehaviour
         });
     }
 
-    void ExplodeSpin(int loops, float spinSpeed)
+    void ExplodeSpin(int loops, float spinDuration)
     {
         // LocalAxisAdd adds a full 360 degree turn on each loop instead of rotating to an absolute
         // angle.
-        _body.transform.DOLocalRotate(new Vector3(0f, 0f, 360f), spinSpeed, RotateMode.LocalAxisAdd).SetEase(Ease.Linear).SetLoops(loops);
+        _body.transform.DOLocalRotate(new Vector3(0f, 0f, 360f), spinDuration, RotateMode.LocalAxisAdd).SetEase(Ease.Linear).SetLoops(loops);
     }
 
 

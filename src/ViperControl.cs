@@ -45,7 +45,7 @@ public class ViperControl : MonoBehaviour
 
         _armour = GetComponent<Armour>();
 
-        _targetHandler = FindObjectOfType<TargetHandler>() as TargetHandler;
+        _targetHandler = FindObjectOfType<TargetHandler>();
     }
 
     void Start()
@@ -57,17 +57,16 @@ public class ViperControl : MonoBehaviour
     public void StartMove()
     {
         var waypoints = new List<Vector3>();
-        var x = (float)transform.position.x;
-        var y = (float)transform.position.y;
-        var z = (float)transform.position.z;
+        var x = transform.position.x;
+        var y = transform.position.y;
+        var z = transform.position.z;
 
         var xd = _xCurveDistance;
         var yd = _yCurveDistance;
         
         // The start point is added here and again as the first loop point, so the path begins with
         // a duplicate.
-        var wayPointPosition = new Vector3(x, y, z);
-        waypoints.Add(wayPointPosition);
+        waypoints.Add(new Vector3(x, y, z));
 
         // Loops
         for (var i = 0; i < _loops; i++)
