@@ -255,8 +255,8 @@ public class DualCannon : BaseCannon, ICannon
         var hit = _parentRenderer ?? _spriteRenderer;
 
         // Anim target focus on cannon
-        var a = Random.Range(1, 4);
-        for (int target = 0; target < a; target++)
+        var explosionCount = Random.Range(1, 4);
+        for (int target = 0; target < explosionCount; target++)
         {
             switch (Random.Range(0, 3))
             {
