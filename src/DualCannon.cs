@@ -285,7 +285,7 @@ public class DualCannon : BaseCannon, ICannon
             Vector3 randomPosition = new Vector3(randomX, randomY, targetRenderer.transform.position.z);
 
             // Create a single burst.
-            var go = Instantiate(_destroyedExplosionPrefab) as GameObject;
+            var go = Instantiate(_destroyedExplosionPrefab);
             go.transform.position = randomPosition;
 
             var explosion = go.GetComponent<ExplosionParticles>();
