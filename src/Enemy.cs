@@ -197,16 +197,16 @@ public class Enemy : MonoBehaviour
 
     private void Update()
 	{
-        Vector2 worldPos = transform.localPosition;
+        Vector2 localPos = transform.localPosition;
         Vector2 direction = formationTargetPosition - (Vector2)transform.localPosition;
 
         float distance = direction.magnitude;
         // The step is capped at the remaining distance, so the enemy stops on the target instead
         // of overshooting.
-        float xDistance = _FormationSpeed * Time.smoothDeltaTime;
-        xDistance = Mathf.Min(xDistance, distance);
-        worldPos += direction.normalized * xDistance;
-        transform.localPosition = worldPos;
+        float step = _FormationSpeed * Time.smoothDeltaTime;
+        step = Mathf.Min(step, distance);
+        localPos += direction.normalized * step;
+        transform.localPosition = localPos;
 
 		if (HasLastFireTimeElapsed && IsInDetectionRadius)
 		{
