@@ -134,7 +134,7 @@ public class Formation : MonoBehaviour
                 Armour armour = enemy.GetComponent<Armour>();
                 if (armour != null && armour != default(Armour))
                 {
-                    ((IMixerTaggable)armour).PlayerStat = _mixerPlayer;
+                    armour.PlayerStat = _mixerPlayer;
                 }
             }
             //------------------------------------------------
