@@ -25,7 +25,7 @@ public class Formation : MonoBehaviour
     private int _attackPassCount;
     private List<Enemy> _enemies;
     private bool _moving;
-    private bool formationDown;
+    private bool _formationDown;
     private MixerPlayerStat _mixerPlayer;
 
     public int attackPassesToGo
@@ -225,7 +225,7 @@ public class Formation : MonoBehaviour
         }
 
         // Stops the destroyed event and the removal from firing more than once.
-        if (formationDown)
+        if (_formationDown)
         {
             return;
         }
@@ -243,7 +243,7 @@ public class Formation : MonoBehaviour
             PlayerSettingManager.Instance.Player(HSGlobals.GameGlobals.PlayerNumber).CurrentLevelAggregates.FormationsDestroyed++;
             HSGlobals.GameGlobals.gameEvent.SendFormationDestroyedEvent();
             _director.RemoveFormation(false);
-            formationDown = true;
+            _formationDown = true;
         }
     }
 
