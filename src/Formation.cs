@@ -232,8 +232,8 @@ public class Formation : MonoBehaviour
 
         bool allDestroyed = true;
         // Destroyed Unity objects compare equal to null, so this finds any enemy still alive.
-        Enemy e = _enemies.Find(_e => _e != null);
-        if (e != null)
+        Enemy liveEnemy = _enemies.Find(enemy => enemy != null);
+        if (liveEnemy != null)
         {
             allDestroyed = false;
         }
