@@ -369,8 +369,8 @@ public class AttackDirector : MonoBehaviour
             {
                 // With one unit of energy left the drop is certain; otherwise Range(0,3) gives a
                 // drop on 1 or 2, two chances in three.
-                int numLives = PlayerSettingManager.Instance.Player(HSGlobals.GameGlobals.PlayerNumber).CurrentEnergy;
-                if (numLives == 1)
+                int energy = PlayerSettingManager.Instance.Player(HSGlobals.GameGlobals.PlayerNumber).CurrentEnergy;
+                if (energy == 1)
                 {
                     willAttachPowerdroid = true;        // Powerdroid for sure, in hope that he can carry you to level end.
                 }
