@@ -59,8 +59,8 @@ public class GameObjectSpawner : MonoBehaviour
 
 		if (HasNextSpawnTimeElapsed && (_gameplayManager == null || _gameplayManager.CurrentState != GameplayManager.GameplayState.DestructSequence))
         {
-			GameObject gameObject = GameObject.Instantiate (GameObjectPrefab) as GameObject;
-			ISpawnable spawnable = gameObject.GetComponent<ISpawnable> ();
+			GameObject spawnedObject = GameObject.Instantiate (GameObjectPrefab);
+			ISpawnable spawnable = spawnedObject.GetComponent<ISpawnable> ();
             if (spawnable != null)
             {
                 spawnable.Run();
