@@ -107,13 +107,13 @@ public class GameWorld : MonoBehaviour
         float maxX = _rightBoundary.position.x - transform.position.x;
 
         // Five points with the last equal to the first close the edge into a loop around the area.
-        Vector2[] _edgeVertices = new Vector2[5];
-        _edgeVertices[0] = new Vector3(minX, minBounds.y - EdgeColliderVerticalOffset);
-        _edgeVertices[1] = new Vector3(maxX, minBounds.y - EdgeColliderVerticalOffset);
-        _edgeVertices[2] = new Vector3(maxX, maxBounds.y + EdgeColliderVerticalOffset);
-        _edgeVertices[3] = new Vector3(minX, maxBounds.y + EdgeColliderVerticalOffset);
-        _edgeVertices[4] = new Vector3(minX, minBounds.y - EdgeColliderVerticalOffset);
+        Vector2[] edgeVertices = new Vector2[5];
+        edgeVertices[0] = new Vector3(minX, minBounds.y - EdgeColliderVerticalOffset);
+        edgeVertices[1] = new Vector3(maxX, minBounds.y - EdgeColliderVerticalOffset);
+        edgeVertices[2] = new Vector3(maxX, maxBounds.y + EdgeColliderVerticalOffset);
+        edgeVertices[3] = new Vector3(minX, maxBounds.y + EdgeColliderVerticalOffset);
+        edgeVertices[4] = new Vector3(minX, minBounds.y - EdgeColliderVerticalOffset);
 
-        _edgeCollider.points = _edgeVertices;
+        _edgeCollider.points = edgeVertices;
     }
 }
