@@ -25,7 +25,7 @@ public class Formation : MonoBehaviour
     private int _attackPassCount;
     private List<Enemy> _enemies;
     private bool _moving;
-    private bool formationDown;
+    private bool _formationDown;
     private MixerPlayerStat _mixerPlayer;
 
     public int attackPassesToGo
@@ -134,7 +134,7 @@ public class Formation : MonoBehaviour
                 Armour armour = enemy.GetComponent<Armour>();
                 if (armour != null && armour != default(Armour))
                 {
-                    ((IMixerTaggable)armour).PlayerStat = _mixerPlayer;
+                    armour.PlayerStat = _mixerPlayer;
                 }
             }
             //------------------------------------------------
@@ -225,15 +225,15 @@ public class Formation : MonoBehaviour
         }
 
         // Stops the destroyed event and the removal from firing more than once.
-        if (formationDown)
+        if (_formationDown)
         {
             return;
         }
 
         bool allDestroyed = true;
         // Destroyed Unity objects compare equal to null, so this finds any enemy still alive.
-        Enemy e = _enemies.Find(_e => _e != null);
-        if (e != null)
+        Enemy liveEnemy = _enemies.Find(enemy => enemy != null);
+        if (liveEnemy != null)
         {
             allDestroyed = false;
         }
@@ -243,7 +243,7 @@ public class Formation : MonoBehaviour
             PlayerSettingManager.Instance.Player(HSGlobals.GameGlobals.PlayerNumber).CurrentLevelAggregates.FormationsDestroyed++;
             HSGlobals.GameGlobals.gameEvent.SendFormationDestroyedEvent();
             _director.RemoveFormation(false);
-            formationDown = true;
+            _formationDown = true;
         }
     }
 
