@@ -1272,11 +1272,11 @@ public class GameplayManager : MonoBehaviour
 	{
 		yield return new WaitForSeconds(delay);
 
-		GameObject energizer = Instantiate(_Level9Boss);
-		energizer.transform.position = new Vector3(0f, -(_gameWorld.maxBounds.y * 1.5f), 1.0f);
-		SpirokControl controller = energizer.GetComponent<SpirokControl>();
+		GameObject spirok = Instantiate(_Level9Boss);
+		spirok.transform.position = new Vector3(0f, -(_gameWorld.maxBounds.y * 1.5f), 1.0f);
+		SpirokControl controller = spirok.GetComponent<SpirokControl>();
 		controller.MoveIntoView();
-		AddToBossList(energizer);
+		AddToBossList(spirok);
 
 		if (IsBossRunMode)
 		{
@@ -1298,11 +1298,11 @@ public class GameplayManager : MonoBehaviour
 	{
 		yield return new WaitForSeconds(delay);
 
-		GameObject energizer = Instantiate(_Level10Boss);
-		energizer.transform.position = new Vector3(0f, -(_gameWorld.maxBounds.y * 1.5f), 0.75f);
-		BlasteraxControl controller = energizer.GetComponent<BlasteraxControl>();
+		GameObject blasterax = Instantiate(_Level10Boss);
+		blasterax.transform.position = new Vector3(0f, -(_gameWorld.maxBounds.y * 1.5f), 0.75f);
+		BlasteraxControl controller = blasterax.GetComponent<BlasteraxControl>();
 		controller.MoveIntoView();
-		AddToBossList(energizer);
+		AddToBossList(blasterax);
 
 		if (IsBossRunMode)
 		{
