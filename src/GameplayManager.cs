@@ -1145,10 +1145,10 @@ public class GameplayManager : MonoBehaviour
 		// units inside it over 5 s before its own movement begins.
 		GameObject viperObject = Instantiate(_Level5BossB);
 		viperObject.transform.position = new Vector3(_gameWorld.maxBounds.x + 250f, 30f, 1f);
-		ViperControl viperContol = viperObject.GetComponent<ViperControl>();
+		ViperControl viperControl = viperObject.GetComponent<ViperControl>();
 		viperObject.transform.DOMoveX(_gameWorld.maxBounds.x - 130, 5f).OnComplete(delegate 
 				{
-					viperContol.StartMove();
+					viperControl.StartMove();
 				});
 		AddToBossList(viperObject);
 
