@@ -560,19 +560,19 @@ public class GameplayManager : MonoBehaviour
 
 			if (!bCompleted && CurrentState == GameplayState.BossBattle)
 			{
-				int nBossHitCount = _bossObjects.Count;
-				int nHitCounter = 0;
+				int nBossCount = _bossObjects.Count;
+				int nDestroyedCount = 0;
 
 				foreach (Armour bossObject in _bossObjects)
 				{
 					if (bossObject.destroyed)
-						nHitCounter++;
+						nDestroyedCount++;
 				}
 
 				// The count check keeps an empty boss list from counting as all destroyed, for
 				// example while the bosses are still spawning. For example, with two saucers on
 				// level 2 both Armour entries must report destroyed.
-				if (nBossHitCount > 0 && nHitCounter >= nBossHitCount)
+				if (nBossCount > 0 && nDestroyedCount >= nBossCount)
 				{
 					// This makes the sentinel invincible before the destroyed state, so a stray
 					// hit cannot end the game during slow motion and warp-out.
