@@ -603,8 +603,8 @@ public class GameplayManager : MonoBehaviour
 		// The camera is moved to y 1000 while the title plays. x is kept.
 		_camera.transform.position = new Vector3(_camera.transform.position.x, 1000f, -10f);
 			
-		string levelText = string.Empty;
-		float levelScaleTo = 1.0f;
+		string levelText;
+		float levelScaleTo;
 		Color colour;
 		if (IsSurgeMode)
 		{
@@ -1487,7 +1487,7 @@ public class GameplayManager : MonoBehaviour
 		Time.timeScale = 1;
 		_playerWarp.AnimateWarpOut(warpDistance, warpDuration);
 		
-		Vector3 moveBy = new Vector3();
+		Vector3 moveBy;
 		if (_sentinelMotion.CurrentDirection == SentinelMotion.Direction.Right)
 		{
 			moveBy = new Vector3(warpDistance, 0f, 0f);
