@@ -416,7 +416,7 @@ public class GameplayManager : MonoBehaviour
 	private void CreateMixerObjects()
 	{
 		GameObject mixerManagerPrefab = Resources.Load<GameObject>(GameGlobals.PrefabPaths.Mixer + "MixerManager");
-		GameObject mixerManagerObject = Instantiate(mixerManagerPrefab);
+		Instantiate(mixerManagerPrefab);
 	}
 
 	private void Start()
