@@ -101,7 +101,7 @@ public class CreditRoller : MonoBehaviour
 			element.transform.localPosition = new Vector2(xPos, yPosition);
 
 			//Get the pref height
-			RectTransform elementRect = (RectTransform)orderedCredits[i].GetComponent<RectTransform>();
+			RectTransform elementRect = orderedCredits[i].GetComponent<RectTransform>();
 
 			//make sure we look at the text part of it and just 
 			Transform elementTransform = elementRect.Find("NameList");
