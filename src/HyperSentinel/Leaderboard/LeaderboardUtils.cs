@@ -24,10 +24,10 @@ namespace HyperSentinel.Leaderboard
         /// <returns></returns>
         public static uint GetNXRankingCatergory(GameGlobals.GameMode mode, GameGlobals.SkillLevel skillLevel, int gameLevel)
         {
-            int modeIndex = 3;
+            int skillBlocksPerMode = 3;
             // Each mode spans three skill blocks of _MaxLevelsForLeaderboards levels, so changing
             // that field shifts every category ID.
-            int modeBy = (int)mode * (modeIndex * _MaxLevelsForLeaderboards);
+            int modeBy = (int)mode * (skillBlocksPerMode * _MaxLevelsForLeaderboards);
 
             int skillLevelBy = (int)skillLevel * _MaxLevelsForLeaderboards;
 
