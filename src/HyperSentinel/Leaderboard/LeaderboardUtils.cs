@@ -45,7 +45,7 @@ namespace HyperSentinel.Leaderboard
         {
             // The highest mode, skill and level combination, assuming BossRun and Retrogamer are
             // the last enum values.
-            return LeaderboardUtils.GetNXRankingCatergory(GameGlobals.GameMode.BossRun, GameGlobals.SkillLevel.Retrogamer, 24);
+            return LeaderboardUtils.GetNXRankingCatergory(GameGlobals.GameMode.BossRun, GameGlobals.SkillLevel.Retrogamer, _MaxLevelsForLeaderboards);
 
         }
     }
