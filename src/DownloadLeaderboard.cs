@@ -91,5 +91,5 @@ internal class DownloadLeaderboard
         
     }
 
-    public delegate void LeadeboardResultDelegate(DownloadLeaderboard thing, List<ScoreItem> results);
+    public delegate void LeadeboardResultDelegate(DownloadLeaderboard download, List<ScoreItem> results);
 }

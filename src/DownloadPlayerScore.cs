@@ -76,5 +76,5 @@ internal class DownloadPlayerScore {
     // The zeroed item of a user with no score, or of a failed download.
     static ScoreItem NoScore() => new ScoreItem() { Position = 0, Score = 0, PlayerName = string.Empty };
 
-    public delegate void PlayerScoreResultDelegate(DownloadPlayerScore thing, ScoreItem result);
+    public delegate void PlayerScoreResultDelegate(DownloadPlayerScore download, ScoreItem result);
 }
