@@ -416,7 +416,7 @@ public class GameplayManager : MonoBehaviour
 	private void CreateMixerObjects()
 	{
 		GameObject mixerManagerPrefab = Resources.Load<GameObject>(GameGlobals.PrefabPaths.Mixer + "MixerManager");
-		GameObject mixerManagerObject = Instantiate(mixerManagerPrefab);
+		Instantiate(mixerManagerPrefab);
 	}
 
 	private void Start()
@@ -560,19 +560,19 @@ public class GameplayManager : MonoBehaviour
 
 			if (!bCompleted && CurrentState == GameplayState.BossBattle)
 			{
-				int nBossHitCount = _bossObjects.Count;
-				int nHitCounter = 0;
+				int nBossCount = _bossObjects.Count;
+				int nDestroyedCount = 0;
 
 				foreach (Armour bossObject in _bossObjects)
 				{
 					if (bossObject.destroyed)
-						nHitCounter++;
+						nDestroyedCount++;
 				}
 
 				// The count check keeps an empty boss list from counting as all destroyed, for
 				// example while the bosses are still spawning. For example, with two saucers on
 				// level 2 both Armour entries must report destroyed.
-				if (nBossHitCount > 0 && nHitCounter >= nBossHitCount)
+				if (nBossCount > 0 && nDestroyedCount >= nBossCount)
 				{
 					// This makes the sentinel invincible before the destroyed state, so a stray
 					// hit cannot end the game during slow motion and warp-out.
@@ -603,8 +603,8 @@ public class GameplayManager : MonoBehaviour
 		// The camera is moved to y 1000 while the title plays. x is kept.
 		_camera.transform.position = new Vector3(_camera.transform.position.x, 1000f, -10f);
 			
-		string levelText = string.Empty;
-		float levelScaleTo = 1.0f;
+		string levelText;
+		float levelScaleTo;
 		Color colour;
 		if (IsSurgeMode)
 		{
@@ -1145,10 +1145,10 @@ public class GameplayManager : MonoBehaviour
 		// units inside it over 5 s before its own movement begins.
 		GameObject viperObject = Instantiate(_Level5BossB);
 		viperObject.transform.position = new Vector3(_gameWorld.maxBounds.x + 250f, 30f, 1f);
-		ViperControl viperContol = viperObject.GetComponent<ViperControl>();
+		ViperControl viperControl = viperObject.GetComponent<ViperControl>();
 		viperObject.transform.DOMoveX(_gameWorld.maxBounds.x - 130, 5f).OnComplete(delegate 
 				{
-					viperContol.StartMove();
+					viperControl.StartMove();
 				});
 		AddToBossList(viperObject);
 
@@ -1272,11 +1272,11 @@ public class GameplayManager : MonoBehaviour
 	{
 		yield return new WaitForSeconds(delay);
 
-		GameObject energizer = Instantiate(_Level9Boss);
-		energizer.transform.position = new Vector3(0f, -(_gameWorld.maxBounds.y * 1.5f), 1.0f);
-		SpirokControl controller = energizer.GetComponent<SpirokControl>();
+		GameObject spirok = Instantiate(_Level9Boss);
+		spirok.transform.position = new Vector3(0f, -(_gameWorld.maxBounds.y * 1.5f), 1.0f);
+		SpirokControl controller = spirok.GetComponent<SpirokControl>();
 		controller.MoveIntoView();
-		AddToBossList(energizer);
+		AddToBossList(spirok);
 
 		if (IsBossRunMode)
 		{
@@ -1298,11 +1298,11 @@ public class GameplayManager : MonoBehaviour
 	{
 		yield return new WaitForSeconds(delay);
 
-		GameObject energizer = Instantiate(_Level10Boss);
-		energizer.transform.position = new Vector3(0f, -(_gameWorld.maxBounds.y * 1.5f), 0.75f);
-		BlasteraxControl controller = energizer.GetComponent<BlasteraxControl>();
+		GameObject blasterax = Instantiate(_Level10Boss);
+		blasterax.transform.position = new Vector3(0f, -(_gameWorld.maxBounds.y * 1.5f), 0.75f);
+		BlasteraxControl controller = blasterax.GetComponent<BlasteraxControl>();
 		controller.MoveIntoView();
-		AddToBossList(energizer);
+		AddToBossList(blasterax);
 
 		if (IsBossRunMode)
 		{
@@ -1487,7 +1487,7 @@ public class GameplayManager : MonoBehaviour
 		Time.timeScale = 1;
 		_playerWarp.AnimateWarpOut(warpDistance, warpDuration);
 		
-		Vector3 moveBy = new Vector3();
+		Vector3 moveBy;
 		if (_sentinelMotion.CurrentDirection == SentinelMotion.Direction.Right)
 		{
 			moveBy = new Vector3(warpDistance, 0f, 0f);
