@@ -345,23 +345,21 @@ public class BlasterControl : MonoBehaviour
 					trail.Clear();
 				}
 				
-				// Despite their names, xPos holds the vertical coordinate and yPos the horizontal
-				// one; the Vector3 below swaps them back.
-				var xPos = transform.position.y;
-				var yPos = transform.position.x;
+				var yPos = transform.position.y;
+				var xPos = transform.position.x;
 				var zPos = transform.position.z;
 				
 				switch (Random.Range(0, 3))
 				{
 					case 0:
 						// Bolts leave from one of three heights, 8 apart, to spread the fire.
-						xPos = xPos + 8;
+						yPos = yPos + 8;
 						break;
 					case 1:
-						xPos = xPos;
+						yPos = yPos;
 						break;
 					case 2:
-						xPos = xPos - 8;
+						yPos = yPos - 8;
 						break;
 				}
 				
@@ -369,13 +367,13 @@ public class BlasterControl : MonoBehaviour
 				{
 					// The bolt spawns 10 past the sprite's edge on the facing side, clear of the
 					// turret.
-					yPos = yPos - _renderer.bounds.extents.x - 10f;
+					xPos = xPos - _renderer.bounds.extents.x - 10f;
 				}
 				else
 				{
-					yPos = yPos + _renderer.bounds.extents.x + 10f;
+					xPos = xPos + _renderer.bounds.extents.x + 10f;
 				}
-				var pos = new Vector3(yPos, xPos, zPos);
+				var pos = new Vector3(xPos, yPos, zPos);
 				projectile.transform.position = pos;
 
                 Vector3 firingDirection;
