@@ -166,10 +166,10 @@ public class BlasterControl : MonoBehaviour
 
         if (_enemyGauge != null)
         {
-            var b = new Bounds();
+            var bounds = new Bounds();
             // Zero-width bounds 40 high, used to position the gauge relative to the turret.
-            b.size = new Vector3(0, 40);
-            _enemyGauge.Display(b, _armour.damagePercent);
+            bounds.size = new Vector3(0, 40);
+            _enemyGauge.Display(bounds, _armour.damagePercent);
         }
 
         if (_hitMask != null)
