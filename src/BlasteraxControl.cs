@@ -729,12 +729,12 @@ public class BlasteraxControl : MonoBehaviour
 
     private GameObject CreateBeam()
     {
-        GameObject thePrefab = Instantiate(BeamPrefab);
+        GameObject beam = Instantiate(BeamPrefab);
         // Beams are parented to the boss so they move with it during the vertical crawl.
-        thePrefab.transform.SetParent(transform);
-        thePrefab.transform.localPosition = new Vector3(0f, 0f, 1f);
+        beam.transform.SetParent(transform);
+        beam.transform.localPosition = new Vector3(0f, 0f, 1f);
 
-        return thePrefab;
+        return beam;
     }
 
     private void ActivateVerticalCrawl()
