@@ -570,9 +570,9 @@ public class BlasteraxControl : MonoBehaviour
             var x = Random.Range(_body.transform.position.x - _renderer.bounds.extents.x, _body.transform.position.x + _renderer.bounds.extents.x);
             var y = Random.Range(_body.transform.position.y - _renderer.bounds.extents.y, _body.transform.position.y + _renderer.bounds.extents.y);
             var pos = new Vector3(x, y, _body.transform.position.z);
-            var obj = Instantiate(ExplosionStar4);
-            obj.transform.position = pos;
-            var particles = obj.GetComponent<ExplosionParticles>();
+            var explosionStar = Instantiate(ExplosionStar4);
+            explosionStar.transform.position = pos;
+            var particles = explosionStar.GetComponent<ExplosionParticles>();
             if (particles != null)
             {
                 particles.RunAnimation("ExplosionStar4ColourCycle");
