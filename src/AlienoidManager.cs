@@ -103,7 +103,7 @@ public class AlienoidManager : MonoBehaviour
 		if(_AvailableAlienoids.Count > 0 && IsAnyAlienoidsLeft && HasNextAlienoidTimeElapsed && _gameplayManager.CurrentState != GameplayManager.GameplayState.DestructSequence)
 		{
 			int AlienoidSelect = Random.Range(0, _AvailableAlienoids.Count);
-			GameObject alienoidGO = (GameObject)GameObject.Instantiate(_AvailableAlienoids[AlienoidSelect].gameObject);
+			GameObject alienoidGO = GameObject.Instantiate(_AvailableAlienoids[AlienoidSelect].gameObject);
 
 			Alienoid alienoid = alienoidGO.GetComponent<Alienoid>();
 			

@@ -239,9 +239,9 @@ public class BattleOrb : MonoBehaviour {
 		// Two helpers spawn above and below at y = ±125 on the orb's x, only when damage truncates
 		// exactly to 50; it can repeat if more than one hit truncates to 50.
 		if ((int) _armour.damagePercent == 50) {
-            var sentient = (GameObject) Instantiate(_sentientPrefab);
+            var sentient = Instantiate(_sentientPrefab);
 			sentient.transform.position = new Vector3(transform.position.x, 125f, 0f);
-            var sentient2 = (GameObject) Instantiate(_sentientPrefab);
+            var sentient2 = Instantiate(_sentientPrefab);
 			sentient2.transform.position = new Vector3(transform.position.x, -125f, 0f);
 		}
 	}

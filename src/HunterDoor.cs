@@ -141,7 +141,7 @@ public class HunterDoor : MonoBehaviour
 
     private void SpawnHunter()
     {
-        GameObject hunterObject = Instantiate(_hunterPrefab.gameObject) as GameObject;
+        GameObject hunterObject = Instantiate(_hunterPrefab.gameObject);
         // Spawns 2 units to the left of the door.
         hunterObject.transform.position = new Vector3(transform.position.x - 2f, transform.position.y, transform.position.z);
 
