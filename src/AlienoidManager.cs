@@ -107,7 +107,7 @@ public class AlienoidManager : MonoBehaviour
 
 			Alienoid alienoid = alienoidGO.GetComponent<Alienoid>();
 			
-			bool isTopOfScreen = false;
+			bool movingUp = false;
 			float yPos = 0.0f;
 			float xPos = 0.0f;
 			float distFromSentinel = _sentinelSpriteRenderer.bounds.size.x * 5;
@@ -129,21 +129,21 @@ public class AlienoidManager : MonoBehaviour
 			// sentinel's x.
 			xPos = _sentinelMotion.transform.position.x;
 			
-			// Each edge has an even chance, and isTopOfScreen is true for minBounds.y.
+			// Each edge has an even chance; from minBounds.y the alienoid moves up.
 			if(Random.Range(0, 2) == 0)
 			{
 				yPos = _gameWorld.minBounds.y;
-				isTopOfScreen = true;
+				movingUp = true;
 			}
 			else
 			{
 				yPos = _gameWorld.maxBounds.y;
-				isTopOfScreen = false;
+				movingUp = false;
 			}
 			
 			alienoid.gameObject.transform.position = new Vector3(xPos , yPos, 1);
 			
-			alienoid.StartMove(isTopOfScreen);
+			alienoid.StartMove(movingUp);
 			
 			// The timer restarts only after a release, so a paused spawn does not queue several
 			// alienoids.
