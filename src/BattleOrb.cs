@@ -82,11 +82,11 @@ public class BattleOrb : MonoBehaviour {
         }
     }
 
-	public void SetDirection(GameGlobals.HorizontalDirection _direction) {
-		_moveDirection = _direction;
+	public void SetDirection(GameGlobals.HorizontalDirection direction) {
+		_moveDirection = direction;
 		// Face correct direction
 		if (_renderer != null) {
-			if (_direction == GameGlobals.HorizontalDirection.Right) {
+			if (direction == GameGlobals.HorizontalDirection.Right) {
 				// Only Right flips the sprite; a flip already set is never cleared here.
 				_renderer.flipX = true;
 			}
@@ -130,7 +130,7 @@ public class BattleOrb : MonoBehaviour {
 
     private void MoveCircle() {
         // Create path points
-        var _pathPoints = new System.Collections.Generic.List<Vector3>();
+        var pathPoints = new System.Collections.Generic.List<Vector3>();
         var xPosition = transform.position.x;
         var yPosition = transform.position.y;
         var zPosition = transform.position.z;
@@ -142,24 +142,24 @@ public class BattleOrb : MonoBehaviour {
         // (75,-37.5), (0,0), so the loop ends where it began.
         xPosition += moveRadius * 1f;
         yPosition += moveRadius * 0.5f;
-        _pathPoints.Add(new Vector3(xPosition, yPosition, zPosition));
+        pathPoints.Add(new Vector3(xPosition, yPosition, zPosition));
 
         xPosition += moveRadius * 0.5f;
         yPosition -= moveRadius * 0.5f;
-        _pathPoints.Add(new Vector3(xPosition, yPosition, zPosition));
+        pathPoints.Add(new Vector3(xPosition, yPosition, zPosition));
 
         xPosition -= moveRadius * 0.5f;
         yPosition -= moveRadius * 0.5f;
-        _pathPoints.Add(new Vector3(xPosition, yPosition, zPosition));
+        pathPoints.Add(new Vector3(xPosition, yPosition, zPosition));
 
         xPosition -= moveRadius * 1f;
         yPosition += moveRadius * 0.5f;
-        _pathPoints.Add(new Vector3(xPosition, yPosition, zPosition));
+        pathPoints.Add(new Vector3(xPosition, yPosition, zPosition));
 
         // Animate movement
         _moveSequence = DOTween.Sequence();
         _moveSequence
-            .Append(transform.DOPath(_pathPoints.ToArray(), _moveTime, PathType.CatmullRom, PathMode.Full3D, 10).SetOptions(true).SetEase(Ease.InOutSine))
+            .Append(transform.DOPath(pathPoints.ToArray(), _moveTime, PathType.CatmullRom, PathMode.Full3D, 10).SetOptions(true).SetEase(Ease.InOutSine))
            .SetLoops(-1);
     }
 
