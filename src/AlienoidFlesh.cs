@@ -27,8 +27,8 @@ public class AlienoidFlesh : MonoBehaviour {
     // MARK: Actions
 
     void Awake() {
-        var _poolers = GetComponents<PoolBuilder>();
-        foreach (var pooler in _poolers) {
+        var poolers = GetComponents<PoolBuilder>();
+        foreach (var pooler in poolers) {
             // The missile pool is found by its prefab name. Without a match, Fire does nothing.
             if (pooler._poolabeGameObject.name == "Fire-Alien")
             { _fleshPool = pooler; }
@@ -59,17 +59,17 @@ public class AlienoidFlesh : MonoBehaviour {
         // get a flesh missile
         GameObject fleshObject = _fleshPool.GetObjectFromPool();
         if (fleshObject != null) {
-            EnemyFire _fleshScript = fleshObject.GetComponent<EnemyFire>();
-            if (_fleshScript != null) {
+            EnemyFire fleshScript = fleshObject.GetComponent<EnemyFire>();
+            if (fleshScript != null) {
                 // set location of missile to the position of the alienoid
                 float newYPos = transform.position.y;
                 float newXPos = transform.position.x;
                 float newZPos = transform.position.z;
                 Vector3 newPosition = new Vector3(newXPos, newYPos, newZPos);
-                _fleshScript.transform.position = newPosition;
+                fleshScript.transform.position = newPosition;
 
                 // fire
-                _fleshScript.Fire(new Vector3 (UnityEngine.Random.Range(-1.0f, 1.0f), UnityEngine.Random.Range(-1.0f, 1.0f)));
+                fleshScript.Fire(new Vector3 (UnityEngine.Random.Range(-1.0f, 1.0f), UnityEngine.Random.Range(-1.0f, 1.0f)));
             }
         }
     }
