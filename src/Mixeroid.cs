@@ -201,8 +201,7 @@ public class Mixeroid : MonoBehaviour
     {
         // Velocity is set directly rather than added, so Speed is the drift speed for a
         // unit-length direction.
-        Vector3 _lateralMove = (toDirection * Speed);
-        _rigidBody.velocity = _lateralMove;
+        _rigidBody.velocity = toDirection * Speed;
     }
 
     // ------------------------------------------
