@@ -156,8 +156,7 @@ public class Hunter : MonoBehaviour, IMixerTaggable
         var speed = (distance * 2) / (DetectionRadius * 0.75f) * Speed * Random.Range(0.75f, 1.25f);
         // Velocity is set once per move and held until the next move or stop, giving a lunging
         // gait.
-        Vector3 movevec = (toLocation - transform.position).normalized * speed;
-        _rigidBody.velocity = movevec;
+        _rigidBody.velocity = (toLocation - transform.position).normalized * speed;
         _LastMoveTime = Time.time;
 
         _moveRate = MoveRate;
