@@ -250,13 +250,13 @@ public class Hunter : MonoBehaviour, IMixerTaggable
         // running on it.
         transform.localScale = new Vector3(0, 0, 0);
 
-        var enter = 0.15f;
+        var interval = 0.15f;
         var timer = 0.1f;
 
         // Two bursts start 0.1 s and 0.25 s after detonation.
         for(int i = 0; i < 2; i++){
             StartCoroutine(AnimateDetonationExplosion(timer));
-            timer += enter;
+            timer += interval;
         }
 
         var fade = 2f;
