@@ -259,10 +259,9 @@ public class Hunter : MonoBehaviour, IMixerTaggable
             timer += interval;
         }
 
-        var fade = 2f;
         // Two seconds covers the last burst, which begins at 0.25 s and lasts 1 s, before the
         // drone is removed.
-        DOVirtual.DelayedCall(fade, () =>
+        DOVirtual.DelayedCall(2f, () =>
         {
             if (gameObject != null)
             {
