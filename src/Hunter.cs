@@ -273,12 +273,10 @@ public class Hunter : MonoBehaviour, IMixerTaggable
     private System.Collections.IEnumerator AnimateDetonationExplosion(float delay){
         yield return new WaitForSeconds(delay);
 
-        GameObject parentScaleObject = null;
-
         var explosionObject = GroundExplosion.CreateExplosion(_renderer, GroundExplosion.ParticleAnimationType.HunterHit, true);
         // The explosion is parented to a 1.5x scaled holder to enlarge it, and the holder is
         // destroyed after one second.
-        parentScaleObject = new GameObject();
+        GameObject parentScaleObject = new GameObject();
         parentScaleObject.name = "ExplosionParentScaler";
 
         parentScaleObject.transform.position = explosionObject.transform.position;
