@@ -278,25 +278,25 @@ public class PythargControl : MonoBehaviour
     // ------------------------------------------
     private void CheckDestroyedState()
     {
-        // This counts segments that are already destroyed (null by Unity's check), not segments
-        // left. The head is included, so the total it is compared against adds one for it.
-        int baseSegmentsRemaining = 0;
+        // Segments already destroyed (null by Unity's check). The head is included, so the total
+        // it is compared against adds one for it.
+        int destroyedSegmentCount = 0;
 
         for (int i = 0; i < NumberOfBodySegments; i++)
         {
             if (_body[i] == null)
-                baseSegmentsRemaining++;
+                destroyedSegmentCount++;
         }
 
         // Tail
         if (_tail == null)
-            baseSegmentsRemaining++;
+            destroyedSegmentCount++;
 
         // Head
         if (_head == null)
-            baseSegmentsRemaining++;
+            destroyedSegmentCount++;
 
-        if (baseSegmentsRemaining == TotalSegments + 1)
+        if (destroyedSegmentCount == TotalSegments + 1)
         {
             // The armour is marked directly because the pieces die on their own rather than
             // through hits on this object.
