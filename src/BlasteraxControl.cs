@@ -570,9 +570,9 @@ public class BlasteraxControl : MonoBehaviour
             var x = Random.Range(_body.transform.position.x - _renderer.bounds.extents.x, _body.transform.position.x + _renderer.bounds.extents.x);
             var y = Random.Range(_body.transform.position.y - _renderer.bounds.extents.y, _body.transform.position.y + _renderer.bounds.extents.y);
             var pos = new Vector3(x, y, _body.transform.position.z);
-            var obj = Instantiate(ExplosionStar4);
-            obj.transform.position = pos;
-            var particles = obj.GetComponent<ExplosionParticles>();
+            var explosionStar = Instantiate(ExplosionStar4);
+            explosionStar.transform.position = pos;
+            var particles = explosionStar.GetComponent<ExplosionParticles>();
             if (particles != null)
             {
                 particles.RunAnimation("ExplosionStar4ColourCycle");
@@ -729,12 +729,12 @@ public class BlasteraxControl : MonoBehaviour
 
     private GameObject CreateBeam()
     {
-        GameObject thePrefab = Instantiate(BeamPrefab);
+        GameObject beam = Instantiate(BeamPrefab);
         // Beams are parented to the boss so they move with it during the vertical crawl.
-        thePrefab.transform.SetParent(transform);
-        thePrefab.transform.localPosition = new Vector3(0f, 0f, 1f);
+        beam.transform.SetParent(transform);
+        beam.transform.localPosition = new Vector3(0f, 0f, 1f);
 
-        return thePrefab;
+        return beam;
     }
 
     private void ActivateVerticalCrawl()

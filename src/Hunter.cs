@@ -156,8 +156,7 @@ public class Hunter : MonoBehaviour, IMixerTaggable
         var speed = (distance * 2) / (DetectionRadius * 0.75f) * Speed * Random.Range(0.75f, 1.25f);
         // Velocity is set once per move and held until the next move or stop, giving a lunging
         // gait.
-        Vector3 movevec = (toLocation - transform.position).normalized * speed;
-        _rigidBody.velocity = movevec;
+        _rigidBody.velocity = (toLocation - transform.position).normalized * speed;
         _LastMoveTime = Time.time;
 
         _moveRate = MoveRate;
@@ -251,19 +250,18 @@ public class Hunter : MonoBehaviour, IMixerTaggable
         // running on it.
         transform.localScale = new Vector3(0, 0, 0);
 
-        var enter = 0.15f;
+        var interval = 0.15f;
         var timer = 0.1f;
 
         // Two bursts start 0.1 s and 0.25 s after detonation.
         for(int i = 0; i < 2; i++){
             StartCoroutine(AnimateDetonationExplosion(timer));
-            timer += enter;
+            timer += interval;
         }
 
-        var fade = 2f;
         // Two seconds covers the last burst, which begins at 0.25 s and lasts 1 s, before the
         // drone is removed.
-        DOVirtual.DelayedCall(fade, () =>
+        DOVirtual.DelayedCall(2f, () =>
         {
             if (gameObject != null)
             {
@@ -275,12 +273,10 @@ public class Hunter : MonoBehaviour, IMixerTaggable
     private System.Collections.IEnumerator AnimateDetonationExplosion(float delay){
         yield return new WaitForSeconds(delay);
 
-        GameObject parentScaleObject = null;
-
         var explosionObject = GroundExplosion.CreateExplosion(_renderer, GroundExplosion.ParticleAnimationType.HunterHit, true);
         // The explosion is parented to a 1.5x scaled holder to enlarge it, and the holder is
         // destroyed after one second.
-        parentScaleObject = new GameObject();
+        GameObject parentScaleObject = new GameObject();
         parentScaleObject.name = "ExplosionParentScaler";
 
         parentScaleObject.transform.position = explosionObject.transform.position;
