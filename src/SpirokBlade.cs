@@ -94,8 +94,8 @@ public class SpirokBlade : MonoBehaviour
 
         for (int i = 0; i < numBonus; i++)
         {
-            GameObject gameObject = SpriteHelper.CreateGameObjectFromPrefabResource(HSGlobals.GameGlobals.PrefabPaths.PowerUps + "PowerUp-Bonus", transform.position);
-            PowerUp bonus = gameObject.GetComponent<PowerUp>();
+            GameObject bonusObject = SpriteHelper.CreateGameObjectFromPrefabResource(HSGlobals.GameGlobals.PrefabPaths.PowerUps + "PowerUp-Bonus", transform.position);
+            PowerUp bonus = bonusObject.GetComponent<PowerUp>();
             bonus.BouncingPowerUp = true;
             bonus.AllowCollectionDelay = 0.1f;
             bonus.SetBossRunBouncingScore(valueLevel);
@@ -115,8 +115,8 @@ public class SpirokBlade : MonoBehaviour
 
     public void GenerateMegaBonus()
     {
-        GameObject gameObject = SpriteHelper.CreateGameObjectFromPrefabResource(HSGlobals.GameGlobals.PrefabPaths.PowerUps + "PowerUp-Mega-Bonus", transform.position);
-        PowerUp bonus = gameObject.GetComponent<PowerUp>();
+        GameObject bonusObject = SpriteHelper.CreateGameObjectFromPrefabResource(HSGlobals.GameGlobals.PrefabPaths.PowerUps + "PowerUp-Mega-Bonus", transform.position);
+        PowerUp bonus = bonusObject.GetComponent<PowerUp>();
         bonus.BouncingPowerUp = true;
         bonus.AllowCollectionDelay = 0.1f;
         bonus.SetBouncingScore1000();

@@ -116,8 +116,8 @@ public class SpirokBody : MonoBehaviour
 
         for (int i = 0; i < numBonus; i++)
         {
-            GameObject gameObject = SpriteHelper.CreateGameObjectFromPrefabResource(HSGlobals.GameGlobals.PrefabPaths.PowerUps + "PowerUp-Bonus", transform.position);
-            PowerUp bonus = gameObject.GetComponent<PowerUp>();
+            GameObject bonusObject = SpriteHelper.CreateGameObjectFromPrefabResource(HSGlobals.GameGlobals.PrefabPaths.PowerUps + "PowerUp-Bonus", transform.position);
+            PowerUp bonus = bonusObject.GetComponent<PowerUp>();
             bonus.BouncingPowerUp = true;
             bonus.AllowCollectionDelay = 0.1f;
             bonus.SetBossRunBouncingScore(valueLevel);
@@ -137,8 +137,8 @@ public class SpirokBody : MonoBehaviour
 
     public void GenerateMegaBonus()
     {
-        GameObject gameObject = SpriteHelper.CreateGameObjectFromPrefabResource(HSGlobals.GameGlobals.PrefabPaths.PowerUps + "PowerUp-Mega-Bonus", transform.position);
-        PowerUp bonus = gameObject.GetComponent<PowerUp>();
+        GameObject bonusObject = SpriteHelper.CreateGameObjectFromPrefabResource(HSGlobals.GameGlobals.PrefabPaths.PowerUps + "PowerUp-Mega-Bonus", transform.position);
+        PowerUp bonus = bonusObject.GetComponent<PowerUp>();
         bonus.BouncingPowerUp = true;
         bonus.AllowCollectionDelay = 0.1f;
         bonus.SetBouncingScore1000();
