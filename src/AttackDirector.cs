@@ -359,11 +359,11 @@ public class AttackDirector : MonoBehaviour
             bool willAttachPowerdroid = false;
             if(_gameplayManager.IsSurgeMode)
             {
-                willAttachPowerdroid = UnityEngine.Random.Range(0, 2) == 0 ? true : false;    // 50% chance of getting a powerdroid.
+                willAttachPowerdroid = UnityEngine.Random.Range(0, 2) == 0;    // 50% chance of getting a powerdroid.
             }
             else if(_gameplayManager.IsBossRunMode)
             {
-                willAttachPowerdroid = UnityEngine.Random.Range(0, 2) == 0 ? true : false;    // 50% chance of getting a powerdroid.
+                willAttachPowerdroid = UnityEngine.Random.Range(0, 2) == 0;    // 50% chance of getting a powerdroid.
             }
             else
             {
@@ -376,7 +376,7 @@ public class AttackDirector : MonoBehaviour
                 }
                 else
                 {
-                    willAttachPowerdroid = UnityEngine.Random.Range(0, 3) == 0 ? false : true;   // 66% chance of getting a powerdroid.
+                    willAttachPowerdroid = UnityEngine.Random.Range(0, 3) != 0;   // 66% chance of getting a powerdroid.
                 }
             }
 
